@@ -1,0 +1,11 @@
+using PrintCostCalculator3d.Shared.ViewModels;
+
+namespace PrintCostCalculator3d.Models.Filtering.Custom;
+
+/// <summary>
+/// Adds no criteria beyond those of ListViewFilterBase.
+/// </summary>
+public class FilterFile3d : ListViewFilterBase
+{
+
+}

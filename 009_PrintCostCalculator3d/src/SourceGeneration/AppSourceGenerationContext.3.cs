@@ -1,0 +1,20 @@
+using PrintCostCalculator3d.Utilities;
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+
+namespace PrintCostCalculator3d.SourceGeneration
+{
+    [JsonSerializable(typeof(Version))]
+    [JsonSerializable(typeof(SecretAppSetting))]
+    [JsonSerializable(typeof(TelmeNia.API.REST.RestApiClient))]
+    [JsonSerializable(typeof(TelmeNia.API.Print3dServer.Core.Print3dServerClient))]
+    [JsonSerializable(typeof(TelmeNia.API.Repetier.RepetierClient))]
+    [JsonSerializable(typeof(TelmeNia.API.Moonraker.MoonrakerClient))]
+    [JsonSerializable(typeof(TelmeNia.API.OctoPrint.OctoPrintClient))]
+    [JsonSerializable(typeof(List<TelmeNia.API.Print3dServer.Core.Interfaces.IPrint3dServerClient>))]
+    [JsonSourceGenerationOptions(WriteIndented = true)]
+    public partial class AppSourceGenerationContext : JsonSerializerContext
+    {
+    }
+}

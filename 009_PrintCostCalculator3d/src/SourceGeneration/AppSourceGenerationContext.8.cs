@@ -1,0 +1,27 @@
+using TelmeNia.API.OctoPrint;
+using TelmeNia.API.Print3dServer.Core;
+using TelmeNia.API.Print3dServer.Core.Interfaces;
+using TelmeNia.API.Moonraker;
+using TelmeNia.API.Repetier;
+using TelmeNia.API.REST;
+using System.Text.Json.Serialization;
+using PrintCostCalculator3d.Utilities;
+
+namespace PrintCostCalculator3d.SourceGeneration
+{
+    [JsonSourceGenerationOptions(WriteIndented = true)]
+    [JsonSerializable(typeof(Version))]
+    [JsonSerializable(typeof(SecretAppSetting))]
+
+    [JsonSerializable(typeof(RestApiClient))]
+    [JsonSerializable(typeof(TelmeNia.API.Print3dServer.Core.Print3dServerClient))]
+    [JsonSerializable(typeof(RepetierClient))]
+    [JsonSerializable(typeof(MoonrakerClient))]
+    [JsonSerializable(typeof(OctoPrintClient))]
+
+    [JsonSerializable(typeof(List<IPrint3dServerClient>))]
+    public partial class AppSourceGenerationContext : JsonSerializerContext
+    {
+        // Add more classes to the source code generator to enable classes that do not implement the JsonSerializable attribute
+    }
+}

@@ -1,0 +1,4 @@
+namespace PrintCostCalculator3d.Themes.ItemTemplates;
+public partial class CollectionViewItemTemplates : ResourceDictionary
+{
+}

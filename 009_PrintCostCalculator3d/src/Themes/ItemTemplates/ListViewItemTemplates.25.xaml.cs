@@ -1,0 +1,7 @@
+using Microsoft.Maui.Controls;
+
+namespace PrintCostCalculator3d.Themes.ItemTemplates;
+
+public partial class ListViewItemTemplates : ResourceDictionary
+{
+}

@@ -1,0 +1,5 @@
+namespace PrintCostCalculator3d.Themes.ItemTemplates;
+
+public partial class ListViewItemTemplates : ResourceDictionary
+{
+}

@@ -1,0 +1,6 @@
+namespace PrintCostCalculator3d.Themes.ItemTemplates;
+
+public partial class ListViewItemTemplates : ResourceDictionary
+{
+
+}

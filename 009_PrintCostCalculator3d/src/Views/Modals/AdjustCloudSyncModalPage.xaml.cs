@@ -1,0 +1,5 @@
+namespace PrintCostCalculator3d.Views.Modals;
+
+public partial class AdjustCloudSyncModalPage : ContentPage
+{
+}
