@@ -505,8 +505,7 @@ namespace Syncfusion.Maui.Kanban
                 return;
             }
 
-            // The weak field is passed here, not the resolved column.
-            this.ItemsView.UpdateNoCardTemplateView(this.KanbanColumn?.NoCardTemplate, this.kanbanColumn);
+            this.ItemsView.UpdateNoCardTemplateView(this.KanbanColumn?.NoCardTemplate, this.KanbanColumn);
 
             this.UpdateColumnItemsCount();
         }

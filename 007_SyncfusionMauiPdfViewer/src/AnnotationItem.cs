@@ -572,6 +572,7 @@ namespace Syncfusion.Maui.PdfViewer
         protected override void OnHandlerChanged()
         {
             base.OnHandlerChanged();
+#if WINDOWS
             if (Handler?.PlatformView != null)
             {
                 // PlatformView is the native control instance (e.g., WinUI FrameworkElement)
@@ -584,6 +585,7 @@ namespace Syncfusion.Maui.PdfViewer
                     nativeView.PointerExited += (s, e) => ApplyHoverState(false);
                 }
             }
+#endif
         }
 
         /// <summary>
