@@ -26,7 +26,13 @@ public class CardButtonView : ContentView
         this.SetBinding(
             ValueProperty,
             Syncfusion.Maui.Core.Internals.BindingHelper.CreateBinding<CardButton, string>("Value", cardbutton => cardbutton.Value));
+        GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => Pressed?.Invoke(this, EventArgs.Empty)) });
     }
+
+    /// <summary>
+    /// Occurs when the button is pressed.
+    /// </summary>
+    public event EventHandler? Pressed;
 
     /// <summary>
     /// "new" hides the inherited Title member.

@@ -204,6 +204,7 @@ namespace Syncfusion.Maui.Chat
 #endif
         }
 
+#if WINDOWS
         private void ApplyTextBoxStyle(Microsoft.UI.Xaml.Controls.TextBox textbox)
         {
             Microsoft.UI.Xaml.Style style = new Microsoft.UI.Xaml.Style(typeof(Microsoft.UI.Xaml.Controls.TextBox));
@@ -215,6 +216,7 @@ namespace Syncfusion.Maui.Chat
                 textbox.Resources.Add(typeof(Microsoft.UI.Xaml.Controls.TextBox), style);
             }
         }
+#endif
 
         #endregion
     }

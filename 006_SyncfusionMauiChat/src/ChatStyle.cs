@@ -1,7 +1,5 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using Syncfusion.Maui.Chat.Input;
-using Syncfusion.Maui.Chat.Internal;
 using System.Runtime.CompilerServices;
 using Syncfusion.Maui.Themes;
 

@@ -6,5 +6,6 @@ namespace Syncfusion.Maui.Chat
     public interface IHyperlinkMessage : ITextMessage
     {
 
+        string Url { get; }
     }
 }

@@ -13,7 +13,8 @@ namespace Syncfusion.Maui.Chat
         None,
         Sent,
         Delivered,
-        Read
+        Read,
+        Failed
     }
 
     /// <summary>
@@ -86,6 +87,7 @@ namespace Syncfusion.Maui.Chat
         /// Gets the value indicating whether the message content is hidden or not
         /// </summary>
         bool IsMessageContentHiddenAfterSelection { get; set; }
+        bool HideAfterSelection { get; set; }
 
         /// <summary>
         /// Identifies the <see cref="HideAfterSelection"/> bindable property.

@@ -17,6 +17,6 @@ namespace Syncfusion.Maui.Chat
         /// <value>
         /// The text.
         /// </value>
-        string Text { get; }
+        string Text { get; set; }
     }
 }

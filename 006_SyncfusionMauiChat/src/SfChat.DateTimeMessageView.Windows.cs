@@ -7,7 +7,6 @@ using Syncfusion.Maui.Popup;
 using Syncfusion.Maui.Picker;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Devices;
-using Microsoft.Maui.Controls.PlatformConfiguration.WindowsSpecific;
 using System.Runtime.CompilerServices;
 
 namespace Syncfusion.Maui.Chat

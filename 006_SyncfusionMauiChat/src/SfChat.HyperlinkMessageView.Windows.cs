@@ -2,7 +2,6 @@ using System;
 using Microsoft.Maui.ApplicationModel;
 using Syncfusion.Maui.Chat.Helpers;
 using Syncfusion.Maui.Core.Internals;
-using Microsoft.Maui.Controls.PlatformConfiguration.WindowsSpecific;
 using System.Runtime.CompilerServices;
 
 namespace Syncfusion.Maui.Chat
