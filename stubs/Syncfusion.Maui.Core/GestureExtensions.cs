@@ -10,19 +10,17 @@ public enum PointerDeviceType { Touch, Mouse, Stylus }
 public enum KeyboardKey { None, Enter, Escape, Tab, Back, Delete, Space, Up, Down, Left, Right }
 
 /// <summary>One touch or pointer input at a point of the view.</summary>
-public class PointerEventArgs(long pointerId, PointerActions action, PointerDeviceType deviceType, Point touchPoint) : EventArgs
+public class PointerEventArgs(PointerActions action, PointerDeviceType deviceType, Point touchPoint) : EventArgs
 {
-    public long PointerId { get; } = pointerId;
     public PointerActions Action { get; } = action;
     public PointerDeviceType PointerDeviceType { get; } = deviceType;
     public Point TouchPoint { get; } = touchPoint;
 }
 
 /// <summary>A tap at a point of the view.</summary>
-public class TapEventArgs(Point tapPoint, int noOfTapCount = 1) : EventArgs
+public class TapEventArgs(Point tapPoint) : EventArgs
 {
     public Point TapPoint { get; } = tapPoint;
-    public int NoOfTapCount { get; } = noOfTapCount;
 }
 
 /// <summary>A key pressed or released while the view has focus.</summary>
@@ -55,7 +53,6 @@ public static class GestureExtensions
     public static void AddGestureListener(this IView view, ITapGestureListener listener) => Add(view, listener);
     public static void RemoveGestureListener(this IView view, ITapGestureListener listener) => Of(view).Remove(listener);
     public static void AddKeyboardListener(this IView view, IKeyboardListener listener) => Add(view, listener);
-    public static void RemoveKeyboardListener(this IView view, IKeyboardListener listener) => Of(view).Remove(listener);
 
     static void Add(IView view, object listener)
     {
