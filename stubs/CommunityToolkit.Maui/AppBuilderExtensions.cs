@@ -10,10 +10,8 @@ namespace CommunityToolkit.Maui;
 /// <summary>The toolkit's options.</summary>
 public sealed class Options
 {
-    internal bool ShouldEnableSnackbarOnWindows { get; private set; }
-
-    /// <summary>Snackbars on Windows need this; this stand-in shows them through the platform log everywhere.</summary>
-    public void SetShouldEnableSnackbarOnWindows(bool value) => ShouldEnableSnackbarOnWindows = value;
+    /// <summary>Turns snackbars on for Windows' own notification area; there is none here, so it changes nothing.</summary>
+    public void SetShouldEnableSnackbarOnWindows(bool value) { }
 }
 
 public static class AppBuilderExtensions

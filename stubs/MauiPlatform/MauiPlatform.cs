@@ -16,7 +16,8 @@ using Microsoft.Maui.ApplicationModel.DataTransfer;
 
 namespace MauiHost;
 
-/// <summary>A question the platform puts to the user: kind (alert, sheet, prompt, file, files, photos, folder, save), title, message and the choices offered.</summary>
+/// <summary>A question the platform puts to the user: kind (alert, sheet, prompt, file, files, photo(s), video(s), folder, save), title,
+/// message (for folder and save: the offered path, which an empty answer takes) and the choices offered (alert, sheet, prompt buttons).</summary>
 public sealed record Ask(string Kind, string Title, string? Message, IReadOnlyList<string> Choices);
 
 public static class MauiPlatform
@@ -91,15 +92,16 @@ public static class MauiPlatform
         essential.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(null, implementation);
 
     /// <summary>Does what a device does at launch, on the UI thread: resolves the app, sets <see cref="IPlatformApplication.Current"/>,
-    /// asks the app for its window, gives window and page handlers, shows the shell's first page and runs Created and Resumed.</summary>
+    /// asks the app for its window, gives the window and each page in it a handler, shows the shell's first page and runs Created and Resumed.</summary>
     public static Window Start(MauiApp app) => OnUi(() =>
     {
+        IPlatformApplication.Current = new HostApplication(app.Services);
         IApplication application = app.Services.GetRequiredService<IApplication>();
-        IPlatformApplication.Current = new HostApplication(app.Services, application);
         MauiContext context = new(new HostServices(app.Services));
         Window window = (Window)application.CreateWindow(new ActivationState(context));
         Window = window;
         window.Handler = Handler(new HostWindowHandler(), context);
+        window.DescendantAdded += (_, e) => { if (e.Element is Page { Handler: null } page) page.Handler = Handler(new HostViewHandler(), context); };
         window.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(Window.Page)) Realise(window, context); };
         Realise(window, context);
         ((IWindow)window).Created();
@@ -118,19 +120,20 @@ public static class MauiPlatform
         return handler;
     }
 
-    /// <summary>Gives the window's page a handler and shows the shell's current content.</summary>
+    /// <summary>Gives each page in the window a handler (a page without one holds back its alerts) and shows the shell's current content.</summary>
     static void Realise(Window window, IMauiContext context)
     {
-        if (window.Page is { Handler: null } page)
+        foreach (Page page in ((IVisualTreeElement)window).GetVisualTreeDescendants().OfType<Page>().Where(p => p.Handler is null))
             page.Handler = Handler(new HostViewHandler(), context);
         if (window.Page is Shell { CurrentItem.CurrentItem.CurrentItem: IShellContentController content })
             content.GetOrCreateContent();
     }
 
-    sealed class HostApplication(IServiceProvider services, IApplication application) : IPlatformApplication
+    /// <summary>Set before the app is made, so its constructor already finds the services.</summary>
+    sealed class HostApplication(IServiceProvider services) : IPlatformApplication
     {
         public IServiceProvider Services => services;
-        public IApplication Application => application;
+        public IApplication Application => services.GetRequiredService<IApplication>();
     }
 
     sealed class HostWindowHandler() : ElementHandler<IWindow, object>(new PropertyMapper<IWindow>())
