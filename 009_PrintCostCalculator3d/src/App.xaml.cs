@@ -27,7 +27,8 @@ public partial class App : Application
     /// <summary>
     /// Shared app state, also sent to message subscribers on every lifecycle change.
     /// </summary>
-    public static Enums.AppState State = Enums.AppState.Foreground;
+    public static TelmeNia.Shared.Enums.AppState State = TelmeNia.Shared.Enums.AppState.Foreground;
+#if WINDOWS
     MauiWinUIWindow? activeWindow;
     public MauiWinUIWindow? ActiveWindow 
     { 
@@ -38,6 +39,7 @@ public partial class App : Application
             activeWindow = value;
         }
     }
+#endif
 
     ILocalizationManager? localizationManager;
     public ILocalizationManager? LocalizationManager 
@@ -90,7 +92,7 @@ public partial class App : Application
 	{
 		InitializeComponent();
         Provider = serviceProvider;
-        State = Enums.AppState.Initializing;
+        State = TelmeNia.Shared.Enums.AppState.Initializing;
 	}
 
     protected override Window CreateWindow(IActivationState? activationState)
@@ -248,7 +250,7 @@ public partial class App : Application
     protected override void OnStart()
     {
         base.OnStart();
-        State = Enums.AppState.Initializing;
+        State = TelmeNia.Shared.Enums.AppState.Initializing;
         // One call registers the keys for all four platforms together with analytics and crash
         // reporting.
         AppCenter.Start(
@@ -266,13 +268,13 @@ public partial class App : Application
     protected override void OnResume()
     {
         base.OnResume();
-        State = Enums.AppState.Foreground;
+        State = TelmeNia.Shared.Enums.AppState.Foreground;
         WeakReferenceMessenger.Default.Send(new AppStateChangedMessage(State));
     }
     protected override void OnSleep()
     {
         base.OnSleep();
-        State = Enums.AppState.Background;
+        State = TelmeNia.Shared.Enums.AppState.Background;
         // Saving happens only when something changed, which keeps repeated backgrounding from
         // rewriting the file.
         if (Models.Settings.SettingsApp.SettingsChanged)

@@ -7,87 +7,11 @@ using Microsoft.Maui.Devices;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.Views;
-using SharedMauiCoreLibrary;
 
 namespace PrintCostCalculator3d;
 
 public partial class AppShell : Shell
 {
-    #region Constructor
-    public AppShell()
-    {
-        // Navbar color
-        FlyoutBackgroundColor = Colors.White;
-        // Status bar follows the app theme: white with dark content in light mode, black with
-        // light content in dark mode.
-        var behavior = new CommunityToolkit.Maui.Behaviors.StatusBarBehavior();
-        behavior.SetAppTheme(
-            CommunityToolkit.Maui.Behaviors.StatusBarBehavior.StatusBarColorProperty, 
-            Colors.White,
-            Colors.Black);
-        behavior.SetAppTheme(
-            CommunityToolkit.Maui.Behaviors.StatusBarBehavior.StatusBarStyleProperty,
-            CommunityToolkit.Maui.Core.StatusBarStyle.DarkContent,
-            CommunityToolkit.Maui.Core.StatusBarStyle.LightContent);
-        this.Behaviors.Add(behavior);
-
-        // Header and footer templates are assigned before InitializeComponent, as the comment
-        // below requires.
-        FlyoutHeaderTemplate = new DataTemplate(() =>
-        {
-            // Create a Grid
-            Grid grid = new Grid
-            {
-                BackgroundColor = Colors.White,
-            };
-
-            // Add Image to Grid
-            Image headerImage = new Image
-            {
-                Source = "dotnet_bot.png",
-                HeightRequest = 64,
-                WidthRequest = 64,
-                HorizontalOptions = LayoutOptions.Center
-            };
-            grid.Children.Add(headerImage);
-
-            return grid;
-        });
-
-        FlyoutFooterTemplate = new DataTemplate(() =>
-        {
-            return new VerticalStackLayout
-            {
-                VerticalOptions = LayoutOptions.End,
-                Children =
-                {
-                    new Label
-                    {
-                        // App.VersionInfo is read each time the footer template is instantiated.
-                        Text = App.VersionInfo,
-                        BackgroundColor = (Color)Current.Resources["Primary"],
-                        TextColor = Colors.White,
-                        HorizontalOptions = LayoutOptions.Fill,
-                        HorizontalTextAlignment = TextAlignment.Center,
-                        // Removes transluent effect
-                        Opacity=1,
-                    }
-                }
-            };
-        });
-
-        // Setup the new page
-        this.Items.Add(new LoadingPage());
-		InitializeComponent();  //InitializeComponent MUST be called after FlyoutHeaderTemplate and FlyoutFooterTemplate have been set   https://learn.microsoft.com/en-us/dotnet/maui/fundamentals/shell/flyout?view=net-maui-7.0
-
-        // Assumes InitializeComponent left an AppShellViewModel as BindingContext; otherwise the
-        // cast yields null and reading Flyout throws.
-        Shell.SetFlyoutBehavior(this, (BindingContext as AppShellViewModel).Flyout);
-
-    }
-
-    #endregion
-
     #region Layout
     /// <summary>
     /// Builds the shell in code: style, theme colours, a hidden loading route, then the flyout
@@ -135,6 +59,9 @@ public partial class AppShell : Shell
         Items.Add(CreateFlyoutItem(Strings.PrivacyPolicy, "MaterialDesignIcons", MaterialIcons.ShieldOutline, largeIconSize, typeof(PrivacyPage), "PrivacyPage"));
         Items.Add(CreateFlyoutItem(Strings.About, "FontIcons", SyncfusionIcons.Fav, largeIconSize, typeof(AboutPage), "AboutPage"));
         Items.Add(CreateFlyoutItem(Strings.Settings, "FontIcons", SyncfusionIcons.Setting, largeIconSize, typeof(SettingsPage), "SettingsPage"));
+
+        FlyoutHeader = LoadFlyoutContent();
+        FlyoutFooterTemplate = new DataTemplate(new bw(this).LoadDataTemplate);
     }
 
     /// <summary>

@@ -1,6 +1,4 @@
 using PrintCostCalculator3d.ViewModels;
-using SharedMauiCoreLibrary.Controls;
-using SharedMauiCoreLibrary.DesignHelper;
 
 namespace PrintCostCalculator3d;
 

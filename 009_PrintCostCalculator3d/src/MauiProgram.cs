@@ -1,9 +1,7 @@
-using TelmeNia.Core.Firebase;
 using TelmeNia.Shared.Core.Hosting;
 using TelmeNia.Shared.Hosting;
 using TelmeNia.Shared.Syncfusion.Hosting;
 using CommunityToolkit.Maui;
-using CommunityToolkit.Maui.Image;
 using CommunityToolkit.Mvvm.Messaging;
 using Firebase;
 using Firebase.Auth;
@@ -17,15 +15,11 @@ using PrintCostCalculator3d.Models.Syncfusion;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.ViewModels.Pages;
-using PrintCostCalculator3d.ViewModels.Popups;
 using PrintCostCalculator3d.Views.Pages;
-using PrintCostCalculator3d.Views.Popups;
-using SharedMauiCoreLibrary;
-using SharedNetCoreLibrary;
 using Syncfusion.Licensing;
+using Syncfusion.Maui.Core.Hosting;
 using System.Diagnostics;
 using CommunityToolkit.Maui.Behaviors;
-using SharedMauiCoreLibrary.Communication;
 using System.Runtime.ExceptionServices;
 #if WINDOWS
 using Microsoft.UI.Xaml;

@@ -1,4 +1,5 @@
 using TelmeNia.Print3d.SQLite;
+using Email = TelmeNia.Print3d.SQLite.Email;
 using PrintCostCalculator3d.Enums;
 using PrintCostCalculator3d.Models.Filtering;
 using PrintCostCalculator3d.Models.Filtering.Custom;

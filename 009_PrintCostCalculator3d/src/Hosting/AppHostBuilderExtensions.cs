@@ -2,15 +2,14 @@ using TelmeNia.Shared.Core.Hosting;
 using TelmeNia.Shared.Core.Interfaces;
 using TelmeNia.Shared.Core.Licensing.Hosting;
 using TelmeNia.Shared.Core.Localization;
-using TelmeNia.Shared.Mobile.Biometrics.Extensions;
-using TelmeNia.Shared.Core.Services;
 using CommunityToolkit.Maui;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Maui.LifecycleEvents;
+#if WINDOWS
 using Microsoft.UI.Windowing;
+#endif
 using PrintCostCalculator3d.Models.EventLogger;
-using PrintCostCalculator3d.Resources.Helpers;
 using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.ViewModels.Modals;
 using PrintCostCalculator3d.ViewModels.Pages;
@@ -20,7 +19,9 @@ using PrintCostCalculator3d.Views.Modals;
 using PrintCostCalculator3d.Views.Pages;
 using PrintCostCalculator3d.Views.Settings;
 using Microsoft.Maui.Dispatching;
+#if WINDOWS
 using WinRT.Interop;
+#endif
 
 namespace PrintCostCalculator3d.Hosting;
 
@@ -318,6 +319,7 @@ public static class AppHostBuilderExtensions
     public static void ConfigureMappers()
     {
         // Remove Texts from the Switch
+#if WINDOWS
         PropertyMapperExtensions.AppendToMapping(Microsoft.Maui.Handlers.SwitchHandler.Mapper, "CustomLabelSwitch", (handler, control) => 
         {
             // Clearing both contents removes the on/off text that the WinUI toggle switch shows
@@ -327,6 +329,7 @@ public static class AppHostBuilderExtensions
             handler.PlatformView.OffContent = null; 
             return;
         });
+#endif
     }
 
     /// <summary>
@@ -337,6 +340,7 @@ public static class AppHostBuilderExtensions
     {
         // Nothing in this method calls it; it must be called on the builder separately for
         // ActiveWindow to be tracked.
+#if WINDOWS
         builder.ConfigureLifecycleEvents(events =>
             {
                 events.AddWindows(windows =>
@@ -354,5 +358,6 @@ public static class AppHostBuilderExtensions
                     });
                 });
             });
+#endif
     }
 }

@@ -2,6 +2,7 @@ using TelmeNia.Print3d.SQLite;
 using PrintCostCalculator3d.Models.EventLogger;
 using System;
 using System.Collections.Generic;
+using Email = TelmeNia.Print3d.SQLite.Email;
 
 namespace PrintCostCalculator3d.Utilities
 {

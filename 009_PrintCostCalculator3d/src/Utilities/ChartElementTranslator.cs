@@ -10,7 +10,7 @@ namespace PrintCostCalculator3d.Utilities
         /// Renames the given items in place. The returned list holds the same objects, so the
         /// source items are changed as well.
         /// </summary>
-        public static List<Calculation3dChartItem> TranslateCostElementNames(List<Calculation3dChartItem> source)
+        public static List<Calculation3dChartItem> TranslateCostElementNames(this List<Calculation3dChartItem> source)
         {
             List<Calculation3dChartItem> items = [];
             try

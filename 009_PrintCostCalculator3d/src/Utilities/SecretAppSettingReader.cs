@@ -3,6 +3,7 @@ using PrintCostCalculator3d.SourceGeneration;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization.Metadata;
+using System.Text.Json.Serialization;
 
 namespace PrintCostCalculator3d.Utilities
 {

@@ -2,7 +2,6 @@ using TelmeNia.Shared.Core.Documentation;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Dispatching;
-using SharedMauiCoreLibrary.Models.Dispatching;
 using System.Collections.ObjectModel;
 
 namespace PrintCostCalculator3d.ViewModels;

@@ -1,4 +1,3 @@
-using TelmeNia.Shared.Core.Abstractions;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Enums;
 using TelmeNia.Shared.Core.EventLogger;
@@ -309,7 +308,7 @@ namespace PrintCostCalculator3d.ViewModels
                 if (!IsDemoModeOn)
                 {
                     // Navigate to the loading page
-                    await ShellNavigator.Instance.GoToRootAsync(nameof(PrintCostCalculator3d.Views.Pages.LoadingPage));
+                    await ShellNavigator.Instance.GoToRootAsync(nameof(PrintCostCalculator3d.Views.LoadingPage));
                 }
             }
             catch (Exception exc)
@@ -338,7 +337,7 @@ namespace PrintCostCalculator3d.ViewModels
         /// </summary>
         [RelayCommand]
         Task<bool> ShowSettings()
-            => ShellNavigator.Instance.GoToRootAsync(nameof(PrintCostCalculator3d.Views.Pages.SettingsPage));
+            => ShellNavigator.Instance.GoToRootAsync(nameof(PrintCostCalculator3d.Views.SettingsPage));
 
         /// <summary>
         /// The cloud setup page is opened as a modal route and pushed onto the stack.
@@ -349,15 +348,15 @@ namespace PrintCostCalculator3d.ViewModels
 
         [RelayCommand]
         Task<bool> ShowPrivacy()
-            => ShellNavigator.Instance.GoToAsync(nameof(PrintCostCalculator3d.Views.Pages.PrivacyPage));
+            => ShellNavigator.Instance.GoToAsync(nameof(PrintCostCalculator3d.Views.PrivacyPage));
 
         [RelayCommand]
         Task<bool> ShowAboutApp()
-            => ShellNavigator.Instance.GoToAsync(nameof(PrintCostCalculator3d.Views.Pages.AboutPage));
+            => ShellNavigator.Instance.GoToAsync(nameof(PrintCostCalculator3d.Views.AboutPage));
 
         [RelayCommand]
         Task<bool> OpenHelpPage()
-            => ShellNavigator.Instance.GoToAsync(nameof(PrintCostCalculator3d.Views.Pages.SettingsHelpPage));
+            => ShellNavigator.Instance.GoToAsync(nameof(PrintCostCalculator3d.Views.Settings.SettingsHelpPage));
 
         [RelayCommand]
         Task<bool> OpenShopPage()
@@ -398,7 +397,7 @@ namespace PrintCostCalculator3d.ViewModels
             await SetBusyAsync(false);
         }
         [RelayCommand]
-        Task<bool> ShowPreReleaseInfo()
+        Task ShowPreReleaseInfo()
             => ShellNavigator.Instance.DisplayAlertAsync(Strings.PreRelease, Strings.InfoPreReleaseVersion, Strings.Understood);
         #endregion
 

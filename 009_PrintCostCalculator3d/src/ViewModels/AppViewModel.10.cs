@@ -18,40 +18,6 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
     #region Properties
 
     #region FilteredItem
-    Printer3d? selectedPrinter = default;
-    public Printer3d? SelectedPrinter
-    {
-        get => selectedPrinter;
-        set => SetProperty(ref selectedPrinter, value);
-    }
-
-    File3d? file = default;
-    public File3d? File
-    {
-        get => file;
-        set => SetProperty(ref file, value);
-    }
-
-    Storage3d? selectedStorage = default;
-    public Storage3d? SelectedStorage
-    {
-        get => selectedStorage;
-        set => SetProperty(ref selectedStorage, value);
-    }
-
-    Storage3dLocation? selectedStorageLocation = default;
-    public Storage3dLocation? SelectedStorageLocation
-    {
-        get => selectedStorageLocation;
-        set => SetProperty(ref selectedStorageLocation, value);
-    }
-
-    ObservableCollection<Printer3d>? printers;
-    public ObservableCollection<Printer3d>? Printers
-    {
-        get => printers;
-        set => SetProperty(ref printers, value);
-    }
     #endregion
 
     #endregion
@@ -78,51 +44,51 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
                 switch (target.ToLower())
                 {
                     case "file":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewPrintFileModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewPrintFileModalPage)}");
                         break;
                     case "manufacturer":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewManufacturerModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewManufacturerModalPage)}");
                         break;
                     case "printer":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewPrinterModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewPrinterModalPage)}");
                         break;
                     case "material":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewMaterialModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewMaterialModalPage)}");
                         break;
                     case "material-usage":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewMaterialUsageModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewMaterialUsageModalPage)}");
                         break;
                     case "item":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewItemModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewItemModalPage)}");
                         break;
                     case "item-usage":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewItemUsageModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewItemUsageModalPage)}");
                         break;
                     case "procedureaddition":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewProcedureAdditionModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewProcedureAdditionModalPage)}");
                         break;
                     case "calculationparameter":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewProcedureCalculationParameterModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewProcedureCalculationParameterModalPage)}");
                         break;
                     case "customer":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewCustomerModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewCustomerModalPage)}");
                         break;
                     // Two spellings, the long name and "hmr", open the same page.
                     case "hourlymachinerate":
                     case "hmr":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewHourlyMachineRateModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewHourlyMachineRateModalPage)}");
                         break;
                     case "workstep":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewWorkstepModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewWorkstepModalPage)}");
                         break;
                     case "workstepcategory":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewWorkstepCategoryModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewWorkstepCategoryModalPage)}");
                         break;
                     case "printjob":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewPrintJobInfoModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewPrintJobInfoModalPage)}");
                         break;
                     case "storage":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewStorageModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewStorageModalPage)}");
                         break;
                     case "storagelocation":
                         // This target throws on purpose instead of opening a page. The exception
@@ -137,7 +103,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
                         {
                             return;
                         }
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewStorageItemModalPage)}"
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewStorageItemModalPage)}"
                             , new Dictionary<string, object>
                             {
                                 { "storage", SelectedStorage },
@@ -149,7 +115,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
                         // logged. The same printer object is handed on under the "printer" key.
                         if (SelectedPrinter is null)
                             return;
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewMaintenanceModalPage)}"
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewMaintenanceModalPage)}"
                             , new Dictionary<string, object>
                             {
                                 { "printer", SelectedPrinter }
@@ -158,7 +124,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
                     // The target text includes a literal '|' character, so the caller must send
                     // exactly "client|print3dserver".
                     case "client|print3dserver":
-                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.SettingsPrint3dNewServerModalPage)}");
+                        await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.SettingsPrint3dNewServerModalPage)}");
                         break;
                     // Unknown strings only produce a warning and return normally, so nothing is
                     // thrown for a mistyped target.
@@ -220,7 +186,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
                 // Each edit page is opened with its record under a fixed key. The page must read
                 // that same key, such as "printer", to load the record. The final false argument
                 // is passed the same way for every edit page.
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewPrinterModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewPrinterModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"printer", printer}
@@ -233,7 +199,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Material3d material)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewMaterialModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewMaterialModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"material", material}
@@ -246,7 +212,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Material3dUsage materialUsage)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewMaterialUsageModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewMaterialUsageModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"material-usage", materialUsage}
@@ -259,7 +225,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Customer3d customer)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewCustomerModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewCustomerModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"customer", customer}
@@ -272,7 +238,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Workstep workstep)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewWorkstepModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewWorkstepModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"workstep", workstep}
@@ -288,7 +254,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
                 // A workstep usage opens the workstep page with the underlying Workstep, not with
                 // the usage itself, so the edit applies to the workstep. If Workstep is null, a
                 // null value is passed under the key.
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewWorkstepModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewWorkstepModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"workstep", workstepUsage?.Workstep}
@@ -303,7 +269,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             {
                 // A category is sent to the workstep page under the "workstepcategory" key, not to
                 // the NewWorkstepCategoryModalPage used by NewItem.
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewWorkstepModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewWorkstepModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"workstepcategory", workstepCategory}
@@ -316,7 +282,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Print3dInfo printJob)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewPrintJobInfoModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewPrintJobInfoModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"printjob", printJob}
@@ -329,7 +295,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Storage3d storage)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewStorageModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewStorageModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"storage", storage}
@@ -344,7 +310,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             {
                 // Editing a storage item passes only the item, while creating one in NewItem needs
                 // the selected storage and location.
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewStorageItemModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewStorageItemModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"storage-item", storageItem}
@@ -357,7 +323,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Storage3dTransaction storageTransaction)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewStorageTransactionModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewStorageTransactionModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"storage-transaction", storageTransaction}
@@ -379,7 +345,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
                 if (maintenancePrinter is null)
                     return;
 
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewMaintenanceModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewMaintenanceModalPage)}"
                 , new Dictionary<string, object>
                 {
                     { "maintenance", maintenance},
@@ -393,7 +359,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Manufacturer manufacturer)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewManufacturerModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewManufacturerModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"manufacturer", manufacturer}
@@ -406,7 +372,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is HourlyMachineRate hourlyMachineRate)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewHourlyMachineRateModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewHourlyMachineRateModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"hourlymachinerate", hourlyMachineRate}
@@ -421,7 +387,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             {
                 // Editing a file opens NewPrintFileInfoModalPage, a different page from the
                 // NewPrintFileModalPage used to create one.
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewPrintFileInfoModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewPrintFileInfoModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"file", file}
@@ -434,7 +400,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is ProcedureAddition procedureAddition)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewProcedureAdditionModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewProcedureAdditionModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"procedureaddition", procedureAddition}
@@ -447,7 +413,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is ProcedureCalculationParameter calculationParamte)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewProcedureCalculationParameterModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewProcedureCalculationParameterModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"calculationparameter", calculationParamte}
@@ -460,7 +426,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Item3d item3d)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewItemModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewItemModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"item", item3d}
@@ -473,7 +439,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is Item3dUsage itemUsage)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.NewItemUsageModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewItemUsageModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"item-usage", itemUsage}
@@ -492,7 +458,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
                 // caught here and passed as the string "client-id" from client.Id. It is not
                 // passed as the "client" object, so the later branches run only for instances that
                 // do not implement the interface.
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.SettingsPrint3dNewServerModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.SettingsPrint3dNewServerModalPage)}"
                 , new Dictionary<string, object>()
                 {
                     {"client-id", client.Id.ToString() },
@@ -507,7 +473,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             {
                 // This branch hands the client object itself under the "client" key, unlike the
                 // interface branch above, which passes only the id as text.
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.SettingsPrint3dNewServerModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.SettingsPrint3dNewServerModalPage)}"
                 , new Dictionary<string, object>()
                 {
                     {"client", moonraker },
@@ -520,7 +486,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is TelmeNia.API.Repetier.RepetierClient repetier)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.SettingsPrint3dNewServerModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.SettingsPrint3dNewServerModalPage)}"
                 , new Dictionary<string, object>()
                 {
                     {"client", repetier },
@@ -533,7 +499,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is TelmeNia.API.OctoPrint.OctoPrintClient octoPrint)
             {
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modal.SettingsPrint3dNewServerModalPage)}"
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.SettingsPrint3dNewServerModalPage)}"
                 , new Dictionary<string, object>()
                 {
                     {"client", octoPrint },

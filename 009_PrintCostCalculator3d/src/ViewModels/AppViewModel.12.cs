@@ -1,13 +1,8 @@
 using TelmeNia.API.Print3dServer.Core.Interfaces;
 using TelmeNia.Print3d.SQLite;
-using TelmeNia.SQLite.Database;
 using TelmeNia.Shared.Core.Theme;
-using TelmeNia.SQLite.Database.EventArgs;
-using TelmeNia.SQLite.Database.Interfaces;
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.Input;
-using TelmeNia.Utilities.External;
-using TelmeNia.Utilities.Maui;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Media;
 using PrintCostCalculator3d.Models;

@@ -2,20 +2,13 @@ using TelmeNia.API.Print3dServer.Core.Events;
 using TelmeNia.API.Print3dServer.Core.Interfaces;
 using TelmeNia.API.Print3dServer.Core.Models;
 using TelmeNia.Core.Utilities;
-using TelmeNia.Maui.Interfaces;
-using TelmeNia.Print3d.Converter;
 using TelmeNia.Print3d.Core.Enums;
-using TelmeNia.Print3d.Core.Events;
-using TelmeNia.Print3d.Core.Interfaces;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.EventLogger;
-using TelmeNia.Shared.Core.Extensions;
 using TelmeNia.Shared.Core.Interfaces;
-using TelmeNia.Shared.Core.Models;
 using TelmeNia.Shared.Core.Utilities;
 using CommunityToolkit.Maui.Behaviors;
-using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Firebase.Auth;
 using Microsoft.Extensions.Primitives;
@@ -25,30 +18,14 @@ using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
-using PrintCostCalculator3d.Helpers;
-using PrintCostCalculator3d.Helpers.File;
 using PrintCostCalculator3d.Models;
-using PrintCostCalculator3d.Models.Calculation;
-using PrintCostCalculator3d.Models.Dialog;
 using PrintCostCalculator3d.Models.EventLogger;
-using PrintCostCalculator3d.Models.File;
 using PrintCostCalculator3d.Models.Firebase;
-using PrintCostCalculator3d.Models.Pdf;
-using PrintCostCalculator3d.Models.Print;
-using PrintCostCalculator3d.Models.Ratings;
-using PrintCostCalculator3d.Models.Reports;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Models.Singleton;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.SourceGeneration;
 using PrintCostCalculator3d.Views;
-using PrintCostCalculator3d.Views.Account;
-using PrintCostCalculator3d.Views.Dialogs;
-using PrintCostCalculator3d.Views.File;
-using PrintCostCalculator3d.Views.Firebase;
-using PrintCostCalculator3d.Views.Reports;
-using PrintCostCalculator3d.Views.Server.RepetierServer;
-using SharedMauiCoreLibrary.Licensing;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -61,7 +38,6 @@ using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using TelmeNia.Maui;
 using static PrintCostCalculator3d.Models.Settings.SettingsApp;
-using System.Runtime.InteropServices.WindowsRuntime;
 
 namespace PrintCostCalculator3d.ViewModels
 {
@@ -126,7 +102,7 @@ namespace PrintCostCalculator3d.ViewModels
                     // is used as the settings key. Otherwise the passphrase is used as is.
                     string tmpEncryptionKey = !string.IsNullOrEmpty(SettingsApp.Encryption_Password) ? EncryptionManager.DecryptStringFromBase64String(SettingsApp.Firebase_PassPhrase, EncryptionManager.GetSaltFromHexString(SettingsApp.Encryption_Password)) : SettingsApp.Firebase_PassPhrase;
                     await SettingsApp.LoadSettingsAsync(p.Item1, p.Item2, sourceGenerationContext: AppSourceGenerationContext.Default, true, tmpEncryptionKey);
-                }), subscribeToSettingsChanges: true);
+                }), subscribeSettingsChanges: true);
                 await DispatchManager.Instance.DispatchAsync(() =>
                 {
                     CurrentUser = userInfo;

@@ -282,9 +282,6 @@ namespace PrintCostCalculator3d.ViewModels
         }
 
         [ObservableProperty]
-        public partial Customer3d? SelectedCustomer { get; set; }
-
-        [ObservableProperty]
         [NotifyPropertyChangedFor(nameof(ShowManufacturers))]
         public partial ObservableCollection<Manufacturer>? Manufacturers { get; set; }
 
@@ -309,9 +306,6 @@ namespace PrintCostCalculator3d.ViewModels
                 SelectedManufacturer = value?.FirstOrDefault(element => element?.Id == Models.Singleton.AppData.Manufacturer?.Id);
             }
         }
-
-        [ObservableProperty]
-        public partial Manufacturer? SelectedManufacturer { get; set; }
 
         [ObservableProperty]
         [NotifyPropertyChangedFor(nameof(ShowPrinters))]

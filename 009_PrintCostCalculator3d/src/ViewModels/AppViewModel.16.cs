@@ -16,12 +16,12 @@ namespace PrintCostCalculator3d.ViewModels
 {
     public partial class AppViewModel : BaseViewModel, IQueryAttributable
     {
-        async Task DeleteItem()
+        public async Task DeleteItem(Workstep workstep)
         {
             // The list is reloaded from the database after the delete so it no longer shows the
             // removed step.
             await DatabaseHandler.Instance.DeleteWorkstepAsync(workstep);
-            await Workstep.LoadWorkstepsFromDatabase();
+            await LoadWorkstepsFromDatabase();
             EventManager.Instance.LogInfo(new()
             {
                 Message = $"{Microsoft.Maui.ApplicationModel.AppInfo.Current.Name}: Workstep deleted: '{workstep.Name}' (ID:{workstep.Id}).",

@@ -1,7 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Maui.Controls;
-using MoonrakerSharpWebApi;
-using RepetierServerSharpApi;
 using System.Text.Json.Nodes;
 using Syncfusion.Maui.ListView;
 using Syncfusion.Maui.DataSource;
@@ -95,12 +93,6 @@ namespace PrintCostCalculator3d.ViewModels
         [ObservableProperty]
         private bool isLoadingFirebase;
 
-        /// <summary>
-        /// Both flags start false, so on first run the welcome window and the tutorial count as not
-        /// yet shown.
-        /// </summary>
-        [ObservableProperty]
-        private bool welcomeWindowShown;
         [ObservableProperty]
         private bool tutorialShown;
     }

@@ -1,9 +1,7 @@
 using TelmeNia.API.Print3dServer.Core.Enums;
 using TelmeNia.API.Print3dServer.Core.Interfaces;
 using TelmeNia.Print3d.Core.Enums;
-using TelmeNia.Print3d.Core.Interfaces;
 using TelmeNia.Print3d.SQLite;
-using TelmeNia.RCore.File;
 using TelmeNia.Shared.Core;
 using TelmeNia.Shared.Core.Theme;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -22,18 +20,10 @@ namespace PrintCostCalculator3d.ViewModels
         /// removing items raises only CollectionChanged on the existing instance. Assigning the
         /// same instance again raises nothing.
         /// </summary>
-        [ObservableProperty] public partial ObservableCollection<ProcedureAddition> ProcedureAdditions { get; set; }
-        [ObservableProperty] public partial ObservableCollection<ProcedureCalculationParameter> ProcedureCalculationParameters { get; set; }
         [ObservableProperty] public partial ObservableCollection<Print3dInfo> CalculationFiles { get; set; }
         [ObservableProperty] public partial ObservableCollection<Maintenance3d> Maintenances { get; set; }
         [ObservableProperty] public partial ObservableCollection<CustomAddition> CustomAdditions { get; set; }
 
-        /// <summary>
-        /// A binding keeps the collection instance it was given. To keep the server list current,
-        /// change the items in place or assign a new collection here. Never swap it out behind the
-        /// property.
-        /// </summary>
-        [ObservableProperty] public partial ObservableCollection<IPrint3dServerClient> AvailableServers { get; set; }
 
         /// <summary>
         /// These lists hold the choices offered in pickers.

@@ -1,7 +1,7 @@
+using PrintCostCalculator3d.Views.Modals;
 using TelmeNia.API.Print3dServer.Core.Enums;
 using TelmeNia.API.Print3dServer.Core.Interfaces;
 using TelmeNia.Print3d.Core.Enums;
-using TelmeNia.Print3d.Core.Interfaces;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;
@@ -130,7 +130,7 @@ namespace PrintCostCalculator3d.ViewModels
 		/// These lists hold every member of their enum, in the enum's declared order.
 		/// </summary>
 		ObservableCollection<Printer3dType> printer3dTypes = new(Enum.GetValues(typeof(Printer3dType)).Cast<Printer3dType>().ToList());
-		ObservableCollection<Material3dFamily> material3dFamilies = new(Enum.GetValues(typeof(Material3dFamily)).Cast<Material3dFamily>().ToList());
+		ObservableCollection<Material3dFamily> material3dFamilies = new(Enum.GetValues(typeof(Material3dFamily)).Cast<Material3dFamily>().Distinct().ToList());
 		ObservableCollection<Unit> units = new(Enum.GetValues(typeof(Unit)).Cast<Unit>().ToList());
 		ObservableCollection<ProcedureAdditionTarget> procedureAdditionTargets = new(Enum.GetValues(typeof(ProcedureAdditionTarget)).Cast<ProcedureAdditionTarget>().ToList());
 		/// <summary>
@@ -318,19 +318,17 @@ namespace PrintCostCalculator3d.ViewModels
 		[RelayCommand]
 		protected async Task<bool> OpenFirebaseTermsOfService()
 		{
-			// requiredIsLoggedIn is true, so the helper receives the login requirement together
-			// with the terms page.
-			return await ConfirmExternalUriHelper.OpenExternalUriAsync("https://firebase.google.com/terms", requiredIsLoggedIn: true);
+			return await ConfirmExternalUriHelper.OpenExternalUriAsync("https://firebase.google.com/terms");
 		}
 		[RelayCommand]
 		protected async Task<bool> OpenFirebaseTermsOfDataProcessing()
 		{
-			return await ConfirmExternalUriHelper.OpenExternalUriAsync("https://firebase.google.com/terms/data-processing-terms", requiredIsLoggedIn: true);
+			return await ConfirmExternalUriHelper.OpenExternalUriAsync("https://firebase.google.com/terms/data-processing-terms");
 		}
 		[RelayCommand]
 		protected async Task<bool> OpenFirebaseTermsOfRealtimeDatabase()
 		{
-			return await ConfirmExternalUriHelper.OpenExternalUriAsync("https://firebase.google.com/terms/service-level-agreement", requiredIsLoggedIn: true);
+			return await ConfirmExternalUriHelper.OpenExternalUriAsync("https://firebase.google.com/terms/service-level-agreement");
 		}
 		[RelayCommand]
 		protected async Task<bool> ShowFirebaseSettings()

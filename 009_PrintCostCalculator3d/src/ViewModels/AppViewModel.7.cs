@@ -126,7 +126,7 @@ namespace PrintCostCalculator3d.ViewModels
 
                         // The random key is wrapped with AES at a 256-bit key size, using the
                         // user's password hash.
-                        key = EncryptionManager.EncryptStringToBase64String(key, hashedPasswordString, 256);
+                        key = EncryptionManager.EncryptStringToBase64String(key, EncryptionManager.GetSaltFromHexString(hashedPasswordString), 256);
 
                     }
                 }
@@ -312,8 +312,7 @@ namespace PrintCostCalculator3d.ViewModels
         [RelayCommand]
         protected Task<bool> GetProVersion()
         {
-            // noShowChecker is passed to the confirmation helper when the link is opened.
-            return ConfirmExternalUriHelper.OpenExternalUriAsync(ProVersionManager.ProVersionLink, noShowChecker: true);
+            return ConfirmExternalUriHelper.OpenExternalUriAsync(ProVersionManager.ProVersionLink);
         }
 
         #endregion

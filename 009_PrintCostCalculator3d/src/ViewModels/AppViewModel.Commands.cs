@@ -1,3 +1,4 @@
+using PrintCostCalculator3d.Views.Modals;
 using TelmeNia.API.Moonraker;
 using TelmeNia.API.OctoPrint;
 using TelmeNia.API.Print3dServer.Core.Interfaces;
@@ -214,19 +215,19 @@ public partial class AppViewModel
                             {
                                 printClient?.StopListeningAsync();
                                 if (!(clients?.Count > 0))
-                                    await ShellNavigator.Instance.GoToAsync(nameof(Views.Settings.SettingsPrint3dNewServerModalPage));
+                                    await ShellNavigator.Instance.GoToAsync(nameof(Views.Modals.SettingsPrint3dNewServerModalPage));
                             }
                         }
                     },
-                    onSuccess: async () =>
+                    onConfirmed: async () =>
                     {
                         // The data is reloaded before OnDataChanged fires, so subscribers read the
                         // state after the delete.
                         await OnLoadDataAsync();
                         OnDataChanged?.Invoke();
                     },
-                    onFailed: null,
-                    headline: Strings.DialogDeleteItemHeadline,
+                    onDeclined: null,
+                    title: Strings.DialogDeleteItemHeadline,
                     content: string.Format(Strings.DialogDeleteItemsFormatedContent,
                         (parameter is TelmeNia.Print3d.SQLite.Calculation3dEnhanced calculation) ? calculation.Name :
                         (parameter is TelmeNia.Print3d.SQLite.Printer3d printer) ? printer.Name :
@@ -243,9 +244,8 @@ public partial class AppViewModel
                         (parameter is TelmeNia.Print3d.SQLite.WorkstepCategory workstepCategory) ? workstepCategory.Name :
                         (parameter is IPrint3dServerClient client) ? client.ServerName :
                         string.Empty),
-                    acceptButton: Strings.Delete,
-                    cancelButton: Strings.Cancel,
-                    withDelay: true
+                    affirmativeButton: Strings.Delete,
+                    declineButton: Strings.Cancel
                     );
             }
             else

@@ -1,4 +1,3 @@
-using TelmeNia.Print3d.Devices.Generic;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.EventLogger;
 using Microsoft.Maui.ApplicationModel;

@@ -1,13 +1,10 @@
 using TelmeNia.Print3d.SQLite;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Firebase.Auth;
-using PrintCostCalculator3d.Controls.Events;
-using PrintCostCalculator3d.Data;
 using PrintCostCalculator3d.Enums;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.Firebase;
 using PrintCostCalculator3d.Services;
-using PrintCostCalculator3d.Triggers;
 using PrintCostCalculator3d.Views;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -65,90 +62,85 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable {
 
 	// properties
 	#region Selection properties
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Printer3d SelectedPrinter { get; set; } = new();
 
 	/// <summary>
 	/// Each selection starts as a fresh empty object rather than null, so bound pages can read
 	/// members before the user picks anything.
 	/// </summary>
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Manufacturer SelectedManufacturer { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Material3d SelectedMaterial { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Workstep SelectedWorkstep { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial WorkstepUsage SelectedWorkstepUsage { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial WorkstepCategory SelectedWorkstepCategory { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial HourlyMachineRate SelectedHourlyMachineRate { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Print3dInfo SelectedPrintInfo { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial File3d SelectedStlFile { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial File3d SelectedFile3d { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Customer3d SelectedCustomer { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Calculation3dEnhanced SelectedCalculation3d { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Calculation3dProfile SelectedCalculationProfile { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Item3d SelectedItem3d { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Item3dUsage SelectedItemUsage { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial ProcedureAddition SelectedProcedureAddition { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial ProcedureCalculationParameter SelectedProcedureCalculationParameter { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Storage3d SelectedStorage { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Storage3dLocation SelectedStorageLocation { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Storage3dItem SelectedStorageItem { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Storage3dTransaction SelectedStorageItemTransaction { get; set; } = new();
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial Calculation3dProfile SelectedPreset { get; set; } = new();
 
 	/// <summary>
 	/// Zero until a preset type is picked.
 	/// </summary>
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial int SelectedPresetType { get; set; } = default;
 
 	#endregion
 
 	#region FireBase
-	/// <summary>
-	/// Stays null until ApplyQueryAttributes receives a user, so readers have to allow for no
-	/// signed-in account.
-	/// </summary>
-	public UserCredential CurrentUser { get; set; }
 
 	[ObservableProperty]
 	public partial FirebaseRemoteConfig FirebaseRemoteConfig { get; set; } = new();

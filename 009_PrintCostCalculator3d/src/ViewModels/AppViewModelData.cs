@@ -9,7 +9,6 @@ using PrintCostCalculator3d.Models.Firebase;
 using PrintCostCalculator3d.Models.Singleton;
 using PrintCostCalculator3d.Services;
 using PrintCostCalculator3d.SourceGeneration;
-using LogLevel = TelmeNia.Shared.Core.Enums.LogLevel;
 
 
 namespace PrintCostCalculator3d.ViewModels
@@ -432,7 +431,7 @@ namespace PrintCostCalculator3d.ViewModels
                     // This signs in with the default account only so that the remote config can be
                     // read. The app then logs out again, so the user is not left signed in under
                     // that account.
-                    if (await LoginFirebaseWithCredentialsAsync(email, password, autoLogin: true) is not null)
+                    if (await LoginWithEmail(email, password) is not null)
                     {
                         // There is a short pause after sign-in before the remote config request is
                         // made.

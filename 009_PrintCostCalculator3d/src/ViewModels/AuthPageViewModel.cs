@@ -208,7 +208,7 @@ namespace PrintCostCalculator3d.ViewModels
                 await SetBusyAsync();
                 // Every early return inside this callback sets userInfo to null, so the page stays
                 // open after a cancelled passphrase prompt or logout.
-                userInfo = await base.LoginFirebaseWithCredentialsAsync(EmailAddress, Password, async ()=>
+                userInfo = await base.LoginWithEmail(EmailAddress, Password, onSuccess: async ()=>
                 {
                     // Wait for backend completion
                     await Task.Delay(250);
@@ -440,7 +440,7 @@ namespace PrintCostCalculator3d.ViewModels
                         return SettingsApp.SaveSettingsEncryptedAsync(SettingsApp.Firebase_PassPhrase, SettingsApp.Encryption_Password);
                     });
                     #endregion
-                },async () =>
+                }, onFail: async () =>
                 {
                     await DispatchManager.Instance.DispatchAsync(async () =>
                     {
@@ -532,7 +532,7 @@ namespace PrintCostCalculator3d.ViewModels
         [RelayCommand]
         Task<bool> ChangePassPhrase()
         {
-            return ShellNavigator.Instance.GoToAsync(nameof(Views.FirebaseEncryptionModalPage));
+            return ShellNavigator.Instance.GoToAsync(nameof(Views.Modals.FirebaseEncryptionModalPage));
         }
 
         [RelayCommand]

@@ -704,8 +704,8 @@ namespace PrintCostCalculator3d.ViewModels
                 if (e is LanguageChangedEventArgs args)
                 {
                     IsLoading = true;
-                    CurrentLanguage = args.LangaugeInfo;
-                    CultureCode = args.LangaugeCode;
+                    CurrentLanguage = args.LanguageInfo;
+                    CultureCode = args.LanguageCode;
                     IsLoading = false;
                 }
             });
@@ -820,27 +820,27 @@ namespace PrintCostCalculator3d.ViewModels
         [RelayCommand]
         protected Task<bool> ShowBuildDetails()
         {
-            return ShellNavigator.Instance.GoToAsync(nameof(Views.VersionDetailPage));
+            return ShellNavigator.Instance.GoToAsync(nameof(Views.Pages.VersionDetailPage));
         }
 #pragma warning restore CA1416 // Validate platform compatibility
 
         [RelayCommand]
         protected Task<bool> ShowNewVersionInfo()
         {
-            return ShellNavigator.Instance.GoToAsync(nameof(Views.NewInThisVersionModalPage));
+            return ShellNavigator.Instance.GoToAsync(nameof(Views.Modals.NewInThisVersionModalPage));
         }
 
 #pragma warning disable CA1416 // Validate platform compatibility
         [RelayCommand]
         protected Task<bool> OpenSettings()
         {
-            return ShellNavigator.Instance.GoToAsync(nameof(Mobile.Views.SettingsPage));
+            return ShellNavigator.Instance.GoToAsync(nameof(Views.SettingsPage));
         }
 
         [RelayCommand]
         protected Task<bool> ShowQuickSettings()
         {
-            return ShellNavigator.Instance.GoToAsync(nameof(Mobile.Views.SettingsQuickModalPage));
+            return ShellNavigator.Instance.GoToAsync(nameof(Views.Modals.SettingsQuickModalPage));
         }
 
         [RelayCommand]
@@ -853,25 +853,25 @@ namespace PrintCostCalculator3d.ViewModels
         [RelayCommand]
         protected Task<bool> ShowCloudSyncSettingsPage()
         {
-            return ShellNavigator.Instance.GoToAsync(nameof(Mobile.Views.AdjustCloudSyncModalPage));
+            return ShellNavigator.Instance.GoToAsync(nameof(Views.Modals.AdjustCloudSyncModalPage));
         }
 
         [RelayCommand]
         protected Task<bool> ShowPrivacySettingsPage()
         {
-            return ShellNavigator.Instance.GoToAsync(nameof(Mobile.Views.AdjustPrivacyModalPage));
+            return ShellNavigator.Instance.GoToAsync(nameof(Views.Modals.AdjustPrivacyModalPage));
         }
 
         [RelayCommand]
         protected Task<bool> ShowWelcomeWindow()
         {
-            return ShellNavigator.Instance.GoToAsync(nameof(Mobile.Views.WelcomeModalPage));
+            return ShellNavigator.Instance.GoToAsync(nameof(Views.Modals.WelcomeModalPage));
         }
 
         [RelayCommand]
         protected Task<bool> GoToAuthPage()
         {
-            return ShellNavigator.Instance.GoToRootAsync(nameof(Mobile.Views.AuthPage));
+            return ShellNavigator.Instance.GoToRootAsync(nameof(Views.AuthPage));
         }
 
         [RelayCommand]
@@ -1134,7 +1134,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         #endregion
 
-        protected void OnAppearing()
+        public virtual void OnAppearing()
         {
             WifiOn = Connectivity.ConnectionProfiles.Contains(ConnectionProfile.WiFi);
 

@@ -4,11 +4,9 @@ using TelmeNia.Print3d.Core.Enums;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;
-using TelmeNia.Shared.Core.Tools;
 using CommunityToolkit.Mvvm.ComponentModel;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Resources.Localization;
-using PrintCostCalculator3d.Tools.Helpers;
 
 namespace PrintCostCalculator3d.ViewModels
 {

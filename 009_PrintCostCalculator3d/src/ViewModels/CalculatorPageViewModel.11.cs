@@ -1,7 +1,5 @@
 using TelmeNia.Maui;
-using TelmeNia.Print3d.Interfaces;
 using TelmeNia.Print3d.SQLite;
-using TelmeNia.Print3d.SQLite.Enums;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Maui.Storage;
@@ -12,11 +10,8 @@ using PrintCostCalculator3d.Models.Filtering;
 using PrintCostCalculator3d.Models.Filtering.Custom;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Services;
-using PrintCostCalculator3d.Translations;
-using PrintCostCalculator3d.Views.PopUp;
 using Syncfusion.Maui.ProgressBar;
 using System.Collections.ObjectModel;
-using Windows.Web;
 using Path = System.IO.Path;
 using Timer = System.Timers.Timer;
 
@@ -28,8 +23,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
 
     #region Resin
 
-    [ObservableProperty]
-    double filtersInPackage = SettingsApp.Calculation_Resin_FiltersInPackage;
     partial void OnFiltersInPackageChanged(double value)
     {
         // IsLoading suppresses persisting while values are pushed in from a profile or settings
@@ -47,8 +40,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
             CostPerFilter = 0;
     }
 
-    [ObservableProperty]
-    double filtersPackagePrice = SettingsApp.Calculation_Resin_FiltersPackagePrice;
     partial void OnFiltersPackagePriceChanged(double value)
     {
         if (!IsLoading && SettingsApp.Calculation_Resin_FiltersPackagePrice != value)
@@ -63,12 +54,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
     }
 
     /// <summary>
-    /// The initial value comes from the stored setting, but it is never written back here; it is
-    /// only recomputed when price or count changes.
-    /// </summary>
-    [ObservableProperty]
-    double costPerFilter = SettingsApp.Calculation_Resin_CostPerFilter;
-    /// <summary>
     /// Recomputes whenever CostPerFilter changes, so FiltersPerPrintJob changes alone do not update
     /// the per-job cost here.
     /// </summary>
@@ -77,11 +62,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
         FilterCostsPerPrintJob = FiltersPerPrintJob * value;
     }
 
-    /// <summary>
-    /// Only persists the flag; no derived cost is recomputed when washing costs are toggled.
-    /// </summary>
-    [ObservableProperty]
-    bool applyResinWashingCosts = SettingsApp.Calculation_Resin_ApplyWashingCosts;
     partial void OnApplyResinWashingCostsChanged(bool value)
     {
         if(!IsLoading && SettingsApp.Calculation_Resin_ApplyWashingCosts != value)
@@ -91,8 +71,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
         }
     }
 
-    [ObservableProperty]
-    double isopropanolContainerContent = SettingsApp.Calculation_Resin_IsopropanolContainerContent;
     partial void OnIsopropanolContainerContentChanged(double value)
     {
         if(!IsLoading && SettingsApp.Calculation_Resin_IsopropanolContainerContent != value)
@@ -108,8 +86,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
             CostPerLiterIsopropanol = 0;
     }
 
-    [ObservableProperty]
-    double isopropanolContainerPrice = SettingsApp.Calculation_Resin_IsopropanolContainerPrice;
     partial void OnIsopropanolContainerPriceChanged(double value)
     {
         if (!IsLoading && SettingsApp.Calculation_Resin_IsopropanolContainerPrice != value)
@@ -123,8 +99,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
             CostPerLiterIsopropanol = 0;
     }
 
-    [ObservableProperty]
-    double costPerLiterIsopropanol = SettingsApp.Calculation_Resin_CostPerLiterIsopropanol;
     /// <summary>
     /// Chains from the per-litre cost to the per-job washing cost; 2 per litre times 0.5 litres per
     /// job gives 1.
@@ -134,8 +108,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
         WashingCostsPerPrintJob = IsopropanolPerPrintJob * value;
     }
 
-    [ObservableProperty]
-    double isopropanolPerPrintJob = SettingsApp.Calculation_Resin_IsopropanolPerPrintJob;
     partial void OnIsopropanolPerPrintJobChanged(double value)
     {
         if (!IsLoading && SettingsApp.Calculation_Resin_IsopropanolPerPrintJob != value)
@@ -148,8 +120,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
         WashingCostsPerPrintJob = CostPerLiterIsopropanol * value;
     }
 
-    [ObservableProperty]
-    bool applyResinCuringCosts = SettingsApp.Calculation_Resin_ApplyCuringCosts;
     partial void OnApplyResinCuringCostsChanged(bool value)
     {
         if (!IsLoading && SettingsApp.Calculation_Resin_ApplyCuringCosts != value)
@@ -159,12 +129,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
         }
     }
 
-    /// <summary>
-    /// Curing settings are only persisted here; no per-job curing cost is derived in these
-    /// handlers.
-    /// </summary>
-    [ObservableProperty]
-    double curingCostsPerHour = SettingsApp.Calculation_Resin_CuringCostsPerHour;
     partial void OnCuringCostsPerHourChanged(double value)
     {
         if (!IsLoading && SettingsApp.Calculation_Resin_CuringCostsPerHour != value)
@@ -174,8 +138,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
         }
     }
 
-    [ObservableProperty]
-    double curingDurationInMintues = SettingsApp.Calculation_Resin_CuringDurationInMinutes;
     partial void OnCuringDurationInMintuesChanged(double value)
     {
         if (!IsLoading && SettingsApp.Calculation_Resin_CuringDurationInMinutes != value)
@@ -186,8 +148,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
     }
 
     // Resin tank wear and tear
-    [ObservableProperty]
-    bool applyResinTankWearCosts = SettingsApp.Calculation_Resin_ApplyResinTankWearCosts;
     partial void OnApplyResinTankWearCostsChanged(bool value)
     {
         if (!IsLoading && SettingsApp.Calculation_Resin_ApplyResinTankWearCosts != value)
@@ -197,8 +157,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
         }
     }
 
-    [ObservableProperty]
-    double resinTankReplacementCosts = SettingsApp.Calculation_Resin_ResinTankReplacementCosts;
     partial void OnResinTankReplacementCostsChanged(double value)
     {
         if (!IsLoading && SettingsApp.Calculation_Resin_ResinTankReplacementCosts != value)
@@ -214,8 +172,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
             ResinTankWearCostsPerPrintJob = 0;
     }
 
-    [ObservableProperty]
-    double resinTankWearFactorPerPrintJob = SettingsApp.Calculation_Resin_ResinTankWearFactorPerPrintJob;
     partial void OnResinTankWearFactorPerPrintJobChanged(double value)
     {
         if (!IsLoading && SettingsApp.Calculation_Resin_ResinTankWearFactorPerPrintJob != value)
@@ -235,8 +191,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
 
     #region Powder
 
-    [ObservableProperty]
-    bool applyPowderRefreshing = SettingsApp.Calculation_Powder_ApplyRefreshing;
     partial void OnApplyPowderRefreshingChanged(bool value)
     {
         if (!IsLoading && SettingsApp.Calculation_Powder_ApplyRefreshing != value)
@@ -250,8 +204,6 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
 
     #region Profiles
 
-    [ObservableProperty]
-    Calculation3dProfile calculationProfile = default;
     partial void OnCalculationProfileChanged(Calculation3dProfile value)
     {
         // Clearing the profile outside loading resets the remembered profile id, so a null set
@@ -266,25 +218,17 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
 
     #region Filter
 
-    [ObservableProperty]
-    FilterMaterial3d filterMaterial = default;
     /// <summary>
     /// Each filter change re-filters the list view with a key naming which filter changed.
     /// </summary>
     partial void OnFilterMaterialChanged(FilterMaterial3d value) => FilterListView("material");
 
-    [ObservableProperty]
-    FilterPrinter3d filterPrinter = default;
     partial void OnFilterPrinterChanged(FilterPrinter3d value) => FilterListView("printer");
 
-    [ObservableProperty]
-    FilterWorkstep filterWorkstep = default;
     partial void OnFilterWorkstepChanged(FilterWorkstep value) => FilterListView("workstep");
 
     #endregion
 
-    [ObservableProperty]
-    ObservableCollection<Print3dInfo> selectedPrintInfos = default;
     /// <summary>
     /// Handles only replacement of the whole collection; items added to the same collection later
     /// do not reach this handler.

@@ -1,4 +1,3 @@
-using TelmeNia.Core.ViewModels;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Interfaces;
@@ -7,9 +6,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.EventLogger;
-using PrintCostCalculator3d.Properties;
 using PrintCostCalculator3d.Resources.Localization;
-using PrintCostCalculator3d.Services.Interfaces;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -23,49 +20,6 @@ namespace PrintCostCalculator3d.ViewModels
     {
         #region RelayCommands
 
-
-        [RelayCommand]
-        public async Task SelectAndLoadProfile(object parameter)
-        {
-            if (parameter is Calculation3dEnhanced calc)
-            {
-                // Calculations are matched by Id rather than by reference. Reopening a saved
-                // calculation therefore selects the already loaded instance instead of adding a
-                // second copy.
-                Calculation3dEnhanced? existingCalculation = Calculations?.FirstOrDefault(c => c.Id == calc.Id);
-                if (existingCalculation == null)
-                {
-                    await DispatchManager.Instance.DispatchAsync(() =>
-                    {
-                        Calculations.Add(calc);
-                        // The calculation just added is the last entry after Add, so this selects
-                        // it.
-                        SelectedCalculation = Calculations.Last();
-                        return Task.CompletedTask;
-                    });
-                }
-                else
-                {
-                    // Just load existing
-                    await DispatchManager.Instance.DispatchAsync(() =>
-                    {
-                        SelectedCalculation = existingCalculation;
-                        return Task.CompletedTask;
-                    });
-                }
-            }
-        }
-
-        [RelayCommand]
-        public async Task DeleteItemFromCalculation(object parameter)
-        {
-            if (SelectedCalculation is null || parameter is not object[] items) return;
-            // The parameter must be a two-element array holding the item first and its owning
-            // calculation second. Any other shape is ignored without changes.
-            if (items[0] is not CalculationItem item || items[1] is not Calculation3dEnhanced enhancedItem) return;
-            enhancedItem.RemoveItemFromCalculation(item);
-            await DbManager?.DbConnection?.UpdateAsync(enhancedItem);
-        }
 
 
 
@@ -160,46 +114,6 @@ namespace PrintCostCalculator3d.ViewModels
         }
 
 
-
-        [RelayCommand]
-        public void ClearFilter(object parameter)
-        {
-            // Rebuilding the collection from Calculations drops any filtering or ordering applied
-            // to the displayed list. When Calculations is null, the current collection is kept.
-            if (Calculations != null)
-                CollectionCalculations = new ObservableCollection<Calculation3dEnhanced>(Calculations);
-            // Reset the sorting UI when cleared
-            if (parameter is ExtendedDataGridColumn column)
-            {
-                DataGridColumnSortingDirection = DataGridColumnSortingDirection.None;
-                column.ApplySortingColumnCollection(CollectionCalculations, GetSortExpression);
-                column.ApplySortingHeaderView(
-                    view: SortHeaderView,
-                    direction: column.DataGridColumnSortingDirection);
-            }
-            // This is raised every time because the collection reference may have been replaced
-            // above.
-            OnPropertyChanged(nameof(CollectionCalculations));
-        }
-
-        [RelayCommand]
-        public void ExecuteSort(object parameter)
-        {
-            if (parameter is ExtendedDataGridColumn column)
-            {
-                // Sorting cycles between two directions: None or Descending becomes Ascending, and
-                // Ascending becomes Descending. A column never returns to None here; only the
-                // clear command resets the sorting.
-                if (column.DataGridColumnSortingDirection == DataGridColumnSortingDirection.None || column.DataGridColumnSortingDirection == DataGridColumnSortingDirection.Descending)
-                    column.DataGridColumnSortingDirection = DataGridColumnSortingDirection.Ascending;
-                else if (column.DataGridColumnSortingDirection == DataGridColumnSortingDirection.Ascending) column.DataGridColumnSortingDirection = DataGridColumnSortingDirection.Descending;
-                column.ApplySortingColumnCollection(CollectionCalculations, GetSortExpression);
-                column.ApplySortingHeaderView(
-                    view: SortHeaderView,
-                    direction: column.DataGridColumnSortingDirection);
-            }
-
-        }
 
         #endregion
     }

@@ -1,14 +1,12 @@
-using TelmeNia.Print3d.SQLite.Extensions;
+using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.Interfaces;
 using TelmeNia.Shared.Core.Utilities;
-using TelmeNia.Shared.MAUI.Interfaces.PageNavigation;
 using CommunityToolkit.Maui.Storage;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using PrintCostCalculator3d.Enums;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Exporter;
-using PrintCostCalculator3d.Models.Plugins;
 using PrintCostCalculator3d.Models.Syncfusion;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.Services;

@@ -1,11 +1,8 @@
-using TelmeNia.Print3d.Core.Interfaces;
 using TelmeNia.Print3d.SQLite;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Maui.Controls;
-using Print3dServer.Core.Enums;
-using Print3dServer.Core.Models.IO;
 
 namespace PrintCostCalculator3d.ViewModels {
     public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable {

@@ -15,14 +15,7 @@ namespace PrintCostCalculator3d.ViewModels
 {
     public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
     {
-        public WorkstepUsage WorkstepUsage { get; set; } = new();
         #region Commands
-        /// <summary>
-        /// Takes an untyped parameter so the view can pass whatever the bound control supplies;
-        /// can-execute is re-queried whenever CalculationProfile changes.
-        /// </summary>
-        public IAsyncRelayCommand<object> LoadFromCalculationProfileCommand { get; } 
-        public IAsyncRelayCommand<object> EditCalculationProfileCommand { get; } 
         #endregion
         #region Properties
         /// <summary>
@@ -41,10 +34,6 @@ namespace PrintCostCalculator3d.ViewModels
         [ObservableProperty]
         private CalculationExporterSettings? _exporterSettings = new();
 
-        [ObservableProperty]
-        private FilterMaterial3d? _filterMaterial;
-        [ObservableProperty]
-        private FilterPrinter3d? _filterPrinter;
         [ObservableProperty]
         private FilterWorkstep? _filterWorkstep;
 

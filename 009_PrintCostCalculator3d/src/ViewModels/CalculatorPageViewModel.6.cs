@@ -3,7 +3,6 @@ using TelmeNia.Print3d.SQLite;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using PrintCostCalculator3d.Enums;
-using PrintCostCalculator3d.Extensions;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Exporter;
 using PrintCostCalculator3d.Models.Filtering.Custom;
@@ -300,7 +299,7 @@ namespace PrintCostCalculator3d.ViewModels
             // read.
             if (!string.IsNullOrEmpty(SettingsApp.Calculator_Export_CompanyLogoUriString))
             {
-                using FileStream? file = File.OpenRead(SettingsApp.Calculator_Export_CompanyLogoUriString);
+                using FileStream? file = System.IO.File.OpenRead(SettingsApp.Calculator_Export_CompanyLogoUriString);
                 if (file is not null)
                 {
                     using MemoryStream memStream = new();

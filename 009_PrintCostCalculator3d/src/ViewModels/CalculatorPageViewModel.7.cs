@@ -26,102 +26,6 @@ namespace PrintCostCalculator3d.ViewModels
     public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
     {
 
-        #region Properties
-
-        public bool IsCalculating { get; set; } = false;
-
-        #region Settings
-
-        public Customer3d Customer { get; set; }
-        public Calculation3dEnhanced SelectedCalculation { get; set; }
-        public WorkstepUsage WorkstepUsage { get; set; }
-        public Guid SelectedCalculationId { get; set; } = Guid.Empty;
-        public bool IsEdit { get; set; } = false;
-
-        public string ProjectName { get; set; } = String.Empty;
-
-        public double Margin { get; set; } = Calculation3d.DefaultMargin;
-        public double FailRate { get; set; } = Calculation3d.DefaultFailRate;
-
-        // Taxes
-        public bool ApplyTaxes { get; set; } = Calculation3d.DefaultApplyTaxes;
-        public double TaxRate { get; set; } = Calculation3d.DefaultTaxRate;
-
-        // Energy
-        public bool ApplyEnergyCosts { get; set; } = Calculation3d.DefaultApplyEnergyCosts;
-        public double PowerLevel { get; set; } = Calculation3d.DefaultPowerLevel;
-        public double EnergyPrice { get; set; } = Calculation3d.DefaultEnergyPricePerKiloWattHour;
-
-        public double HandlingFee { get; set; } = Calculation3d.DefaultHandlingFee;
-
-        // Calculation per family (AM type)
-
-        #region FDM
-
-        public bool ApplyProcedureSpecificAdditions { get; set; } = false;
-        public bool ApplyNozzleWearCosts { get; set; } = false;
-        public double NozzleReplacementCosts { get; set; } = Calculation3dEnhanced.DefaultNozzleReplacementCosts;
-        /// <summary>
-        /// Given in per mille of the replacement cost per print job. For example, a factor of 5 on
-        /// a 20 € nozzle gives 20 × 5 / 1000 = 0.10 € per job.
-        /// </summary>
-        public double NozzleWearFactorPerPrintJob { get; set; } = Calculation3dEnhanced.DefaultNozzleWearFactorPerPrintJob; //In per Mille per print job
-        public double NozzleWearCostsPerPrintJob { get; set; } = 0d;
-
-        public bool ApplyPrintSheetWearCosts { get; set; } = false;
-        public double PrintSheetReplacementCosts { get; set; } = Calculation3dEnhanced.DefaultPrintSheetReplacementCosts;
-        public double PrintSheetWearFactorPerPrintJob { get; set; } = Calculation3dEnhanced.DefaultPrintSheetWearFactorPerPrintJob; //In per Mille per print job
-        public double PrintSheetWearCostsPerPrintJob { get; set; } = 0d;
-
-        #endregion
-
-        #region SLA 
-
-        public bool ApplyResinGlovesCosts { get; set; } = false;
-        public double GlovesPerPrintJob { get; set; } = Calculation3dEnhanced.DefaultGlovesPerPrintJob;// 2 * 1 print per job =2
-        public double GlovesInPackage { get; set; } = Calculation3dEnhanced.DefaultGlovesInPackage;// 2 * 50 + 50 + 30 = 180
-        public double GlovesPackagePrice { get; set; } = Calculation3dEnhanced.DefaultGlovesPackagePrice;// 50€
-        public double CostPerGlove { get; set; } = 0d;// 50/180 = 0.27€ with 2 gloves per job = 0.55€ pro job
-
-
-        public bool ApplyResinFilterCosts { get; set; } = false;
-        public double FiltersPerPrintJob { get; set; } = Calculation3dEnhanced.DefaultFiltersPerPrintJob;// 2 * 1 print per job =2
-        public double FiltersInPackage { get; set; } = Calculation3dEnhanced.DefaultFiltersInPackage;// 5 * 50 = 250
-        public double FiltersPackagePrice { get; set; } = Calculation3dEnhanced.DefaultFiltersPackagePrice;// 72€
-        public double CostPerFilter { get; set; } = 0d;// 72/250 = 0.29€
-
-        public bool ApplyResinWashingCosts { get; set; } = false;//e.g. resin cleaning or powder taking out
-        public double IsopropanolContainerContent { get; set; } = Calculation3dEnhanced.DefaultIsopropanolContainerContent;
-        public double IsopropanolContainerPrice { get; set; } = Calculation3dEnhanced.DefaultIsopropanolContainerPrice;
-        public double CostPerLiterIsopropanol { get; set; } = 0d;
-        public double IsopropanolPerPrintJob { get; set; } = Calculation3dEnhanced.DefaultIsopropanolPerPrintJob;// 0.05 * 1 print per job = 0.05l
-
-        public bool ApplyResinTankWearCosts { get; set; } = false;
-        public double ResinTankReplacementCosts { get; set; } = Calculation3dEnhanced.DefaultResinTankReplacementCosts;
-        public double ResinTankWearFactorPerPrintJob { get; set; } = Calculation3dEnhanced.DefaultResinTankWearFactorPerPrintJob; //In per Mille per print job
-        public double ResinTankWearCostsPerPrintJob { get; set; } = 0d;
-
-        #endregion
-
-
-        #region SLS
-
-        public bool ApplyPowderRefreshing { get; set; } = false;
-        public double PowderInBuildArea { get; set; } = Calculation3dEnhanced.DefaultPowderInBuildArea;
-
-        #endregion
-
-        // Calculation Settings
-        public Calculation3dProfile CalculationProfile { get; set; }
-
-        // Workflow
-        public ObservableCollection<WorkstepUsage> CalculationWorksteps { get; set; } = [];
-
-        // Items
-        public ObservableCollection<Item3dUsage> CalculationItems { get; set; } = [];
-        #endregion // Section End
-
-        #endregion
 
         #region Commands
         [RelayCommand(CanExecute = nameof(CalculateCommand_CanExcecute))]
@@ -172,6 +76,12 @@ namespace PrintCostCalculator3d.ViewModels
                 calculation.FailRate = FailRate;
                 calculation.ApplyEnergyCost = ApplyEnergyCosts;
                 calculation.PowerLevel = PowerLevel;
+                calculation.ApplyEnhancedMarginSettings = ApplyEnhancedMarginSettings;
+                calculation.ExcludeWorkstepsFromMarginCalculation = ExcludeWorkstepsFromMarginCalculation;
+                calculation.ExcludeHandlingFeeFromMarginCalculation = ExcludeHandlingFeeFromMarginCalculation;
+                calculation.ExcludeMaterialCostsFromMarginCalculation = ExcludeMaterialCostsFromMarginCalculation;
+                calculation.ExcludePrinterCostsFromMarginCalculation = ExcludePrinterCostsFromMarginCalculation;
+                calculation.ApplyHandlingFeePerFile = ApplyHandlingFeePerFile;
                 if (SelectedCustomer is not null)
                 {
                     calculation.Customer = SelectedCustomer;

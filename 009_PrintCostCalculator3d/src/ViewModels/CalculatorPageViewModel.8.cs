@@ -1,15 +1,14 @@
+using PrintCostCalculator3d.Views.Modals;
 using TelmeNia.Print3d.Core.Enums;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core;
 using TelmeNia.Shared.Core.Dispatch;
-using TelmeNia.Shared.Utils;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using PrintCostCalculator3d.Enums;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Singleton;
 using PrintCostCalculator3d.Resources.Localization;
-using PrintCostCalculator3d.Services.Exceptions;
 using PrintCostCalculator3d.Views;
 using System.Collections;
 using System.Collections.ObjectModel;

@@ -1,7 +1,6 @@
 using TelmeNia.API.LexOffice;
 using TelmeNia.API.LexOffice.Enum;
 using TelmeNia.API.SevDesk;
-using TelmeNia.API.SevDesk.Enum;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core;
 using TelmeNia.Shared.Core.Dispatch;
@@ -13,7 +12,6 @@ using Microsoft.Maui.Dispatching;
 using PrintCostCalculator3d.Enums;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Filtering.Custom;
-using PrintCostCalculator3d.Models.Invoices;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Models.Singleton;
 using PrintCostCalculator3d.Resources.Localization;

@@ -1,6 +1,5 @@
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.EventLogger;
-using TelmeNia.Shared.Core.Extensions;
 using TelmeNia.Shared.Core.NavigationManager;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

@@ -1,17 +1,13 @@
-using TelmeNia.Print3d.Devices.PrintDevice.Snapmaker;
 using TelmeNia.Shared.Core;
 using TelmeNia.Shared.Core.Dispatch;
-using TelmeNia.Shared.Core.Event;
 using TelmeNia.Shared.Core.NavigationManager;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using PrintCostCalculator3d.Enums;
-using PrintCostCalculator3d.Helper;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Filtering.Custom;
 using PrintCostCalculator3d.Resources.Localization;
-using PrintCostCalculator3d.Services.FileParser;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -281,7 +277,7 @@ Dispatcher);
         }
         catch (Exception exc)
         {
-            EventManager.Instance.LogError(exc, toast: true, dispatcher: null);
+            EventManager.Instance.LogError(exc, showAlert: true, dispatcher: null);
         }
         // Startup flags and busy state are cleared on the dispatcher even when the work above
         // throws.

@@ -2,7 +2,6 @@ using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.EventLogger;
-using TelmeNia.Shared.Core.Extensions;
 using TelmeNia.Shared.Core.NavigationManager;
 using TelmeNia.Shared.Core.Utilities;
 using CommunityToolkit.Maui.Alerts;
@@ -769,9 +768,9 @@ namespace PrintCostCalculator3d.ViewModels
                 // A database at the old location is moved to the new path before DatabaseHandler
                 // opens it, so existing data is kept. File.Move throws if a file already exists at
                 // the destination, which lands in the catch and skips initialization.
-                if (File.Exists(oldDatabasePath))
+                if (System.IO.File.Exists(oldDatabasePath))
                 {
-                    File.Move(oldDatabasePath, info.FullName);
+                    System.IO.File.Move(oldDatabasePath, info.FullName);
                     EventManager.Instance.LogEvent(new AppEvent()
                     {
                         Message = $"Moved old database to new path: '{info.DirectoryName}'",

@@ -174,7 +174,7 @@ namespace PrintCostCalculator3d.ViewModels
                     // view sees a property change.
                     DefaultSortDescriptor = new()
                     {
-                        PropertyName = nameof(TelmeNia.Print3d.SQLite.Project.Name),
+                        PropertyName = nameof(TelmeNia.Print3d.SQLite.HourlyMachineRate.Name),
                         Direction = IsAcending ? ListSortDirection.Descending : ListSortDirection.Ascending,
                     };
                 }, false);

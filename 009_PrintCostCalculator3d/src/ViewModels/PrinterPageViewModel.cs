@@ -13,7 +13,9 @@ using Syncfusion.Maui.DataSource;
 using Syncfusion.Maui.DataSource.Extensions;
 
 namespace PrintCostCalculator3d.ViewModels;
+#if WINDOWS
 [WinRT.GeneratedBindableCustomProperty]
+#endif
 public partial class PrinterPageViewModel : AppViewModel, IQueryAttributable
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;
 using TelmeNia.Shared.Core.Utilities;
-using TelmeNia.Shared.Core.Views.ViewModels;
 using CommunityToolkit.Maui.Storage;
 using CommunityToolkit.Mvvm.Input;
 using PrintCostCalculator3d.Models;
@@ -16,7 +15,9 @@ using System.Text.Json;
 
 namespace PrintCostCalculator3d.ViewModels;
 
+#if WINDOWS
 [WinRT.GeneratedBindableCustomProperty]
+#endif
 public partial class PrivacyPageViewModel : AppViewModel
 {
     public PrivacyPageViewModel(Microsoft.Maui.Dispatching.IDispatcher dispatcher, IServiceProvider provider) : base(dispatcher, provider)

@@ -1,3 +1,4 @@
+using PrintCostCalculator3d.ViewModels;
 namespace PrintCostCalculator3d.Views;
 
 public partial class FilesPage : ContentPage

@@ -1,5 +1,4 @@
 using PrintCostCalculator3d.Enums;
-using PrintCostCalculator3d.Shared.Localization;
 
 namespace PrintCostCalculator3d.Models.Filtering;
 

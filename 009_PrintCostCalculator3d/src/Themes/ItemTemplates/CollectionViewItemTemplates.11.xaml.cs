@@ -4,14 +4,9 @@ using PrintCostCalculator3d.Resources.Localization;
 
 namespace PrintCostCalculator3d.Themes.ItemTemplates;
 
-[XamlProcessing(XamlInflator.SourceGen, true)]
 public partial class CollectionViewItemTemplates :
     ResourceDictionary
 {
-    public CollectionViewItemTemplates()
-    {
-        
-    }
 
     /// <summary>
     /// The template calls the factory once per realized item, so every row gets its own SwipeView,

@@ -5,7 +5,6 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
     public partial class CollectionViewItemTemplates : ResourceDictionary
     {
-        public CollectionViewItemTemplates() => InitializeComponent();
 
         /// <summary>
         /// Builds the customer entry in code: the swipe actions, the context menu, and the name,
@@ -193,14 +192,6 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
             Glyph = glyph,
             Size = (double)LookupStaticResource("DefaultIconSize"),
         };
-
-        /// <summary>
-        /// Every item binds to its own data, so the commands are found on the enclosing
-        /// CollectionView's BindingContext. The item must therefore be placed inside a
-        /// CollectionView, or the command bindings resolve to nothing.
-        /// </summary>
-        static Binding CreateCollectionViewBinding(string path) =>
-            new(path, source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CollectionView)));
 
         /// <summary>
         /// Looks in this dictionary first, then in the application resources, and returns null when

@@ -6,14 +6,6 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates;
 public partial class CollectionViewItemTemplates : ResourceDictionary
 {
     /// <summary>
-    /// Registers every template and converter when the dictionary is created.
-    /// </summary>
-    public CollectionViewItemTemplates()
-    {
-        InitializeComponent();
-    }
-
-    /// <summary>
     /// Keys are looked up by name from elsewhere; renaming one breaks those lookups.
     /// </summary>
     private void InitializeComponent()

@@ -136,18 +136,5 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
             new("BindingContext.OpenUriCommand",
                 source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CollectionView)));
 
-        /// <summary>
-        /// Looks in this dictionary first, then in the application resources. A missing key throws
-        /// KeyNotFoundException instead of returning null, so a misspelled key fails when the
-        /// template is built rather than showing an unstyled control.
-        /// </summary>
-        object GetStaticResource(string key)
-        {
-            if (TryGetValue(key, out object value))
-                return value;
-            if (Application.Current?.Resources.TryGetValue(key, out value) == true)
-                return value;
-            throw new KeyNotFoundException($"StaticResource not found for key {key}");
-        }
     }
 }

@@ -1,5 +1,4 @@
 using TelmeNia.Shared.FontIcons;
-using TelmeNia.Shared.StyleResources.Helper;
 using PrintCostCalculator3d.Controls;
 using PrintCostCalculator3d.Resources.Localization;
 

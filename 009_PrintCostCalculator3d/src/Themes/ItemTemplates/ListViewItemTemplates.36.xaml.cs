@@ -100,23 +100,5 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
             return grid;
         }
 
-        /// <summary>
-        /// Looks up a resource key in this dictionary first, then in the application's resources,
-        /// so a template works whether the key lives here or app-wide. A missing key throws instead
-        /// of returning null, so a renamed style fails when the row is built rather than silently
-        /// leaving it unstyled.
-        /// </summary>
-        object FindTemplateResource(string key)
-        {
-            if (TryGetValue(key, out object value))
-            {
-                return value;
-            }
-            if (Application.Current?.Resources.TryGetValue(key, out value) == true)
-            {
-                return value;
-            }
-            throw new KeyNotFoundException($"StaticResource not found for key {key}");
-        }
     }
 }

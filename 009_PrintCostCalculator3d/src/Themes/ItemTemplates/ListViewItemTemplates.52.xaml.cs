@@ -6,10 +6,6 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates;
 
 public partial class ListViewItemTemplates : ResourceDictionary
 {
-	public ListViewItemTemplates()
-	{
-		InitializeComponent();
-	}
 
 	/// <summary>
 	/// Expression-bodied property, so every read builds a new DataTemplate; each row gets its own

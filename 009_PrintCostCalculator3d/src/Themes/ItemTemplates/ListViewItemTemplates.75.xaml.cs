@@ -118,20 +118,5 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
             return label;
         }
 
-        object FindTemplateResource(string key)
-        {
-            // Looks in this dictionary first, then in the application resources, and returns null
-            // when neither has the key. Callers cast with "as", so a missing or mistyped resource
-            // gives a null style or converter rather than an exception.
-            if (TryGetValue(key, out object value))
-            {
-                return value;
-            }
-            if (Application.Current?.Resources.TryGetValue(key, out value) == true)
-            {
-                return value;
-            }
-            return null;
-        }
     }
 }

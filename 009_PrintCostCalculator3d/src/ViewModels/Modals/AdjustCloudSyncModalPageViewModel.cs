@@ -6,7 +6,6 @@ using CommunityToolkit.Mvvm.Input;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Resources.Localization;
-using PrintCostCalculator3d.Services.Platforms;
 
 namespace PrintCostCalculator3d.ViewModels.Modals
 {
@@ -122,8 +121,8 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             {
                 await SetBusyAsync(true, Dispatcher);
                 string action = await ShellNavigator.Instance.DisplayActionSheetAsync(
-                    title: Strings.DialogNoteLoadOrSentSettingsCloudHeadline,
-                    message: Strings.DialogNoteLoadOrSentSettingsCloudShortContent,
+                    title: $"{Strings.DialogNoteLoadOrSentSettingsCloudHeadline}\n{Strings.DialogNoteLoadOrSentSettingsCloudShortContent}",
+                    destruction: null,
                     cancel: Strings.Cancel,
                     buttons: new string[]
                     {

@@ -19,11 +19,9 @@ public partial class AdjustPrivacyModalPageViewModel : BaseViewModel
     #region Observable
     [ObservableProperty]
     [NotifyCanExecuteChangedFor(nameof(RefreshCommand))]
-    [property: ExcludeFromCodeCoverage]
     private bool isRefreshing = false;
 
     [ObservableProperty]
-    [property: ExcludeFromCodeCoverage]
     private bool allowPersonalizedAds = false;
 
     partial void OnAllowPersonalizedAdsChanged(bool value)
@@ -38,7 +36,6 @@ public partial class AdjustPrivacyModalPageViewModel : BaseViewModel
     }
 
     [ObservableProperty]
-    [property: ExcludeFromCodeCoverage]
     private bool allowAppTracking = false;
 
     partial void OnAllowAppTrackingChanged(bool value)

@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Dispatching;
 using PrintCostCalculator3d.Models.EventLogger;
-using PrintCostCalculator3d.Models.Views;
 
 namespace PrintCostCalculator3d.ViewModels.Modals;
 

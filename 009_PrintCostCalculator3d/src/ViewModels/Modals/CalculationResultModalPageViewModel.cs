@@ -1,4 +1,3 @@
-using TelmeNia.Shared.Core.Chart;
 using TelmeNia.Shared.Core.Dispatch;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -16,9 +15,7 @@ using Syncfusion.Maui.Data;
 using Syncfusion.Maui.DataSource;
 using TelmeNia.Print3d.Core.Enums;
 using TelmeNia.Print3d.Core.Utilities;
-using TelmeNia.Print3d.SQLite.Extension;
 using PrintCostCalculator3d.Utilities;
-using TelmeNia.Shared.Core.Helper;
 using TelmeNia.Print3d.SQLite;
 
 namespace PrintCostCalculator3d.ViewModels.Modals

@@ -1,7 +1,7 @@
+using PrintCostCalculator3d.Services;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Licensing;
 using TelmeNia.Shared.Core.NavigationManager;
-using TelmeNia.Shared.Core.Services;
 using TelmeNia.Shared.Core.Utilities;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -92,9 +92,9 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 if (string.IsNullOrEmpty(License))
                 {
                     await ShellNavigator.Instance.DisplayAlertAsync(
-                        headline: Strings.DialogLicenseKeyInvalidHeadline,
-                        content: string.Format(Strings.DialogLicenseKeyInvalidFormatContent, LicenseKey),
-                        confirm: Strings.OK);
+                        Strings.DialogLicenseKeyInvalidHeadline,
+                        string.Format(Strings.DialogLicenseKeyInvalidFormatContent, LicenseKey),
+                        Strings.OK);
                 }
                 else
                 {
@@ -142,9 +142,9 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                             // stays open and nothing is saved. Busy and refresh flags are reset
                             // here because the shared reset below is skipped.
                             await ShellNavigator.Instance.DisplayAlertAsync(
-                                headline: Strings.LicenseKeyInvalidOrOfflineDialogHeadline,
-                                content: Strings.LicenseKeyInvalidOrOfflineDialogContent,
-                                confirm: Strings.OK);
+                                Strings.LicenseKeyInvalidOrOfflineDialogHeadline,
+                                Strings.LicenseKeyInvalidOrOfflineDialogContent,
+                                Strings.OK);
 
                             await DispatchManager.Instance.DispatchAsync(async () =>
                             {
@@ -229,9 +229,9 @@ namespace PrintCostCalculator3d.ViewModels.Modals
 
                 // The server call happens only if the user confirms and a current licence exists.
                 if (await ShellNavigator.Instance.DisplayAlertAsync(
-                        headline: Strings.DialogDeactivateLicenseHeadline,
-                        content: Strings.DialogDeactivateLicenseContent,
-                        confirm: Strings.Deactiviate,
+                        Strings.DialogDeactivateLicenseHeadline,
+                        Strings.DialogDeactivateLicenseContent,
+                        Strings.Deactiviate,
                         cancel: Strings.Cancel)
                     && LicenseManager?.CurrentLicense is not null)
                 {

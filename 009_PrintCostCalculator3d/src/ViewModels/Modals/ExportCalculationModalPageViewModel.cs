@@ -1,6 +1,5 @@
 using TelmeNia.Print3d.Core.Utilities;
 using TelmeNia.Print3d.SQLite;
-using TelmeNia.Print3d.SQLite.Extension;
 using TelmeNia.Shared.Core;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -21,7 +20,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Threading.Tasks;
 using DispatchManager = TelmeNia.Shared.Core.Dispatch.DispatchManager;
-using NavigationManager = TelmeNia.Shared.Core.NavigationManager;
 
 namespace PrintCostCalculator3d.ViewModels.Modals
 {

@@ -130,7 +130,7 @@ public partial class ExportCalculationsModalPageViewModel : AppViewModel, IQuery
 	TelmeNia.Print3d.SQLite.Customer3d selectedCustomer;
 
 	[ObservableProperty]
-	ObservableCollection<TelmeNia.Core.Models.ChartItem> costs = [];
+	ObservableCollection<TelmeNia.Print3d.Core.Utilities.Calculation3dChartItem> costs = [];
 
 	/// <summary>
 	/// This holds the items selected in the view and is untyped, so entries are type-checked before

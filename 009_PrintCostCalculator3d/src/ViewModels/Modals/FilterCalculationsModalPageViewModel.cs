@@ -249,7 +249,7 @@ public partial class FilterCalculationsModalPageViewModel : AppViewModel, IQuery
         }
         catch (Exception exc)
         {
-            PrintCostCalculator3d.Models.EventLogger.EventManager.Instance.LogError(exc, showMessage: true);
+            PrintCostCalculator3d.Models.EventLogger.EventManager.Instance.LogError(exc, showAlert: true);
         }
     }
     public new void OnAppearing()

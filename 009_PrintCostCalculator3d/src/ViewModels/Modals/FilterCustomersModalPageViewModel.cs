@@ -6,19 +6,13 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Storage;
 using PrintCostCalculator3d.Enums;
-using PrintCostCalculator3d.Interfaces;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Filtering;
 using PrintCostCalculator3d.Models.Filtering.Custom;
 using PrintCostCalculator3d.Models.Singleton;
 using PrintCostCalculator3d.Resources.Localization;
-using PrintCostCalculator3d.ViewModels.Calculations;
 using PrintCostCalculator3d.Views;
-using PrintCostCalculator3d.Views.Custom;
-using PrintCostCalculator3d.Views.Filament;
-using PrintCostCalculator3d.Views.Options;
-using PrintCostCalculator3d.Views.Printer;
 using Syncfusion.Maui.Data;
 using Syncfusion.Maui.ListView;
 using System.Collections.ObjectModel;
@@ -274,7 +268,7 @@ public partial class FilterCustomersModalPageViewModel : AppViewModel, IQueryAtt
         }
         catch (Exception exc)
         {
-            EventManager.Instance.LogError(exc, showMessage: true);
+            EventManager.Instance.LogError(exc, showAlert: true);
         }
     }
 

@@ -1,3 +1,4 @@
+using PrintCostCalculator3d.Models.Singleton;
 using TelmeNia.Shared.Core.Dispatch;
 using Syncfusion.Maui.Data;
 using System.Collections.ObjectModel;
@@ -101,7 +102,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 // The result goes back under "filter-events", while ApplyQueryAttributes reads the
                 // incoming filter from "filter", a different key.
                 await Shared.Core.NavigationManager.ShellNavigator.Instance.GoBackAsync(
-                    arguments: new Dictionary<string, object>
+                    new Dictionary<string, object>
                     {
                         { "filter-events", Filter }
                     });
@@ -176,7 +177,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             }
             catch (Exception ex)
             {
-                EventLogger.EventManager.Instance.LogError(ex, propagateEvent: true);
+                EventLogger.EventManager.Instance.LogError(ex, showAlert: true);
             }
         }
 
@@ -205,7 +206,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             {
                 IsStartUp = false;
                 SetBusy(false);
-            }, allowDirectInvoke: false);
+            }, false);
         }
         #endregion
         #endregion

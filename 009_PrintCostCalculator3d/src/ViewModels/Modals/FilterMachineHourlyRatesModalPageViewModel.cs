@@ -32,8 +32,8 @@ namespace PrintCostCalculator3d.ViewModels.Modals
 
         [ObservableProperty]
         ObservableCollection<ListViewFilterProperty> properties = new() {
-            new(){ LocalisedName = Localization.Strings.Name, Property = FilterProperty.Name },
-            new(){ LocalisedName = Localization.Strings.Manufacturer, Property = FilterProperty.Manufacturer },
+            new(){ LocalisedName = Resources.Localization.Strings.Name, Property = FilterProperty.Name },
+            new(){ LocalisedName = Resources.Localization.Strings.Manufacturer, Property = FilterProperty.Manufacturer },
         };
 
         [ObservableProperty]
@@ -218,7 +218,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             }
             catch (Exception ex)
             {
-                EventManager.Instance.LogError(ex, isFatal: true);
+                EventManager.Instance.LogError(ex, showAlert: true);
             }
         }
 

@@ -187,7 +187,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             LastServerId = SettingsApp.RepetierServerPro_LastUsedServer.ToObject(System.Guid.Empty);
             Servers = SettingsApp.Print3dClients.ToObject<ObservableCollection<IPrint3dServerClient>>(
                 new ObservableCollection<IPrint3dServerClient>(), 
-                context: AppSourceGenerationContext.Default
+                jsonContext: AppSourceGenerationContext.Default
                 ) ?? [];
 
             IsLoading = false;

@@ -15,7 +15,9 @@ using System.Collections.ObjectModel;
 
 namespace PrintCostCalculator3d.ViewModels.Modals
 {
+#if WINDOWS
     [WinRT.GeneratedBindableCustomProperty]
+#endif
     public partial class FilterPrintersModalPageViewModel : AppViewModel, IQueryAttributable
     {
 

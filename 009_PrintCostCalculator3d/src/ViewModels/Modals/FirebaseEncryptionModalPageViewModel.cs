@@ -177,11 +177,11 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             await SetBusyAsync(false, Dispatcher);
         }
         [RelayCommand]
-        private async Task<bool> ScanPassPhrase()
+        private async Task ScanPassPhrase()
         {
             // Scanning is not available; this only shows the not-supported dialog and returns its
             // result.
-            return await ShellNavigator.Instance.DisplayAlertAsync(Strings.NotSupportedDialogHeadline, Strings.NotSupportedDialogContent, Strings.OK);
+            await ShellNavigator.Instance.DisplayAlertAsync(Strings.NotSupportedDialogHeadline, Strings.NotSupportedDialogContent, Strings.OK);
         }
         #endregion
 

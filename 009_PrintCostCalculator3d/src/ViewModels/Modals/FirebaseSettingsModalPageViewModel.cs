@@ -5,8 +5,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Storage;
-using PrintCostCalculator3d.Extensions;
-using PrintCostCalculator3d.Helper;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Settings;

@@ -1,3 +1,4 @@
+using PrintCostCalculator3d.Models.Singleton;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.Dispatch;
 using CommunityToolkit.Mvvm.ComponentModel;

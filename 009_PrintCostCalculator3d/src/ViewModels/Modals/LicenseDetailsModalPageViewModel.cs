@@ -1,7 +1,7 @@
+using PrintCostCalculator3d.Services;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Licensing.Enums;
 using TelmeNia.Shared.Core.NavigationManager;
-using TelmeNia.Shared.Core.Services;
 using TelmeNia.Shared.Core.Utilities;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -11,7 +11,6 @@ using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Resources.Localization;
 using System;
 using System.Threading.Tasks;
-using BaseViewModel = SharedMauiCoreLibrary.ViewModels.BaseViewModel;
 
 namespace PrintCostCalculator3d.ViewModels.Modals;
 

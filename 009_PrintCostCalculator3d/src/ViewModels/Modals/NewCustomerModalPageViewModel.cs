@@ -1,8 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Microsoft.UI.Xaml.Input;
-using PrintCostCalculator3d.Models.Cloud;
-using PrintCostCalculator3d.Models.Enums;
 using PrintCostCalculator3d.Models.Settings;
 using System;
 using System.Collections;

@@ -222,7 +222,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             }
             catch (Exception ex)
             {
-                EventManager.Instance.LogError(ex, silent: true);
+                EventManager.Instance.LogError(ex);
             }
         }
         public void OnAppearing()

@@ -1,24 +1,25 @@
 using System;
 using System.Collections;
 using TelmeNia.Print3d.SQLite;
-using TelmeNia.Print3d.SQLite.Services;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;
-using TelmeNia.Shared.Core.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Singleton;
+#if WINDOWS
 using WinRT;
+#endif
 using PrintCostCalculator3d.Models.Settings;
 using TelmeNia.Maui;
-using TelmeNia.Print3d.SQLite.Core;
 
 namespace PrintCostCalculator3d.ViewModels.Modals
 {
+#if WINDOWS
     [GenerateWinRTExposedType]
+#endif
     public partial class NewItemUsageModalPageViewModel : AppViewModel, IQueryAttributable
     {
 

@@ -1,10 +1,8 @@
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Singleton;
 
-using TelmeNia.Shared.Core.Models;
 using TelmeNia.Shared.Core.Dispatch;
 
-using SharedMauiCoreLibrary.Settings;
 
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -199,7 +197,7 @@ public partial class NewManufacturerModalPageViewModel : AppViewModel, IQueryAtt
         }
         catch (Exception ex)
         {
-            EventManager.Instance.LogError(ex, useMsgBox: true);
+            EventManager.Instance.LogError(ex, showAlert: true);
         }
     }
     public void OnAppearing()

@@ -1,7 +1,6 @@
 using TelmeNia.Print3d.Core.Enums;
 using TelmeNia.Print3d.Core.Utilities;
 using TelmeNia.Print3d.SQLite;
-using TelmeNia.Shared.Core.Collections;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -50,7 +49,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             }
             // Resets the unit to grams each time settings load. LoadItemForEdit later restores the
             // material's own unit.
-            Unit = Unit.g;
+            Unit = Unit.Gram;
             IsLoading = false;
         }
 

@@ -152,7 +152,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                             PercentageValue = PercentageUsage,
                         };
                     }
-                }, realtime: false).ConfigureAwait(false);
+                }, false).ConfigureAwait(false);
                 // The usage is returned under the same "material-usage" key that
                 // ApplyQueryAttributes reads, so a page using this dialog must use that key.
                 await ShellNavigator.Instance.GoBackAsync(
@@ -224,7 +224,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             }
             catch (Exception exc)
             {
-                EventManager.Instance.LogError(exc, silent: true);
+                EventManager.Instance.LogError(exc);
             }
         }
         public void OnAppearing()

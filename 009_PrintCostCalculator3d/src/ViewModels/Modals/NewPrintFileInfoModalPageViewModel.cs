@@ -1,3 +1,4 @@
+using PrintCostCalculator3d.Views.Modals;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;

@@ -131,7 +131,7 @@ public partial class NewPrintFileModalPageViewModel : AppViewModel, IQueryAttrib
         IsLoading = true;
 
         UseVolumeForCalculation = SettingsApp.General_UseVolumeInsteadOfWeight;
-        Unit = TelmeNia.Print3d.Core.Enums.Unit.Grams;
+        Unit = TelmeNia.Print3d.Core.Enums.Unit.Gram;
 
         IsLoading = false;
     }

@@ -3,7 +3,6 @@ using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.EventLogger;
 using TelmeNia.Shared.Core.NavigationManager;
-using CommunityToolkit.Maui.ApplicationModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.ApplicationModel;
@@ -464,10 +463,10 @@ public partial class NewPrintJobInfoModalPageViewModel : AppViewModel, IQueryAtt
             // Material usages are tied to a printer, so nothing opens until a printer is chosen.
             if (JobPrinter is not null)
             {
-                await ShellNavigator.Instance.GoToAsync("NewMaterialUsageModalPage", parameter: new Dictionary<string, object>()
+                await ShellNavigator.Instance.GoToAsync("NewMaterialUsageModalPage", new Dictionary<string, object>()
                 {
                     { "printer", JobPrinter }
-                }, animated: false);
+                }, animate: false);
             }
         }
         catch (Exception exc)

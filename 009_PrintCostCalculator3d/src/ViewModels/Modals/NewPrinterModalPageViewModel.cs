@@ -3,7 +3,6 @@ using TelmeNia.Print3d.SQLite;
 using TelmeNia.Print3d.Core.Enums;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;
-using TelmeNia.Shared.Core.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
@@ -32,58 +31,58 @@ namespace PrintCostCalculator3d.ViewModels.Modals
     {
 
         #region Properties
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         bool hasChanges;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         bool isEdit;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         bool askOnLeaving = true;
 
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         bool expandTopView;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         Printer3d printer;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         Manufacturer manufacturer;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         HourlyMachineRate machineHourRate;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         GridLength firstRowHeight = new(1.5, GridUnitType.Star);
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         bool preset;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(SaveCommand))]
         Manufacturer selectedManufacturer;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         Image previewImage;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         bool hasImage;
 
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         Guid id = Guid.NewGuid();
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         Printer3dType type;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         Material3dFamily materialFamily;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         byte[] image = Array.Empty<byte>();
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(SaveCommand))]
         string model = string.Empty;
 
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(SaveCommand))]
         double powerConsumption = 100.0;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(SaveCommand))]
         double price;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         double width;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         double height;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         double depth;
-        [ObservableProperty, ExcludeFromCodeCoverage]
+        [ObservableProperty]
         ObservableCollection<Printer3dAttribute> attributes = [];
         #endregion
 

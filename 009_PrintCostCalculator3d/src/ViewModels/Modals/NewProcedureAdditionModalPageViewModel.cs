@@ -25,54 +25,42 @@ namespace PrintCostCalculator3d.ViewModels.Modals
     {
         #region Properties
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial bool ShowAdditionalAttributes { get; set; } = true;
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial Guid Id { get; set; } = Guid.NewGuid();
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(SaveCommand))]
         public partial string Name { get; set; } = string.Empty;
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(SaveCommand))]
         public partial string Description { get; set; } = string.Empty;
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(SaveCommand))]
         public partial string ToolTip { get; set; } = string.Empty;
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial bool Enabled { get; set; } = true;
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial Material3dFamily TargetFamily { get; set; }
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial ProcedureAdditionTarget Target { get; set; } = ProcedureAdditionTarget.AdditionalCost;
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial bool HasChanges { get; set; } = false;
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial bool IsEdit { get; set; } = false;
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial bool Preset { get; set; } = false;
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial SortDescriptor DefaultSortDescriptor { get; set; } = new()
         {
@@ -80,25 +68,20 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             PropertyName = nameof(ProcedureCalculationParameter.Name),
         };
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial IList SelectedAttributeList { get; set; } = new ArrayList();
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial ProcedureAddition? ProcedureAddition { get; set; }
 
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial ObservableCollection<ProcedureCalculationParameter>? CalculationParameters { get; set; } = new();
 
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial ProcedureCalculationParameter? CalculationParameter { get; set; }
 
-        [ExcludeFromCodeCoverage]
         [ObservableProperty]
         public partial ProcedureCalculationParameter? SelectedCalculationParameter { get; set; }
         #endregion
@@ -281,7 +264,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 await ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>
                 {
                     { "procedureaddition", ProcedureAddition },
-                }, prefersPresentationStyle: false, forceClose: false);
+                });
             }
             catch (Exception ex)
             {
@@ -347,7 +330,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             {
                 // A failure while loading is logged with exitApp set, unlike the other handlers
                 // here.
-                EventManager.Instance.LogError(ex, exitApp: true);
+                EventManager.Instance.LogError(ex, showAlert: true);
             }
         }
 

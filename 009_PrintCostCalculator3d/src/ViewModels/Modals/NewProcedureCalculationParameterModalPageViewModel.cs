@@ -92,7 +92,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         }
 
         [RelayCommand]
-        Task GoBack() => AppViewModel.Back();
+        Task GoBack() => Back();
 
 
         [RelayCommand]
@@ -183,7 +183,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
 
                 // Returns the saved item to the calling page under the same key this page reads in
                 // ApplyQueryAttributes.
-                await ShellNavigator.Instance.GoBackAsync(param: new Dictionary<string, object>
+                await ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>
                 {
                     {"calculationparameter", CalculationParameter}
                 });

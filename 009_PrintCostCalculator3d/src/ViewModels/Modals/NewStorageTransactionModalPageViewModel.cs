@@ -4,13 +4,8 @@ using TelmeNia.Shared.Core.NavigationManager;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using PrintCostCalculator3d.Models.EventLogger;
-using PrintCostCalculator3d.BLL.Files;
-using PrintCostCalculator3d.BLL.Localization;
 using PrintCostCalculator3d.Enums;
-using PrintCostCalculator3d.Helper;
-using PrintCostCalculator3d.Models.Comparer;
 using PrintCostCalculator3d.Models.Singleton;
-using PrintCostCalculator3d.Models.Units;
 using PrintCostCalculator3d.ViewModels.Pages;
 using PrintCostCalculator3d.Views.Pages;
 using System;
@@ -18,17 +13,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text.Json.Serialization;
 using System.Threading.Tasks;
-using PrintCostCalculator3d.Views.Controls;
-using TelmeNia.Shared.Core.Models;
-using static PrintCostCalculator3d.Helper.DataFilter;
-using static TelmeNia.Print3d.SQLite.Enums;
 using PrintCostCalculator3d.Models.Filtering.Custom;
 using Microsoft.Maui.Controls;
 using PrintCostCalculator3d.Models.Settings;
-using PrintCostCalculator3d.Extensions;
 using TelmeNia.Print3d.Core.Enums;
 using System.Collections;
-using TelmeNia.Print3d.SQLite.Services;
 
 namespace PrintCostCalculator3d.ViewModels.Modals
 {

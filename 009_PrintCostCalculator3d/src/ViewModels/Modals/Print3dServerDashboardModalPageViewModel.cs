@@ -1,3 +1,14 @@
+using PrintCostCalculator3d.Enums;
+using PrintCostCalculator3d.Models.Singleton;
+using PrintCostCalculator3d.Models.EventLogger;
+using PrintCostCalculator3d.Models.Filtering.Custom;
+using PrintCostCalculator3d.Models.Settings;
+using Syncfusion.Maui.DataSource;
+using System.Collections;
+using TelmeNia.API.Print3dServer.Core.Enums;
+using TelmeNia.API.Print3dServer.Core.Events;
+using TelmeNia.API.Print3dServer.Core.Interfaces;
+
 namespace PrintCostCalculator3d.ViewModels.Modals;
 
 public partial class Print3dServerDashboardModalPageViewModel : AppViewModel, IQueryAttributable {

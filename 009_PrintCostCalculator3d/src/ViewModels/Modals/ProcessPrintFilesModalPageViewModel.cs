@@ -4,7 +4,6 @@ using TelmeNia.Parser.Gcode;
 using TelmeNia.Parser.Gcode.Slicer;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.Dispatch;
-using TelmeNia.Shared.Core.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Dispatching;

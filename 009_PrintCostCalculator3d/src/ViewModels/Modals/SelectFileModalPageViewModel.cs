@@ -1,4 +1,3 @@
-using TelmeNia.Print3d.Core.Utilities.FilterMatching;
 using TelmeNia.Print3d.SQLite;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

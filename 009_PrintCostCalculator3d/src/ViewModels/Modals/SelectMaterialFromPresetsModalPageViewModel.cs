@@ -15,7 +15,6 @@ namespace PrintCostCalculator3d.ViewModels.Modals
     using CommunityToolkit.Mvvm.Input;
     using System.Collections.ObjectModel;
     using System.Threading.Tasks;
-    using TelmeNia.Interfaces;
     using TelmeNia.Shared.Core.Dispatch;
     using System.Diagnostics.CodeAnalysis;
     using TelmeNia.Shared.Core.NavigationManager;
@@ -217,7 +216,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             catch (Exception exc)
             {
                 // Unlike the command handlers, errors here are also shown to the user.
-                EventLogger.EventManager.Instance.LogError(exc, showMessage: true);
+                EventLogger.EventManager.Instance.LogError(exc, showAlert: true);
             }
         }
 

@@ -68,7 +68,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     string hex = SelectedColor.PrimaryColor.ToHex();
                     // Uses the same "hcc" key that ApplyQueryAttributes reads, so the chosen hex
                     // travels back under that name.
-                    await ShellNavigator.Instance.GoBackAsync(navigationParams: new Dictionary<string, object>()
+                    await ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>()
                     {
                         { "hcc", hex }
                     });

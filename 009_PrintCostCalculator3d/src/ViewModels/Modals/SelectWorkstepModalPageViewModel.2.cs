@@ -5,14 +5,10 @@ using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Interfaces;
 using Microsoft.Maui.Graphics.Text;
 using PrintCostCalculator3d.Enums;
-using PrintCostCalculator3d.Interfaces;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.EventLogger;
-using PrintCostCalculator3d.Models.Filtering.Base;
-using PrintCostCalculator3d.Models.Printer;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Models.Singleton;
-using PrintCostCalculator3d.Resources.Strings;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,7 +16,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Timers;
-using NavigationManager = TelmeNia.Shared.Core.NavigationManager;
 #if WINDOWS
 using Microsoft.UI.Xaml;
 #endif

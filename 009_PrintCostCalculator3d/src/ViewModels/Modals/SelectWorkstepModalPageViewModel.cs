@@ -6,12 +6,9 @@ using CommunityToolkit.Mvvm.Input;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Interfaces;
 using PrintCostCalculator3d.Enums;
-using PrintCostCalculator3d.Interfaces;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.EventLogger;
-using PrintCostCalculator3d.Models.Printer;
 using PrintCostCalculator3d.Models.Settings;
-using PrintCostCalculator3d.Resources.Strings;
 
 namespace PrintCostCalculator3d.ViewModels.Modals;
 

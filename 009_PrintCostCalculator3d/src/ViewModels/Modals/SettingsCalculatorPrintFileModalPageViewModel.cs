@@ -5,18 +5,15 @@ using TelmeNia.Maui;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Interfaces;
 using PrintCostCalculator3d.Enums;
-using PrintCostCalculator3d.Interfaces;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Settings;
-using PrintCostCalculator3d.Resources.Strings;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Timers;
-using NavigationManager = PrintCostCalculator3d.Models.NavigationManager;
 using Microsoft.Maui.Controls.Internals;
 #if WINDOWS
 using Microsoft.UI.Xaml.Media;

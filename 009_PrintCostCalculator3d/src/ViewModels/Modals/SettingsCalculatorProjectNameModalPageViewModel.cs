@@ -11,22 +11,22 @@ public partial class SettingsCalculatorProjectNameModalPageViewModel : BaseViewM
 {
 	#region Properties
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial string ProjectName { get; set; } = string.Empty;
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial string PreviewProjectName { get; set; } = string.Empty;
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial bool AutosetProjectNameToDefault { get; set; } = false;
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial bool AddIncrementalNumber { get; set; } = true;
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial int IncrementalNumber { get; set; } = 1;
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial bool AddTimeStamp { get; set; } = true;
 	#endregion
 

@@ -1,3 +1,4 @@
+using PrintCostCalculator3d.Views.Modals;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;
 using PrintCostCalculator3d.Models.EventLogger;
@@ -10,16 +11,16 @@ public partial class SettingsExporterExcelModalPageViewModel : BaseViewModel
 {
 	#region Properties
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial bool RefreshOnPageAppearing { get; set; } = true;
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial bool SaveLastState { get; set; } = true;
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial bool UseAutoCompleteControls { get; set; } = true;
 
-	[ObservableProperty, ExcludeFromCodeCoverage]
+	[ObservableProperty]
 	public partial bool UseVolumeForCalculation { get; set; } = true;
 
 	#endregion

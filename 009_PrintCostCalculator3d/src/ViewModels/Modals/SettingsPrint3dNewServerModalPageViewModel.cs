@@ -166,7 +166,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
 
 
         [RelayCommand]
-        private Task<bool> ScanTokenBarcode()
+        private Task ScanTokenBarcode()
         {
             return ShellNavigator.Instance.DisplayAlertAsync(
                         Strings.NotSupportedDialogHeadline,
@@ -220,7 +220,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         }
 
         [RelayCommand]
-        private Task<bool> ShowNotDefaultSslWarning()
+        private Task ShowNotDefaultSslWarning()
         {
             return ShellNavigator.Instance.DisplayAlertAsync(
                         Strings.DialogWarningNotDefaultSslHeadline,
@@ -229,7 +229,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         }
 
         [RelayCommand]
-        private Task<bool> ShowOverrideValidationInfo()
+        private Task ShowOverrideValidationInfo()
         {
             return ShellNavigator.Instance.DisplayAlertAsync(
                         Strings.Information,

@@ -16,18 +16,14 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         #region Properties
 
         // Settings General
-        [property: ExcludeFromCodeCoverage]
         [ObservableProperty]
         bool refreshOnPageAppearing = true;
-        [property: ExcludeFromCodeCoverage]
         [ObservableProperty]
         bool saveLastState = true;
 
-        [property: ExcludeFromCodeCoverage]
         [ObservableProperty]
         bool useAutoCompleteControls = true;
 
-        [property: ExcludeFromCodeCoverage]
         [ObservableProperty]
         bool useVolumeForCalculation = true;
 

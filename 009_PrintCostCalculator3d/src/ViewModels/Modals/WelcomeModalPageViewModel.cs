@@ -1,15 +1,14 @@
+using PrintCostCalculator3d.Services;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Licensing;
 using TelmeNia.Shared.Core.Licensing.Interfaces;
 using TelmeNia.Shared.Core.NavigationManager;
 using TelmeNia.Shared.Core.Utilities;
-using TelmeNia.Shared.Core.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Storage;
 using PrintCostCalculator3d.Models.EventLogger;
-using PrintCostCalculator3d.PageModels;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.Utilities;
 using Syncfusion.Maui.TabView;
@@ -170,7 +169,7 @@ public partial class WelcomeModalPageViewModel : AppViewModel, IQueryAttributabl
         AllowCrashAnalytics = Privacy_AllowCrashAnalytics;
         AllowAnalyticsData = Privacy_AllowAnalyticsData;
 
-        LicenseInfo? info = JsonConvertHelper.ToObject<LicenseInfo>(LicenseInfo);
+        LicenseInfo? info = JsonConvertHelper.ToObject<LicenseInfo>(Models.Settings.SettingsApp.LicenseInfo);
         if(IsLightVersion)
         {
             License = info?.License ?? string.Empty;
@@ -217,7 +216,7 @@ public partial class WelcomeModalPageViewModel : AppViewModel, IQueryAttributabl
                     LicenseKey = LicenseManager?.CurrentLicense?.License ?? string.Empty;
                     LastLicenseCheck = DateTime.Now;
                     LicenseValid = result?.Valid ?? false;
-                    LicenseInfo = JsonConvertHelper.ToSettingsString(LicenseManager.CurrentLicense) ?? string.Empty;
+                    Models.Settings.SettingsApp.LicenseInfo = JsonConvertHelper.ToSettingsString(LicenseManager.CurrentLicense) ?? string.Empty;
                     await SaveSettingsEncryptedAsync(Firebase_PassPhrase, Encryption_Password);
                 });
             }
@@ -292,7 +291,7 @@ public partial class WelcomeModalPageViewModel : AppViewModel, IQueryAttributabl
                         LicenseKey = License;
                         LicenseCheckValid = true;
 
-                        LicenseInfo = JsonConvertHelper.ToSettingsString(license) ?? string.Empty;
+                        Models.Settings.SettingsApp.LicenseInfo = JsonConvertHelper.ToSettingsString(license) ?? string.Empty;
 
                         App_LastSettingsChange = DateTime.Now;
                         await SaveSettingsEncryptedAsync(Firebase_PassPhrase, Encryption_Password);
@@ -346,7 +345,7 @@ public partial class WelcomeModalPageViewModel : AppViewModel, IQueryAttributabl
                     LicenseKey = LicenseManager?.CurrentLicense?.License ?? string.Empty;
                     LastLicenseCheck = DateTime.Now;
                     LicenseValid = result?.Success == true ? false : LicenseValid;
-                    LicenseInfo = JsonConvertHelper.ToSettingsString(LicenseManager?.CurrentLicense) ?? string.Empty;
+                    Models.Settings.SettingsApp.LicenseInfo = JsonConvertHelper.ToSettingsString(LicenseManager?.CurrentLicense) ?? string.Empty;
 
                     App_LastSettingsChange = DateTime.Now;
                     await SaveSettingsEncryptedAsync(Firebase_PassPhrase, Encryption_Password);

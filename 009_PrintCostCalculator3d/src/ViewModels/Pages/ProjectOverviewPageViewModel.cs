@@ -14,7 +14,6 @@ using Newtonsoft.Json.Linq;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.Documentation;
 using PrintCostCalculator3d.Models.EventLogger;
-using PrintCostCalculator3d.Services.LexOffice;
 using PrintCostCalculator3d.Utilities;
 
 using System;

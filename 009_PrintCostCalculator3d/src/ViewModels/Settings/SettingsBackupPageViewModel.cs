@@ -1,6 +1,5 @@
 using TelmeNia.Maui;
 using TelmeNia.Shared.Core.Dispatch;
-using TelmeNia.Shared.Core.Models;
 using TelmeNia.Shared.Core.NavigationManager;
 using TelmeNia.Shared.Core.Utilities;
 using CommunityToolkit.Maui;
@@ -27,65 +26,50 @@ namespace PrintCostCalculator3d.ViewModels.Settings
     {
         #region Properties
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         DateTime lastBackup = DateTime.MinValue;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         string password = string.Empty;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         int passwordMinLength = 8;
 
         [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(BackupCommand))]
-        [property: ExcludeFromCodeCoverage]
         bool isPasswordValid = false;
 
         [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(BackupCommand))]
-        [property: ExcludeFromCodeCoverage]
         bool isBackingUp = false;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool fullBackup = true;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool backupSettings = true;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool backupPrinters = true;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool backupMaterials = true;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool backupMaterialTypes = true;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool backupManufacturers = true;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool backupCustomers = true;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool backupCalculation = true;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool backupWorksteps = true;
 
         [ObservableProperty]
-        [property: ExcludeFromCodeCoverage]
         bool backupHourlyMachineRates = true;
         #endregion
 

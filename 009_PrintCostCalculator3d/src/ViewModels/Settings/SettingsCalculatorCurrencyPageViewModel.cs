@@ -4,19 +4,15 @@ using TelmeNia.Shared.Core.Dispatch;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Dispatching;
-using PrintCostCalculator3d.Localization.Helpers;
 using PrintCostCalculator3d.Models;
 using PrintCostCalculator3d.Models.Firebase;
-using PrintCostCalculator3d.Models.Printer.GCode;
 using PrintCostCalculator3d.Models.Settings;
-using SharedMauiCoreLibrary.Licensing;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 
-using AppMgr = TelmeNia.Shared.Core.Dictionary.Resource.ApplicationResourceManager;
 
 namespace PrintCostCalculator3d.ViewModels.Settings
 {

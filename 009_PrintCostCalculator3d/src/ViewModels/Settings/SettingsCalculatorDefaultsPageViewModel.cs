@@ -1,3 +1,5 @@
+using PrintCostCalculator3d.Models.Firebase;
+using PrintCostCalculator3d.Models.Settings;
 #pragma warning disable IDE0130
 namespace PrintCostCalculator3d.ViewModels.Settings;
 #pragma warning restore IDE0130

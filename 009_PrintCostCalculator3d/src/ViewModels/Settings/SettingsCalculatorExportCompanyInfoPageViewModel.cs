@@ -1,21 +1,18 @@
+using PrintCostCalculator3d.Views.Settings;
 using CommunityToolkit.Mvvm.Input;
 using TelmeNia.Core.Utilities;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;
-using PrintCostCalculator3d.Extensions;
 using PrintCostCalculator3d.Models.Firebase;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.SourceGeneration;
 using System;
 using System.Threading.Tasks;
-using EventLogger = PrintCostCalculator3d.Models.EventLogger.EventManager;
-using PermissionsHandler = PrintCostCalculator3d.Handler.PermissionsHandler;
+using EventManager = PrintCostCalculator3d.Models.EventLogger.EventManager;
 using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Maui.Layouts;
 using Microsoft.Maui.Layouts;
 
-using PrintCostCalculator3d.Models.Writer;
 namespace PrintCostCalculator3d.ViewModels.Settings;
 
 
@@ -320,7 +317,7 @@ public partial class SettingsCalculatorExportCompanyInfoPageViewModel : AppViewM
         }
         catch (Exception exc)
         {
-            EventLogger.Instance.LogError(exc);
+            EventManager.Instance.LogError(exc);
         }
         // The busy state is reset after the try/catch, so it is cleared both after success and
         // after a logged exception.

@@ -1,3 +1,4 @@
+using PrintCostCalculator3d.Views.Settings;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.NavigationManager;
 using CommunityToolkit.Mvvm.ComponentModel;

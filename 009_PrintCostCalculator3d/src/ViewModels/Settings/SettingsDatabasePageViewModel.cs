@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Graphics;
-using PrintCostCalculator3d.Helper;
 using PrintCostCalculator3d.Models.Settings;
 
 namespace PrintCostCalculator3d.ViewModels.Settings

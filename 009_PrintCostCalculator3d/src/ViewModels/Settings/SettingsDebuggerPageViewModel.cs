@@ -7,7 +7,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Graphics;
-using PrintCostCalculator3d.Helper;
 using PrintCostCalculator3d.Models.Firebase;
 using PrintCostCalculator3d.Models.Settings;
 

@@ -1,7 +1,5 @@
 using TelmeNia.Shared.Core.Localization;
 using TelmeNia.Shared.Core.Utilities;
-using TelmeNia.Shared.MauiCore.Handler;
-using TelmeNia.Shared.Utilities.IO;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Graphics;
@@ -9,8 +7,6 @@ using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.Utilities;
-using DalvoLor.Src.Enums;
-using pre = PrintCostCalculator3d.Resources.PrintRessources;
 
 namespace PrintCostCalculator3d.ViewModels.Settings;
 

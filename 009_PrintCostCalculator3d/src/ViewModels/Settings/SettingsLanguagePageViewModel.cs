@@ -1,8 +1,6 @@
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Localization;
 using TelmeNia.Shared.Core.Utilities;
-using TelmeNia.Shared.MauiCore.Handler;
-using TelmeNia.Shared.MauiCore.Utilities.MultiPage;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Firebase;
 using PrintCostCalculator3d.Models.Messages;

@@ -1,7 +1,5 @@
 using TelmeNia.Shared.Core;
 using TelmeNia.Shared.Core.Dispatch;
-using TelmeNia.Shared.MauiCore.Handler;
-using TelmeNia.Shared.MauiCore.Utilities.MultiPage;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;

@@ -1,8 +1,6 @@
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Localization;
 using TelmeNia.Shared.Core.Utilities;
-using TelmeNia.Shared.MauiCore.Handler;
-using TelmeNia.Shared.Utilities.IO;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using Maui.Biometric;
@@ -15,10 +13,8 @@ using PrintCostCalculator3d.Models.Messages;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.Utilities;
-using DalvoLor.Src.Enums;
 using System;
 using System.Threading.Tasks;
-using pre = PrintCostCalculator3d.Resources.PrintRessources;
 
 namespace PrintCostCalculator3d.ViewModels.Settings;
 

@@ -1,5 +1,4 @@
 using TelmeNia.Maui;
-using PrintCostCalculator3d.Localization.Helpers;
 using PrintCostCalculator3d.Models.Settings;
 using System.Globalization;
 

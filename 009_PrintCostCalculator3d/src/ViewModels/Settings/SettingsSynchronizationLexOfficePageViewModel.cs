@@ -1,7 +1,6 @@
 using TelmeNia.API.LexOffice;
 using TelmeNia.API.LexOffice.Enum;
 using TelmeNia.Maui;
-using TelmeNia.Maui.Extensions;
 using TelmeNia.Print3d.SQLite;
 using Microsoft.Maui.Dispatching;
 using PrintCostCalculator3d.Models.EventLogger;

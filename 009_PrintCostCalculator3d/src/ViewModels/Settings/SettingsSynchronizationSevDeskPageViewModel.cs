@@ -2,7 +2,6 @@ using TelmeNia.API.SevDesk;
 using TelmeNia.Shared.Core;
 using TelmeNia.Shared.Core.Dispatch;
 using TelmeNia.Shared.Core.Utilities;
-using TelmeNia.Utilities;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using PrintCostCalculator3d.Models.EventLogger;

@@ -28,7 +28,7 @@ namespace PrintCostCalculator3d.Views.Modals
             // appears when that call fails.
             try
             {
-                ((FilterEventsModalPageViewModel)this.BindingContext).OnAppearing();
+                ((CalculationResultModalPageViewModel)this.BindingContext).OnAppearing();
             }
             catch (Exception)
             {
@@ -40,7 +40,7 @@ namespace PrintCostCalculator3d.Views.Modals
             // Exceptions here are ignored the same way, so disappearing is never interrupted.
             try
             {
-                ((FilterEventsModalPageViewModel)this.BindingContext).OnDisappearing();
+                ((CalculationResultModalPageViewModel)this.BindingContext).OnDisappearing();
             }
             catch (Exception)
             {

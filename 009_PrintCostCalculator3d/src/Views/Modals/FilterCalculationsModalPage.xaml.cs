@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Animations;
 using PrintCostCalculator3d.ViewModels.Modals;
 
 namespace PrintCostCalculator3d.Views.Modals;

@@ -1,13 +1,9 @@
 using CommunityToolkit.Maui.Core.Primitives;
-using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Mvvm.Messaging;
 using PrintCostCalculator3d.Controls;
-using PrintCostCalculator3d.Helper;
-using PrintCostCalculator3d.Messages;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.ViewModels.Modals;
-using SharedMauiCoreLibrary;
 using Syncfusion.Maui.Themes;
 using System;
 using System.Diagnostics;

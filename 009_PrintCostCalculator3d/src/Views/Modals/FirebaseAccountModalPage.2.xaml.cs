@@ -14,11 +14,6 @@ public partial class FirebaseAccountModalPage : ContentPage
     /// </summary>
     const string AnonymousPath = "CurrentUser.User.IsAnonymous";
 
-    public FirebaseAccountModalPage()
-    {
-        InitializeComponent();
-    }
-
     void InitializeComponent()
     {
         Title = Strings.Account;

@@ -5,23 +5,6 @@ using PrintCostCalculator3d.ViewModels.Modals;
 
 public partial class NewCustomerModalPage : ContentPage
 {
-	public NewCustomerModalPage()
-	{
-        // The parameterless constructor creates its own view model, so the compiled bindings
-        // always resolve against NewCustomerModalPageViewModel.
-        NewCustomerModalPageViewModel viewModel = new();
-        BindingContext = viewModel;
-        InitializeComponent();
-    }
-
-    public NewCustomerModalPage(NewCustomerModalPageViewModel viewModel)
-    {
-        // BindingContext is set before the bindings are created so they resolve against this view
-        // model immediately.
-        BindingContext = viewModel;
-        InitializeComponent();
-    }
-
     private void InitializeComponent()
     {
         this.SetBinding(IsBusyProperty, static (NewCustomerModalPageViewModel vm) => vm.IsBusy);

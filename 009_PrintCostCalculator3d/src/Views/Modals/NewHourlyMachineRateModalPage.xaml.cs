@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Alerts;
-using Syncfusion.XlsIO;
 using PrintCostCalculator3d.ViewModels.Modals;
 
 namespace PrintCostCalculator3d.Views.Modals;

@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Behaviors;
-using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using PrintCostCalculator3d.ViewModels.Modals;

@@ -1,4 +1,6 @@
+#if WINDOWS
 using WinRT;
+#endif
 
 namespace PrintCostCalculator3d.Views.Modals;
 

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels.Modals;
 using Syncfusion.Maui.DataSource.Extensions;

@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Alerts;
-using GcodeParserSharp.Maui;
 using PrintCostCalculator3d.ViewModels.Modals;
 
 namespace PrintCostCalculator3d.Views.Modals;

@@ -2,7 +2,6 @@ using PrintCostCalculator3d.ViewModels.Modals;
 
 namespace PrintCostCalculator3d.Views.Modals;
 
-[XamlFilePath("Views\\Modals\\SelectColorModalPage.xaml")]
 public partial class SelectColorModalPage : ContentPage
 {
     public SelectColorModalPage(SelectColorModalPageViewModel viewModel)

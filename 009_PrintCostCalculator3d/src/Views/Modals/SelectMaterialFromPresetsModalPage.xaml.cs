@@ -1,4 +1,3 @@
-using TelmeNia.Shared.Syncfusion.Extensions;
 using PrintCostCalculator3d.ViewModels.Modals;
 
 namespace PrintCostCalculator3d.Views.Modals;

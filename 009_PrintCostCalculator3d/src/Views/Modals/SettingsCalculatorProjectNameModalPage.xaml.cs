@@ -1,7 +1,5 @@
-using CommunityToolkit.Maui.Views;
 
 using PrintCostCalculator3d.ViewModels.Modals;
-using PrintCostCalculator3d.Views.Wrapper;
 
 namespace PrintCostCalculator3d.Views.Modals;
 

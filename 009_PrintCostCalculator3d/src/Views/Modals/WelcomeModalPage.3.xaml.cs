@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
@@ -6,7 +5,6 @@ using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Platform;
 using PrintCostCalculator3d.ViewModels.Modals;
-using SharedMauiCoreLibrary.Models.Dispatching;
 
 namespace PrintCostCalculator3d.Views.Modals;
 

@@ -2,8 +2,6 @@ using System.Diagnostics;
 using TelmeNia.Shared.Controls;
 using TelmeNia.Shared.FontIcons;
 using TelmeNia.Shared.Syncfusion.FontIcons;
-using EventLoggerSharp.Models;
-using PrintCostCalculator3d.Helper;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels.Settings;
 using Syncfusion.Maui.Core;

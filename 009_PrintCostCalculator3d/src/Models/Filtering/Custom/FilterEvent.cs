@@ -1,6 +1,5 @@
 using PrintCostCalculator3d.Enums;
 using TelmeNia.Shared.Core.Enums;
-using PrintCostCalculator3d.Shared.ViewModels;
 
 namespace PrintCostCalculator3d.Models.Filtering.Custom;
 

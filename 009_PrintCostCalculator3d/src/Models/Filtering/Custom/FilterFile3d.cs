@@ -1,4 +1,3 @@
-using PrintCostCalculator3d.Shared.ViewModels;
 
 namespace PrintCostCalculator3d.Models.Filtering.Custom;
 

@@ -1,6 +1,5 @@
 using TelmeNia.Print3d.SQLite;
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrintCostCalculator3d.Shared.ViewModels;
 using System.Collections.ObjectModel;
 
 namespace PrintCostCalculator3d.Models.Filtering.Custom;

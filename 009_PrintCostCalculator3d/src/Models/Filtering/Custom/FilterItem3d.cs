@@ -1,4 +1,3 @@
-using PrintCostCalculator3d.Shared.ViewModels;
 using TelmeNia.Print3d.SQLite;
 
 namespace PrintCostCalculator3d.Models.Filtering.Custom;

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using PrintCostCalculator3d.Shared.ViewModels;
 
 namespace PrintCostCalculator3d.Models.Filtering.Custom;
 

@@ -1,5 +1,4 @@
 using TelmeNia.Print3d.SQLite;
-using PrintCostCalculator3d.Shared.ViewModels;
 
 namespace PrintCostCalculator3d.Models.Filtering.Custom;
 

@@ -1,7 +1,6 @@
 using Microsoft.Maui.Graphics;
 using TelmeNia.Print3d.Core.Enums;
 using CommunityToolkit.Mvvm.ComponentModel;
-using PrintCostCalculator3d.Shared.ViewModels;
 using TelmeNia.Print3d.SQLite;
 
 namespace PrintCostCalculator3d.Models.Filtering.Custom;

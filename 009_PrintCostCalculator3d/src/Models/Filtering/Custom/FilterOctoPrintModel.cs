@@ -1,6 +1,4 @@
-using TelmeNia.API.OctoPrint.Enum;
 using TelmeNia.API.OctoPrint.Models;
-using PrintCostCalculator3d.Shared.ViewModels;
 
 namespace PrintCostCalculator3d.Models.Filtering.Custom;
 

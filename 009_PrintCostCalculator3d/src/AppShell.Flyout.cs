@@ -1,0 +1,15 @@
+namespace PrintCostCalculator3d
+{
+    public partial class AppShell
+    {
+        private sealed partial class bw
+        {
+            /// <summary>
+            /// The shell whose resources the flyout footer looks up first (see GetStaticResource in AppShell.4).
+            /// </summary>
+            readonly AppShell root;
+
+            internal bw(AppShell root) => this.root = root;
+        }
+    }
+}

@@ -1,0 +1,56 @@
+namespace PrintCostCalculator3d.Themes.ItemTemplates;
+
+/// <summary>
+/// The Load*Template methods that the key map in CollectionViewItemTemplates.2.xaml.cs names. Each builds one row from
+/// the template body kept in the numbered parts (their nested loaders look resources up in <c>root</c> first).
+/// </summary>
+public partial class CollectionViewItemTemplates
+{
+    object LoadDefaultChangeInfoTemplate() => new ChangeInfoTemplateLoader { root = this }.LoadDataTemplate();
+    object LoadEmptyTemplate() => LoadDataTemplate();
+    object LoadAppEventTemplate() => new AppEventItemTemplate(this).LoadDataTemplate();
+    object LoadChangeInfoTemplate() => new ChangeInfoItemTemplate(this).LoadDataTemplate();
+    object LoadVersionInfoTemplate() => CreateVersionInfoTemplate().CreateContent();
+    object LoadLibraryInfoTemplate() => new LibraryInfoTemplate(this).LoadDataTemplate();
+    object LoadResourceInfoTemplate() => CreateResourceInfoTemplate().CreateContent();
+    object LoadPrint3dInfoCalculationTemplate() => new aft(this).LoadDataTemplate();
+    object LoadWorkstepUsageCalculationTemplate() => new afu(this).LoadDataTemplate();
+    object LoadItem3dUsageCalculationTemplate() => CreateItem3dUsageView();
+    object LoadMaterial3dUsageSetupTemplate() => LoadMaterialUsageItemTemplate();
+    // The key map names a plain and a .Setup variant; one body exists (CollectionViewItemTemplates.12), used for both.
+    object LoadMaterial3dUsageTemplate() => LoadMaterialUsageItemTemplate();
+    object LoadProcedureAdditionTemplate() => new ProcedureAdditionItemTemplate(this).LoadDataTemplate();
+    object LoadCalculation3dEnhancedTemplate() => new CalculationItemTemplateLoader(this).LoadDataTemplate();
+    object LoadCustomer3dTemplate() => LoadCustomerItemTemplate();
+    object LoadPrinter3dTemplate() => new agb(this).LoadDataTemplate();
+    object LoadMaterial3dTemplate() => new MaterialItemTemplate(this).LoadDataTemplate();
+    object LoadItem3dTemplate() => new agd(this).LoadDataTemplate();
+    object LoadWorkstepTemplate() => new age(this).LoadDataTemplate();
+    object LoadFile3dTemplate() => new agg(this).LoadDataTemplate();
+
+    /// <summary>
+    /// The only body of this row is the hourly-machine-rate row of ListViewItemTemplates
+    /// (key "DataTemplate.Custom.HourlyMachineRate.Default"), merged into the same application resources.
+    /// </summary>
+    object LoadHourlyMachineRateTemplate() =>
+        (TryGetValue("DataTemplate.Custom.HourlyMachineRate.Default", out object? t) || Application.Current?.Resources.TryGetValue("DataTemplate.Custom.HourlyMachineRate.Default", out t) == true)
+        && t is DataTemplate template ? template.CreateContent() : new Label();
+
+    private sealed partial class AppEventItemTemplate { readonly CollectionViewItemTemplates root; internal AppEventItemTemplate(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class ChangeInfoItemTemplate { readonly CollectionViewItemTemplates root; internal ChangeInfoItemTemplate(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class LibraryInfoTemplate { readonly CollectionViewItemTemplates root; internal LibraryInfoTemplate(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class aft { readonly CollectionViewItemTemplates root; internal aft(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class afu { readonly CollectionViewItemTemplates root; internal afu(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class ProcedureAdditionItemTemplate { readonly CollectionViewItemTemplates root; internal ProcedureAdditionItemTemplate(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class CalculationItemTemplateLoader { readonly CollectionViewItemTemplates root; internal CalculationItemTemplateLoader(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class agb { readonly CollectionViewItemTemplates root; internal agb(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class agd { readonly CollectionViewItemTemplates root; internal agd(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class age
+    {
+        readonly CollectionViewItemTemplates root;
+        /// <summary>Enclosing dictionaries searched before root (none when built from the key map).</summary>
+        readonly object[] parentValues = [];
+        internal age(CollectionViewItemTemplates root) => this.root = root;
+    }
+    private sealed partial class agg { readonly CollectionViewItemTemplates root; internal agg(CollectionViewItemTemplates root) => this.root = root; }
+}

@@ -1,0 +1,13 @@
+namespace PrintCostCalculator3d.Views.Modals;
+
+public partial class FilterMaterialsModalPage
+{
+    private sealed partial class cg
+    {
+        /// <summary>
+        /// Elements whose resources the colour-chip template searches first; none when it is built from
+        /// InitializeComponent (FilterMaterialsModalPage.2), so lookups go to the application resources.
+        /// </summary>
+        readonly object[]? parentValues = null;
+    }
+}
