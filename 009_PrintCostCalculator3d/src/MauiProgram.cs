@@ -21,12 +21,12 @@ using Syncfusion.Maui.Core.Hosting;
 using System.Diagnostics;
 using CommunityToolkit.Maui.Behaviors;
 using System.Runtime.ExceptionServices;
+using Microsoft.Maui.LifecycleEvents;
 #if WINDOWS
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Windowing;
 using Windows.Foundation;
 using Windows.Storage;
-using Microsoft.Maui.LifecycleEvents;
 using Microsoft.Maui.Controls.PlatformConfiguration.WindowsSpecific;
 using MoonrakerSharpApi.Core.Commands;
 using MoonrakerSharpApi.Core.Events;

@@ -57,6 +57,17 @@ namespace Firebase.Auth
             if (forceRefresh || Credential.IsExpired()) Credential = new();
             return Task.FromResult(Credential.IdToken);
         }
+
+        /// <summary>Removes the user's account (an anonymous user has none).</summary>
+        public Task DeleteAsync() => FirebaseAuthClient.ChangeAccount(Uid, _ => null);
+
+        public Task ChangePasswordAsync(string password) => FirebaseAuthClient.ChangeAccount(Uid, a => a with { Hash = FirebaseAuthClient.Hash(a.Salt, password) });
+
+        public Task ChangeDisplayNameAsync(string displayName)
+        {
+            Info.DisplayName = displayName;
+            return FirebaseAuthClient.ChangeAccount(Uid, a => a with { DisplayName = displayName });
+        }
     }
 
     public class UserCredential(User user, OperationType operationType)
@@ -67,14 +78,28 @@ namespace Firebase.Auth
 
     public class FirebaseAuthClient(FirebaseAuthConfig config)
     {
-        sealed record Account(string Uid, string Email, string? DisplayName, string Salt, string Hash);
+        internal sealed record Account(string Uid, string Email, string? DisplayName, string Salt, string Hash);
 
         static readonly object gate = new();
         static string AccountsFile => Path.Combine(FileSystem.Current.AppDataDirectory, "firebase", "accounts.json");
 
         static List<Account> Load() => File.Exists(AccountsFile) ? JsonConvert.DeserializeObject<List<Account>>(File.ReadAllText(AccountsFile)) ?? [] : [];
-        static string Hash(string salt, string password) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(salt + password)));
+        internal static string Hash(string salt, string password) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(salt + password)));
         static string NewId() => Convert.ToHexString(RandomNumberGenerator.GetBytes(14)).ToLowerInvariant();
+
+        /// <summary>Replaces the stored account of <paramref name="uid"/> by what <paramref name="change"/> gives (removes it on null).</summary>
+        internal static Task ChangeAccount(string uid, Func<Account, Account?> change)
+        {
+            lock (gate)
+            {
+                List<Account> accounts = Load();
+                int index = accounts.FindIndex(a => a.Uid == uid);
+                if (index < 0) return Task.CompletedTask;
+                if (change(accounts[index]) is Account changed) accounts[index] = changed; else accounts.RemoveAt(index);
+                File.WriteAllText(AccountsFile, JsonConvert.SerializeObject(accounts));
+            }
+            return Task.CompletedTask;
+        }
 
         UserCredential SignedIn(UserInfo info, bool anonymous)
         {

@@ -86,6 +86,7 @@ public static class MauiPlatform
         Set(typeof(Share), "SetDefault", outside);
         Set(typeof(FilePicker), "SetDefault", pickers);
         Set(typeof(MediaPicker), "SetDefault", pickers);
+        HostFontNamedSizes.Register();
     }
 
     static void Set(Type essential, string method, params object[] implementation) =>

@@ -12,7 +12,7 @@ namespace Syncfusion.Maui.Inputs;
 public class DropDownListBase : Entry
 {
     public static readonly BindableProperty ItemsSourceProperty = Prop.Of<DropDownListBase, IEnumerable?>(nameof(ItemsSource), null, changed: (d, o, n) => d.OnItemsSourceChanged(o, n));
-    public static readonly BindableProperty SelectedItemProperty = Prop.Of<DropDownListBase, object?>(nameof(SelectedItem), null, BindingMode.TwoWay, (d, _, n) => d.OnSelectedItemChanged(n));
+    public static readonly BindableProperty SelectedItemProperty = Prop.Of<DropDownListBase, object?>(nameof(SelectedItem), null, BindingMode.TwoWay, (d, _, n) => { d.OnSelectedItemChanged(n); d.SelectionChanged?.Invoke(d, EventArgs.Empty); });
     public static readonly BindableProperty DisplayMemberPathProperty = Prop.Of<DropDownListBase, string?>(nameof(DisplayMemberPath), null, changed: (d, _, _) => d.OnSelectedItemChanged(d.SelectedItem));
     public static readonly BindableProperty ItemTemplateProperty = Prop.Of<DropDownListBase, DataTemplate?>(nameof(ItemTemplate));
     public static readonly BindableProperty IsClearButtonVisibleProperty = Prop.Of<DropDownListBase, bool>(nameof(IsClearButtonVisible), true,
@@ -29,6 +29,12 @@ public class DropDownListBase : Entry
     public DataTemplate? ItemTemplate { get => (DataTemplate?)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
     public bool IsClearButtonVisible { get => (bool)GetValue(IsClearButtonVisibleProperty); set => SetValue(IsClearButtonVisibleProperty, value); }
     public Color? ClearButtonIconColor { get => (Color?)GetValue(ClearButtonIconColorProperty); set => SetValue(ClearButtonIconColorProperty, value); }
+
+    /// <summary>The member of the selected item that stands for its value (kept; the app reads no selected value).</summary>
+    public string? SelectedValuePath { get; set; }
+
+    /// <summary>Raised after SelectedItem changed (picked, typed or set).</summary>
+    public event EventHandler? SelectionChanged;
 
     /// <summary>The items the drop-down lists for the typed text (all items when the text shows the selection).</summary>
     public IReadOnlyList<object?> FilteredItems { get; private set; } = [];

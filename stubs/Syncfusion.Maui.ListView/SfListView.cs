@@ -57,8 +57,8 @@ public class SfListView : ContentView
 
     public SfListView()
     {
-        DataSource = new Syncfusion.Maui.DataSource.DataSource();
-        DataSource.DisplayItems.CollectionChanged += OnDisplayItemsChanged;
+        dataSource = new Syncfusion.Maui.DataSource.DataSource();
+        dataSource.DisplayItems.CollectionChanged += OnDisplayItemsChanged;
         VisualContainer = new VisualContainer { ListView = this };
         ScrollView = new ListViewScrollView { Content = VisualContainer };
         ScrollView.Scrolled += (s, e) => UpdateScrollRows();
@@ -112,8 +112,21 @@ public class SfListView : ContentView
 
     public bool IsScrollingEnabled { get => ScrollView.IsEnabled; set => ScrollView.IsEnabled = value; }
 
-    /// <summary>The sorted, grouped and filtered view of ItemsSource.</summary>
-    public Syncfusion.Maui.DataSource.DataSource DataSource { get; }
+    /// <summary>The sorted, grouped and filtered view of ItemsSource; a new one (e.g. with group descriptors from XAML) takes over ItemsSource.</summary>
+    public Syncfusion.Maui.DataSource.DataSource DataSource
+    {
+        get => dataSource;
+        set
+        {
+            dataSource.DisplayItems.CollectionChanged -= OnDisplayItemsChanged;
+            dataSource.Source = null;
+            dataSource = value;
+            dataSource.Source = ItemsSource as IEnumerable;
+            dataSource.DisplayItems.CollectionChanged += OnDisplayItemsChanged;
+            RefreshView();
+        }
+    }
+    Syncfusion.Maui.DataSource.DataSource dataSource;
 
     public VisualContainer VisualContainer { get; }
     internal ListViewScrollView ScrollView { get; }

@@ -27,7 +27,8 @@ namespace TelmeNia.Shared.Core.NavigationManager
         bool IsCurrentPathRoot();
         void SubscribeNavigated();
         void UnsubscribeNavigated();
-        Task DisplayAlertAsync(string title, string message, string cancel);
+        /// <summary>An alert with one (cancel) button; gives false, as a dismissed alert does.</summary>
+        Task<bool> DisplayAlertAsync(string title, string message, string cancel);
         Task<bool> DisplayAlertAsync(string title, string message, string accept, string? cancel);
         Task<string?> DisplayPromptAsync(string title, string message, string accept = "OK", string cancel = "Cancel", string? placeholder = null, int maxLength = -1, Keyboard? keyboard = null, string? initialValue = "");
         Task<string?> DisplayActionSheetAsync(string title, string? cancel, string? destruction, params string[] buttons);

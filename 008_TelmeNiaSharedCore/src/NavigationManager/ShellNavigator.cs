@@ -122,8 +122,8 @@ namespace TelmeNia.Shared.Core.NavigationManager
         #region Dialogs
         static Page? CurrentPage => Shell?.CurrentPage ?? Shell;
 
-        public Task DisplayAlertAsync(string title, string message, string cancel)
-            => CurrentPage is Page page ? page.Dispatcher.DispatchAsync(() => page.DisplayAlertAsync(title, message, cancel)) : Task.CompletedTask;
+        public Task<bool> DisplayAlertAsync(string title, string message, string cancel)
+            => CurrentPage is Page page ? page.Dispatcher.DispatchAsync(async () => { await page.DisplayAlertAsync(title, message, cancel); return false; }) : Task.FromResult(false);
 
         public Task<bool> DisplayAlertAsync(string title, string message, string accept, string? cancel)
             => CurrentPage is Page page ? page.Dispatcher.DispatchAsync(() => page.DisplayAlertAsync(title, message, accept, cancel)) : Task.FromResult(false);

@@ -19,6 +19,7 @@ namespace PrintCostCalculator3d.SourceGeneration
     [JsonSerializable(typeof(MoonrakerClient))]
     [JsonSerializable(typeof(OctoPrintClient))]
     [JsonSerializable(typeof(List<IPrint3dServerClient>))]
+    [JsonSerializable(typeof(System.Collections.ObjectModel.ObservableCollection<IPrint3dServerClient>))]
     [JsonSourceGenerationOptions(WriteIndented = true)]
     public partial class AppSourceGenerationContext : JsonSerializerContext
     {

@@ -136,7 +136,7 @@ namespace PrintCostCalculator3d.ViewModels
 		/// <summary>
 		/// Only these two server targets are offered, not every enum value.
 		/// </summary>
-		ObservableCollection<Print3dServerTarget> print3DServerTargets = [Print3dServerTarget.RepetierServer, Print3dServerTarget.Moonraker];
+		ObservableCollection<Print3dServerTarget> print3DServerTargets = [Print3dServerTarget.RepetierServerPro, Print3dServerTarget.Moonraker];
 		ObservableCollection<ProcedureCalculationType> procedureCalculationTypes = new(Enum.GetValues(typeof(ProcedureCalculationType)).Cast<ProcedureCalculationType>().ToList());
 		ObservableCollection<CalculationType> calculationTypes = new(Enum.GetValues(typeof(CalculationType)).Cast<CalculationType>().ToList());
 		ObservableCollection<WorkstepType> workstepTypes = new(Enum.GetValues(typeof(WorkstepType)).Cast<WorkstepType>().ToList());

@@ -371,8 +371,8 @@ public partial class AppViewModel
                     // Listening starts only after a full refresh, so it begins from current data.
                     await client.StartListeningAsync(shortPolling: true);
                 }
-                OnPropertyChanged(nameof(IsOnline));
-                OnPropertyChanged(nameof(AuthenticationFailed));
+                OnPropertyChanged(nameof(IPrint3dServerClient.IsOnline));
+                OnPropertyChanged(nameof(IPrint3dServerClient.AuthenticationFailed));
             }
             else if (parameter is MoonrakerClient moonraker)
             {
@@ -381,8 +381,8 @@ public partial class AppViewModel
                 {
                     await moonraker.CheckIfApiIsValidAsync(10);
                 }
-                OnPropertyChanged(nameof(IsOnline));
-                OnPropertyChanged(nameof(AuthenticationFailed));
+                OnPropertyChanged(nameof(IPrint3dServerClient.IsOnline));
+                OnPropertyChanged(nameof(IPrint3dServerClient.AuthenticationFailed));
             }
             else if (parameter is OctoPrintClient octoPrint)
             {
@@ -391,8 +391,8 @@ public partial class AppViewModel
                 {
                     await octoPrint.CheckIfApiIsValidAsync(10);
                 }
-                OnPropertyChanged(nameof(IsOnline));
-                OnPropertyChanged(nameof(AuthenticationFailed));
+                OnPropertyChanged(nameof(IPrint3dServerClient.IsOnline));
+                OnPropertyChanged(nameof(IPrint3dServerClient.AuthenticationFailed));
             }
             else if (parameter is RepetierClient repetier)
             {
@@ -403,8 +403,8 @@ public partial class AppViewModel
                 {
                     await repetier.CheckIfApiIsValidAsync(10000);
                 }
-                OnPropertyChanged(nameof(IsOnline));
-                OnPropertyChanged(nameof(AuthenticationFailed));
+                OnPropertyChanged(nameof(IPrint3dServerClient.IsOnline));
+                OnPropertyChanged(nameof(IPrint3dServerClient.AuthenticationFailed));
             }
         }
         catch (Exception exc)

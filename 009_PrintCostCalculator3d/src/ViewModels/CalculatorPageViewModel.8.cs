@@ -208,11 +208,11 @@ namespace PrintCostCalculator3d.ViewModels
                     // The profiles are reloaded from the database after the write, so the shared
                     // list shows the stored state, including any children set by the save.
                     List<Calculation3dProfile> profiles = [.. await DatabaseHandler.Instance.GetCalculationProfilesWithChildrenAsync()];
-                    // SavedCalculationProfiles is replaced on the dispatcher because bound views
+                    // CalculationProfiles is replaced on the dispatcher because bound views
                     // may observe it.
                     await DispatchManager.Instance.DispatchAsync(() =>
                     {
-                        AppData.SavedCalculationProfiles = [.. profiles];
+                        AppData.CalculationProfiles = [.. profiles];
                     });
                     AppData.DataChanged = true;
                 }

@@ -339,14 +339,14 @@ public partial class CustomerPageViewModel : AppViewModel, IQueryAttributable
             await SetBusyAsync();
             if (SevDesk_AccessToken != null)
             {
-                LexOfficeClient client = new(SevDesk_AccessToken);
-                List<LexContact> lexContacts = await client.GetContactsAsync(LexContactType.All, 0, 25, -1, 0);
+                SevDeskClient.Instance.SetAccessToken(SecureStringHelper.ConvertToSecureString(SevDesk_AccessToken));
+                List<SevDeskContact> lexContacts = await SevDeskClient.Instance.GetContactsAsync(SevDeskContactsType.Customer, ["addresses"], 0, 100, 20);
                 int addedCount = 0;
-                foreach (LexContact contact in lexContacts)
+                foreach (SevDeskContact contact in lexContacts)
                 {
-                    // Each contact is matched by Id against the loaded customers, so a second
+                    // Each contact is matched by its SevDesk id against the loaded customers, so a second
                     // import skips contacts already present.
-                    Customer3d existingCustomer = Customers?.FirstOrDefault(c => c.Id == contact.Id);
+                    Customer3d existingCustomer = Customers?.FirstOrDefault(c => c.CustomerId == contact.Id);
                     if (existingCustomer == null)
                     {
 
@@ -354,18 +354,17 @@ public partial class CustomerPageViewModel : AppViewModel, IQueryAttributable
                         {
                             Customer3d customer = new()
                             {
-                                Id = contact.Id,
-                                Handler = LexOfficeClient.HandlerName,
-                                IsCompany = contact.Company != null,
-                                Name = contact.Company != null ? contact.Company.Name : contact?.Person?.FirstName ?? string.Empty,
-                                LastName = contact?.Person != null ? contact.Person.LastName : string.Empty,
-                                EmailAddresses = AppConverters.DictionaryToEmailList(contact?.EmailAddresses),
-                                Addresses = AppConverters.DictionaryToAddressList(contact?.Addresses),
-                                PhoneNumbers = AppConverters.DictionaryToPhoneList(contact?.PhoneNumbers),
+                                Id = Guid.NewGuid(),
+                                CustomerId = contact.Id,
+                                Handler = SevDeskClient.HandlerName,
+                                IsCompany = !string.IsNullOrEmpty(contact.Name),
+                                Name = !string.IsNullOrEmpty(contact.Name) ? contact.Name : contact.Surename ?? string.Empty,
+                                LastName = string.IsNullOrEmpty(contact.Name) ? contact.Familyname : string.Empty,
+                                Addresses = AppConverters.ToAddressList(contact.Addresses),
                             };
                             if (customer.IsCompany)
                             {
-                                customer.VAT = contact?.Company?.VatRegistrationId ?? string.Empty;
+                                customer.VAT = contact.VatNumber ?? string.Empty;
                             }
 
                             // Adding happens on the dispatcher for the same reason as in the
@@ -394,7 +393,7 @@ public partial class CustomerPageViewModel : AppViewModel, IQueryAttributable
                 {
                     await ShellNavigator.Instance.DisplayAlertAsync(
                     Strings.DialogSyncUpToDateHeadline,
-                    string.Format(Strings.DialogSyncUpToDateFormatedContent, LexOfficeClient.HandlerName),
+                    string.Format(Strings.DialogSyncUpToDateFormatedContent, SevDeskClient.HandlerName),
                     Strings.Close);
                 }
             }

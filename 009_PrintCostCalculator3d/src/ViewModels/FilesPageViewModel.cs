@@ -13,10 +13,11 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using SQLite = TelmeNia.Print3d.SQLite;
 using System.Collections.Generic;
 
 namespace PrintCostCalculator3d.ViewModels;
+// Inside the namespace: at file level the alias would clash with sqlite-net's global SQLite namespace.
+using SQLite = TelmeNia.Print3d.SQLite;
 
 public partial class FilesPageViewModel : AppViewModel, IQueryAttributable
 {

@@ -48,6 +48,10 @@ namespace PrintCostCalculator3d.ViewModels
         [ObservableProperty]
         double totalCosts = 0.0;
 
+        /// <summary>True when there is at least one printer to keep maintenances for.</summary>
+        [ObservableProperty]
+        bool isReady = false;
+
         [ObservableProperty]
         Printer3d? selectedPrinter;
 

@@ -85,7 +85,7 @@ namespace PrintCostCalculator3d.ViewModels
         private SortDescriptor defaultSortDescriptor = new() { Direction = ListSortDirection.Descending, PropertyName = nameof(Item3d.Name) };
 
         [ObservableProperty]
-        private SortDescriptor storageTransactionSortDescriptor = new() { Direction = ListSortDirection.Descending, PropertyName = nameof(StorageTransaction3d.DateTime) };
+        private SortDescriptor storageTransactionSortDescriptor = new() { Direction = ListSortDirection.Descending, PropertyName = nameof(Storage3dTransaction.DateTime) };
         #endregion
 
         #region Constructor

@@ -8,9 +8,9 @@ public partial class CalculatorPage : ContentPage
 	{
 		InitializeComponent();
 
-		// The view model draws into this chart, so it is handed over after InitializeComponent
-		// creates the chart and before any lifecycle call.
-		viewModel.chart = chart;
+		// The view model hands this chart to the PDF export; CalculatorPage.xaml declares none
+		// (no x:Name="chart"), so the lookup gives null and the export leaves the chart out.
+		viewModel.chart = this.FindByName<Syncfusion.Maui.Charts.SfCircularChart>("chart");
 		BindingContext = viewModel;
         Loaded += ((CalculatorPageViewModel)BindingContext).Pages_Loaded;
     }

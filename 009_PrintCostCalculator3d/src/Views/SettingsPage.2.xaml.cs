@@ -1,3 +1,4 @@
+using System.Windows.Input;
 using PrintCostCalculator3d.ViewModels;
 
 namespace PrintCostCalculator3d.Views;
@@ -32,43 +33,43 @@ public partial class SettingsPage : ContentPage
 
         // init bindings...
         _cloudSyncNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenCloudSyncSetupPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenCloudSyncSetupPageCommand);
 
         _crashAndAnalyticsNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenCrashAndAnalyticsPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenCrashAndAnalyticsPageCommand);
 
         _debuggerNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenDebuggerPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenDebuggerPageCommand);
 
         _permissionNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenPermissionPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenPermissionPageCommand);
 
         _appLookAndFeelNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenAppLookAndFeelPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenAppLookAndFeelPageCommand);
 
         _appLanguageNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenAppLanguagePageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenAppLanguagePageCommand);
 
         _appEntryPointNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenAppEntryPointPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenAppEntryPointPageCommand);
 
         _databaseNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenDatabasePageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenDatabasePageCommand);
 
         _passPhraseNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenPassPhrasePageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenPassPhrasePageCommand);
 
         _calcDefaultsNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenCalculatorDefaultsPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenCalculatorDefaultsPageCommand);
 
         _defaultMaterialTypesNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenDefaultMaterialTypesPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenDefaultMaterialTypesPageCommand);
 
         _projectNameNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenProjectNamePageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenProjectNamePageCommand);
 
         _calcExportNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenCalculatorExportPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenCalculatorExportPageCommand);
 
         // The compiled lambda bindings below take the page's BindingContext as their source, so
         // they all share the view model assigned above.
@@ -76,31 +77,31 @@ public partial class SettingsPage : ContentPage
             .SetBinding(CheckBox.IsCheckedProperty, static (SettingsViewModel m) => m.IsLightVersion);
 
         _calcPrintFileNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenCalculatorPrintFilePageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenCalculatorPrintFilePageCommand);
 
         _calcPrintFileIsLightVersionCheckBox
             .SetBinding(CheckBox.IsCheckedProperty, static (SettingsViewModel m) => m.IsLightVersion);
 
         _calcCurrencyNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenCalculatorCurrencyPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenCalculatorCurrencyPageCommand);
 
         _calcClearNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenCalculatorClearPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenCalculatorClearPageCommand);
 
         _excelExporterNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenExporterExcelPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenExporterExcelPageCommand);
 
         _excelExportIsLightVersionCheckBox
             .SetBinding(CheckBox.IsCheckedProperty, static (SettingsViewModel m) => m.IsLightVersion);
 
         _lexOfficeSyncNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenSynchronizationLexOfficePageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenSynchronizationLexOfficePageCommand);
 
         _lexOfficeSyncIsLightVersionCheckBox
             .SetBinding(CheckBox.IsCheckedProperty, static (SettingsViewModel m) => m.IsLightVersion);
 
         _sevDeskSyncNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenSynchronizationSevDeskPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenSynchronizationSevDeskPageCommand);
 
         _sevDeskSyncIsLightVersionCheckBox
             .SetBinding(CheckBox.IsCheckedProperty, static (SettingsViewModel m) => m.IsLightVersion);
@@ -112,36 +113,36 @@ public partial class SettingsPage : ContentPage
             .SetBinding(CheckBox.IsCheckedProperty, static (SettingsViewModel m) => m.IsLightVersion);
 
         _adSetupNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenAdSetupPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenAdSetupPageCommand);
 
         _androidSpecificNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenAndroidSpecificPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenAndroidSpecificPageCommand);
 
         _backupNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenBackupPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenBackupPageCommand);
 
         _restoreNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenRestorePageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenRestorePageCommand);
 
         _helpNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenHelpPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenHelpPageCommand);
 
         _termsOfServiceNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenTermsOfServicePageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenTermsOfServicePageCommand);
 
         _fAQNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenFAQPageCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenFAQPageCommand);
 
         _submitBugNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenSubmitBugCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenSubmitBugCommand);
 
         _submitFeatureNavigButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.OpenSubmitFeatureCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.OpenSubmitFeatureCommand);
 
         // Deleting all settings is bound like every other entry, so any confirmation before it
         // runs has to come from the command itself, since this page adds none.
         _deleteAllSettingsButton
-            .SetBinding(Button.CommandProperty, static (SettingsViewModel m) => m.DeleteAllSettingsCommand);
+            .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.DeleteAllSettingsCommand);
     }
 
 }

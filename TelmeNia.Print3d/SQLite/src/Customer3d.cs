@@ -10,12 +10,14 @@ public partial class Customer3d : Entity3d, IDeletable
     [ObservableProperty, NotifyPropertyChangedFor(nameof(FullName))] public partial string? Name { get; set; }
     [ObservableProperty, NotifyPropertyChangedFor(nameof(FullName))] public partial string? LastName { get; set; }
     [ObservableProperty, NotifyPropertyChangedFor(nameof(FullName))] public partial bool IsCompany { get; set; }
+    [ObservableProperty] public partial string Salutation { get; set; } = string.Empty;
     [ObservableProperty] public partial string VAT { get; set; } = string.Empty;
     /// <summary>The service the customer was imported from, if any.</summary>
     [ObservableProperty] public partial string? Handler { get; set; }
     [ObservableProperty, Ignore] public partial List<Address> Addresses { get; set; } = [];
     [ObservableProperty, Ignore] public partial List<Email> EmailAddresses { get; set; } = [];
     [ObservableProperty, Ignore] public partial List<PhoneNumber> PhoneNumbers { get; set; } = [];
+    [ObservableProperty, Ignore] public partial ContactPerson? ContactPerson { get; set; }
     [ObservableProperty] public partial bool IsDeleted { get; set; }
 
     /// <summary>The company name, or first and last name of a person.</summary>
@@ -29,6 +31,16 @@ public partial class Address : ObservableObject
     [ObservableProperty] public partial string? Zip { get; set; }
     [ObservableProperty] public partial string? City { get; set; }
     [ObservableProperty] public partial string? CountryCode { get; set; }
+}
+
+/// <summary>The person to contact at a customer.</summary>
+public partial class ContactPerson : ObservableObject
+{
+    [ObservableProperty] public partial string Salutation { get; set; } = string.Empty;
+    [ObservableProperty] public partial string FirstName { get; set; } = string.Empty;
+    [ObservableProperty] public partial string LastName { get; set; } = string.Empty;
+    [ObservableProperty] public partial string Email { get; set; } = string.Empty;
+    [ObservableProperty] public partial string PhoneNumber { get; set; } = string.Empty;
 }
 
 public partial class Email : ObservableObject

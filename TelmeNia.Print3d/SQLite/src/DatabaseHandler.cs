@@ -16,7 +16,7 @@ public class DatabaseHandler
 
     static readonly Type[] Tables =
     [
-        typeof(Calculation3dEnhanced), typeof(Calculation3dProfile), typeof(Print3dInfo), typeof(File3dUsage), typeof(File3d),
+        typeof(Calculation3dEnhanced), typeof(Calculation3dProfile), typeof(Print3dInfo), typeof(File3dUsage), typeof(Item3dUsage), typeof(File3d),
         typeof(Material3d), typeof(Material3dType), typeof(Manufacturer), typeof(Printer3d), typeof(HourlyMachineRate),
         typeof(Maintenance3d), typeof(Workstep), typeof(WorkstepCategory), typeof(Item3d), typeof(ProcedureAddition),
         typeof(ProcedureCalculationParameter), typeof(Customer3d), typeof(Storage3d), typeof(Storage3dLocation),
@@ -80,6 +80,7 @@ public class DatabaseHandler
     public Task<List<Print3dInfo>> GetPrintInfosWithChildrenAsync() => GetAllAsync<Print3dInfo>();
     public Task<int> SetPrintInfoWithChildrenAsync(Print3dInfo printInfo) => SetAsync(printInfo);
     public Task<int> SetFileUsageWithChildrenAsync(File3dUsage fileUsage) => SetAsync(fileUsage);
+    public Task<int> SetItemUsageWithChildrenAsync(Item3dUsage itemUsage) => SetAsync(itemUsage);
 
     public Task<List<File3d>> GetFilesWithChildrenAsync() => GetAllAsync<File3d>();
     public Task<int> SetFileWithChildrenAsync(File3d file) => SetAsync(file);

@@ -54,11 +54,14 @@ public partial class Item3d : Entity3d
     [ObservableProperty] public partial bool PriceIncludesTax { get; set; }
 }
 
-/// <summary>An item used in a calculation or print job with its quantity.</summary>
+/// <summary>An item used in a calculation or print job with its quantity, optionally linked to a print file.</summary>
+[Table("ItemUsages")]
 public partial class Item3dUsage : CalculationItem
 {
-    [ObservableProperty, NotifyPropertyChangedFor(nameof(TotalCosts))] public partial Item3d? Item { get; set; }
+    [ObservableProperty, Ignore, NotifyPropertyChangedFor(nameof(TotalCosts))] public partial Item3d? Item { get; set; }
     [ObservableProperty, NotifyPropertyChangedFor(nameof(TotalCosts))] public partial double Quantity { get; set; }
+    [ObservableProperty] public partial bool LinkedToFile { get; set; }
+    [ObservableProperty, Ignore] public partial File3d? File { get; set; }
     /// <summary>The net price: package price per piece (without the tax it includes) × quantity.</summary>
     public double TotalCosts => Item is { PackageSize: > 0 } item ? item.PackagePrice / item.PackageSize / (item.PriceIncludesTax ? 1 + item.Tax / 100 : 1) * Quantity : 0;
 }

@@ -83,7 +83,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
                 }
 
                 var swipeView = new SwipeView();
-                var nameScope = new NameScope();
+                INameScope nameScope = new NameScope();
                 // The swipe view gets its own name scope so the "Grid" name registered below does
                 // not clash between rows created from this same template.
                 NameScope.SetNameScope(swipeView, nameScope);

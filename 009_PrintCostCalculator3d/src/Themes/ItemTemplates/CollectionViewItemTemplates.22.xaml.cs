@@ -171,9 +171,8 @@ public partial class CollectionViewItemTemplates
 				object? value;
 				if (parent is ResourceDictionary dictionary && dictionary.TryGetValue(key, out value))
 					return value;
-				// IsResourcesCreated is checked first, so an element that has no dictionary yet is
-				// skipped rather than made to create an empty one.
-				if (parent is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out value))
+				// An element's own Resources (created empty on first read when it has none).
+				if (parent is VisualElement element && element.Resources.TryGetValue(key, out value))
 					return value;
 			}
 			// Application resources are only consulted after every parent in the chain has missed.

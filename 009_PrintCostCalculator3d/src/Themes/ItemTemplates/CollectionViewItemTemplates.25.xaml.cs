@@ -16,7 +16,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
                 var swipeView = new SwipeView();
                 // Each row gets its own name scope, so the "Grid" name registered below resolves
                 // within this row and never clashes with the same name in other rows.
-                var nameScope = new global::Microsoft.Maui.Controls.Internals.NameScope();
+                global::Microsoft.Maui.Controls.Internals.INameScope nameScope = new global::Microsoft.Maui.Controls.Internals.NameScope();
                 global::Microsoft.Maui.Controls.Internals.NameScope.SetNameScope(swipeView, nameScope);
 
                 // Swipe actions

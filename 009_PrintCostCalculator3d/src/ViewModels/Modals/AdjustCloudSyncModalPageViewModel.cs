@@ -255,6 +255,12 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         #endregion Commands
 
         #region Page Handling
+        /// <summary>The page's Loaded event: runs <see cref="OnAppearing"/>.</summary>
+        public void Pages_Loaded(object? sender, EventArgs e)
+        {
+            _ = Task.Run(OnAppearing);
+        }
+
         public async Task OnAppearing()
         {
             try

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelmeNia.Maui;
 using TelmeNia.Print3d.SQLite;
+using Email = TelmeNia.Print3d.SQLite.Email;
 using TelmeNia.Shared.Core.Dispatch;
 using PrintCostCalculator3d.Models.Singleton;
 using Microsoft.Maui.Controls;

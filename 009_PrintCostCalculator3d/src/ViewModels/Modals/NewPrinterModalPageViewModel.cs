@@ -16,6 +16,7 @@ using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Models.Singleton;
 using PrintCostCalculator3d.Resources.Localization;
+using PrintCostCalculator3d.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

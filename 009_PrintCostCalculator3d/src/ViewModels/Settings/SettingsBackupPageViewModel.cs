@@ -19,6 +19,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Text;
 using System.Text.Json.Serialization;
 using static PrintCostCalculator3d.Resources.Localization.Strings;
+// Aliases: the static import of Strings also brings texts named Path and EventManager.
+using Path = System.IO.Path;
+using EventManager = PrintCostCalculator3d.Models.EventLogger.EventManager;
 
 namespace PrintCostCalculator3d.ViewModels.Settings
 {
@@ -185,7 +188,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                                     string.Format(
                                         DialogPermissionNeededFormatContent,
                                         PermissionWriteStorage, PermissionWriteStorageReason),
-                                    Close);
+                                    Strings.Close);
                                 // An early return still runs the finally block, so busy state and
                                 // IsBackingUp are reset.
                                 return;
@@ -203,7 +206,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                                     string.Format(
                                         DialogPermissionNeededFormatContent,
                                         PermissionWriteStorage, PermissionWriteStorageReason),
-                                    Close);
+                                    Strings.Close);
                                 return;
                             }
                         }
@@ -240,7 +243,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                     bool share = await ShellNavigator.Instance.DisplayAlertAsync(
                                         DialogBackupFileCreatedSuccessfullyHeader,
                                         string.Format(DialogBackupFileCreatedSuccessfullyFormatedContent, fileName),
-                                        ViewAndShare, Close);
+                                        ViewAndShare, Strings.Close);
                     // FilePath can be null when no file path is reported; in that case the file is
                     // not opened even if the user asks.
                     if (share && fileInfo.FilePath is not null)

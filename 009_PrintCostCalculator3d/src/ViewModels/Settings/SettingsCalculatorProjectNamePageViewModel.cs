@@ -148,7 +148,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             {
                 SettingsApp.Calculator_DefaultPrintJobName = value;
                 // Writes only this one key, so other stored settings stay as they are.
-                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_DefaultPrintJobName, jsonSerializerContext: null);
+                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_DefaultPrintJobName, sourceGenerationContext: null);
             }
             UpdatePreviewProjectName();
         }
@@ -161,7 +161,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             if (!IsLoading)
             {
                 SettingsApp.Calculator_AutosetProjectNameToDefault = value;
-                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_AutosetProjectNameToDefault, jsonSerializerContext: null);
+                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_AutosetProjectNameToDefault, sourceGenerationContext: null);
             }
         }
 
@@ -170,7 +170,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             if (!IsLoading)
             {
                 SettingsApp.Calculator_AddIncrementalNumber = value;
-                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_AddIncrementalNumber, jsonSerializerContext: null);
+                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_AddIncrementalNumber, sourceGenerationContext: null);
             }
             UpdatePreviewProjectName();
         }
@@ -180,7 +180,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             if (!IsLoading)
             {
                 SettingsApp.Calculator_IncrementalNumber = value;
-                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_IncrementalNumber, jsonSerializerContext: null);
+                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_IncrementalNumber, sourceGenerationContext: null);
             }
             UpdatePreviewProjectName();
         }
@@ -190,7 +190,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             if (!IsLoading)
             {
                 SettingsApp.Calculator_AddTimeStamp = value;
-                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_AddTimeStamp, jsonSerializerContext: null);
+                MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.Calculator_AddTimeStamp, sourceGenerationContext: null);
             }
             UpdatePreviewProjectName();
         }

@@ -291,6 +291,9 @@ public partial class SettingsSynchronizationSevDeskPageViewModel : AppViewModel,
                         // return 5.
                         count++;
                     }
+                    // The merged list is saved once every contact has been handled, as the LexOffice import does.
+                    await DatabaseHandler.Instance.SetCustomersWithChildrenAsync(converted, true);
+                    Singleton.AppData.DataChanged = true;
                 }
             }
         }
@@ -397,8 +400,8 @@ public partial class SettingsSynchronizationSevDeskPageViewModel : AppViewModel,
                 setting => SettingsApp.SevDesk_AccessToken,
                 AppSourceGenerationContext.Default,
                 password: SettingsApp.TryDecryptPassphrase(
-                    encryptedPassphrase: SettingsApp.Firebase_PassPhrase,
-                    password: SettingsApp.Encryption_Password
+                    passphrase: SettingsApp.Firebase_PassPhrase,
+                    hashedPassword: SettingsApp.Encryption_Password
                 )
             );
         }

@@ -2,6 +2,7 @@ namespace PrintCostCalculator3d.Views.Modals;
 
 using CommunityToolkit.Maui.Converters;
 using PrintCostCalculator3d.ViewModels.Modals;
+using System.Windows.Input;
 
 public partial class NewCustomerModalPage : ContentPage
 {
@@ -19,7 +20,7 @@ public partial class NewCustomerModalPage : ContentPage
         });
 
         Button backButton = new() { Text = "Back", HorizontalOptions = LayoutOptions.End };
-        backButton.SetBinding(Button.CommandProperty, static (NewCustomerModalPageViewModel vm) => vm.BackCommand);
+        backButton.SetBinding(Button.CommandProperty, static ICommand (NewCustomerModalPageViewModel vm) => vm.BackCommand);
 
         Grid header = new()
         {
@@ -117,7 +118,7 @@ public partial class NewCustomerModalPage : ContentPage
 
         // Save
         Button saveButton = new() { Text = "Save" };
-        saveButton.SetBinding(Button.CommandProperty, static (NewCustomerModalPageViewModel vm) => vm.SaveCommand);
+        saveButton.SetBinding(Button.CommandProperty, static ICommand (NewCustomerModalPageViewModel vm) => vm.SaveCommand);
         saveButton.Triggers.Add(new DataTrigger(typeof(Button))
         {
             Binding = BindingBase.Create(static (NewCustomerModalPageViewModel vm) => vm.IsEdit),

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using TelmeNia.Shared.Controls;
 using TelmeNia.Shared.FontIcons;
 using TelmeNia.Shared.Syncfusion.FontIcons;
