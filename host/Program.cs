@@ -15,7 +15,8 @@ static partial class Program
 
     const string Usage = """
         Usage: dotnet run --project host -- [--data DIR] [--script FILE]
-          --data DIR     folder for settings and the database (default: ~/.PrintCostCalculator3d)
+          --data DIR     the app's own folder, as its sandbox on a device: settings, secure storage, logs, and (as the
+                         app's home and local application data) the database (default: ~/.PrintCostCalculator3d)
           --script FILE  read the typed lines from FILE instead of the terminal (ends with quit)
         """;
 

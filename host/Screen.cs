@@ -44,27 +44,13 @@ public static class Screen
     {
         Page? page = window?.Page;
         if (page?.Navigation.ModalStack.LastOrDefault() is Page modal) page = modal;
-        // A shell's renderer makes the page of the item it shows; do so for an item chosen after the start.
-        if (page is Shell { CurrentPage: null, CurrentItem.CurrentItem.CurrentItem: IShellContentController content }) content.GetOrCreateContent();
         while (true)
         {
             Page? inner = page switch { Shell s => s.CurrentPage, NavigationPage n => n.CurrentPage, FlyoutPage f => f.Detail, TabbedPage t => t.CurrentPage, _ => null };
             if (inner is null) break;
             page = inner;
         }
-        // A platform gives the page it shows a handler; only then does the page put up its alerts.
-        if (page is { Handler: null } && window?.Handler?.MauiContext is { } context)
-        {
-            PageHandler handler = new();
-            handler.SetMauiContext(context);
-            page.Handler = handler;
-        }
         return page;
-    }
-
-    sealed class PageHandler() : Microsoft.Maui.Handlers.ViewHandler<IView, object>(new PropertyMapper<IView>())
-    {
-        protected override object CreatePlatformView() => new();
     }
 
     public static string Title(Page page)

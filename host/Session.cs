@@ -184,7 +184,7 @@ public sealed class Session : IDisposable
                 if (error is not null) Print($"? {error}");
             }
             await Settle();
-            if (!await Show() && question is null && error is null && verb is not ("show" or "menu" or "help")) Print("(no change on the page)");
+            if (!await Show() && question is null && error is null && verb is not ("show" or "menu" or "help" or "wait")) Print("(no change on the page)");
             return true;
         }
         finally { busy.Release(); }
@@ -217,7 +217,7 @@ public sealed class Session : IDisposable
         Stopwatch time = Stopwatch.StartNew();
         while (time.Elapsed.TotalSeconds < WaitSeconds && question is null)
         {
-            if ((await Screen()).Contains(text, StringComparison.CurrentCultureIgnoreCase)) return null;
+            if ((await Screen()).Contains(text, StringComparison.CurrentCultureIgnoreCase)) { await Show(); return null; }
             await Task.Delay(100);
         }
         return question is null ? $"\"{text}\" did not show within {WaitSeconds} s" : null;
@@ -260,6 +260,8 @@ public sealed class Session : IDisposable
     static string? Open(string name, bool quiet = false)
     {
         if (MauiPlatform.Window?.Page is not Shell shell) return quiet ? NoEntry : "there is no flyout";
+        // A page shown over the shell (modal) covers its flyout.
+        if (shell.Navigation.ModalStack.Count > 0) return quiet ? NoEntry : "a page is open over the flyout (back closes it)";
         List<Element> entries = Entries(shell);
         int at = Match([.. entries.Select(EntryTitle)], name);
         if (at < 0) at = entries.FindIndex(e => Routes(e).Any(r => string.Equals(r, name, StringComparison.OrdinalIgnoreCase)));
@@ -294,7 +296,7 @@ public sealed class Session : IDisposable
         (_, List<Shown> shown) = Current();
         Shown? s = Find(shown, name, Kind.Button, Kind.Toolbar, Kind.Item) ?? Find(shown, name, Kind.Label);
         // Nothing on the page: the flyout's header or footer, when the flyout can be opened.
-        if (s is null && MauiPlatform.Window?.Page is Shell shell && ((IFlyoutView)shell).FlyoutBehavior != FlyoutBehavior.Disabled)
+        if (s is null && MauiPlatform.Window?.Page is Shell { Navigation.ModalStack.Count: 0 } shell && ((IFlyoutView)shell).FlyoutBehavior != FlyoutBehavior.Disabled)
             s = Find(shown = Flyout(shell), name, Kind.Button, Kind.Item) ?? Find(shown, name, Kind.Label);
         if (s is null) return $"nothing called \"{name}\" to tap";
         if (!s.Enabled) return $"{s.Name} is disabled";

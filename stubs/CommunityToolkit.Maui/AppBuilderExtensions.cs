@@ -62,5 +62,8 @@ public static class ServiceCollectionExtensions
         public override Element GetOrCreate() => GetOrCreate(IPlatformApplication.Current?.Services
             ?? throw new InvalidOperationException("No running app to make the page from."));
         public override Element GetOrCreate(IServiceProvider services) => services.GetRequiredService<TView>();
+        // The same view under the same route is the same route (a second app in one process registers it again).
+        public override bool Equals(object? obj) => obj is ContainerRouteFactory<TView>;
+        public override int GetHashCode() => typeof(TView).GetHashCode();
     }
 }

@@ -14,11 +14,16 @@ using Microsoft.Maui.Storage;
 
 namespace MauiHost;
 
-/// <summary>A JSON file holding one dictionary, read once and written after every change.</summary>
+/// <summary>A JSON file holding one dictionary, read once and written after every change (whole: a reader never sees half a file).</summary>
 sealed class JsonFile<T>(string path)
 {
     public readonly Dictionary<string, T> Data = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, T>>(File.ReadAllText(path)) ?? [] : [];
-    public void Save() => File.WriteAllText(path, JsonSerializer.Serialize(Data));
+    public void Save()
+    {
+        string written = $"{path}.{Guid.NewGuid():N}.tmp";
+        File.WriteAllText(written, JsonSerializer.Serialize(Data));
+        File.Move(written, path, overwrite: true);
+    }
 }
 
 sealed class HostPreferences(string folder) : IPreferences

@@ -61,11 +61,16 @@ public static class MauiPlatform
         return answer;
     }
 
-    /// <summary>Installs the dispatcher and the Essentials services over <paramref name="dataFolder"/> (made if missing).
+    /// <summary>Installs the dispatcher and the Essentials services over <paramref name="dataFolder"/> (made if missing), which is
+    /// also the process's home and local application data folder (Linux, macOS), as an app's sandbox is on a device.
     /// <paramref name="app"/> names the app and its version (default: the program's own assembly).</summary>
     public static void Install(string dataFolder, Assembly? app = null)
     {
         DataFolder = Directory.CreateDirectory(dataFolder).FullName;
+        // A device keeps an app's own folders (home, local application data) in its sandbox: here, the data folder.
+        Environment.SetEnvironmentVariable("HOME", DataFolder);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(DataFolder, ".local", "share")).FullName);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(DataFolder, ".config")).FullName);
         DispatcherProvider.SetCurrent(Dispatcher);
         Set(typeof(MainThread), "SetCustomImplementation", new Func<bool>(() => !Dispatcher.IsDispatchRequired), new Action<Action>(action => Dispatcher.Dispatch(action)));
         HostPreferences preferences = new(DataFolder);
@@ -103,8 +108,20 @@ public static class MauiPlatform
         Window = window;
         window.Handler = Handler(new HostWindowHandler(), context);
         window.DescendantAdded += (_, e) => { if (e.Element is Page { Handler: null } page) page.Handler = Handler(new HostViewHandler(), context); };
-        window.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(Window.Page)) Realise(window, context); };
-        Realise(window, context);
+        // A shell's renderer makes the page of the item it shows, also after a navigation (flyout, route).
+        EventHandler<ShellNavigatedEventArgs> navigated = (_, _) => Realise(window, context);
+        System.ComponentModel.PropertyChangedEventHandler changed = (_, e) => { if (e.PropertyName == nameof(Shell.CurrentItem)) Realise(window, context); };
+        void Show()
+        {
+            if (window.Page is Shell shell)
+            {
+                shell.Navigated -= navigated; shell.Navigated += navigated;
+                shell.PropertyChanged -= changed; shell.PropertyChanged += changed;
+            }
+            Realise(window, context);
+        }
+        window.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(Window.Page)) Show(); };
+        Show();
         ((IWindow)window).Created();
         ((IWindow)window).Resumed();
         return window;
@@ -156,7 +173,7 @@ public static class MauiPlatform
         public object? GetKeyedService(Type serviceType, object? serviceKey) => serviceKey switch
         {
             "Microsoft.Maui.Controls.DisplayAlert" => new Func<Page, AlertArguments, Task<bool>>(async (_, a) =>
-                a.Accept is not null && string.Equals(await AskAsync("alert", a.Title, a.Message, a.Accept, a.Cancel), a.Accept, StringComparison.OrdinalIgnoreCase)),
+                await AskAsync("alert", a.Title, a.Message, a.Accept, a.Cancel) is string answer && a.Accept is not null && string.Equals(answer, a.Accept, StringComparison.OrdinalIgnoreCase)),
             "Microsoft.Maui.Controls.DisplayActionSheet" => new Func<Page, ActionSheetArguments, Task<string?>>(async (_, a) =>
             {
                 string?[] choices = [.. a.Buttons, a.Destruction, a.Cancel];

@@ -13,5 +13,9 @@ namespace TelmeNia.Shared.Core.Enums
         /// </summary>
         Logic,
         Critical,
+        /// <summary>
+        /// A timing or performance note (the event list shows it with its own icon).
+        /// </summary>
+        Performance,
     }
 }

@@ -396,7 +396,7 @@ namespace PrintCostCalculator3d.Controls
                                         resSearch = Regex.IsMatch(material.Name, Regex.Escape(f6.SearchText.Trim()), RegexOptions.IgnoreCase);
                                         break;
                                     case Enums.FilterProperty.Manufacturer:
-                                        resSearch = Regex.IsMatch(material.Name, Regex.Escape(f6.SearchText.Trim()), RegexOptions.IgnoreCase);
+                                        resSearch = Regex.IsMatch(material.Manufacturer?.Name, Regex.Escape(f6.SearchText.Trim()), RegexOptions.IgnoreCase);
                                         break;
 
                                     default:
@@ -442,7 +442,7 @@ namespace PrintCostCalculator3d.Controls
                                         resSearch = Regex.IsMatch(printer.Name, Regex.Escape(f7.SearchText.Trim()), RegexOptions.IgnoreCase);
                                         break;
                                     case Enums.FilterProperty.Manufacturer:
-                                        resSearch = Regex.IsMatch(printer.Name, Regex.Escape(f7.SearchText.Trim()), RegexOptions.IgnoreCase);
+                                        resSearch = Regex.IsMatch(printer.Manufacturer?.Name, Regex.Escape(f7.SearchText.Trim()), RegexOptions.IgnoreCase);
                                         break;
 
                                     default:

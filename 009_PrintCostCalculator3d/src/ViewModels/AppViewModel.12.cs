@@ -165,12 +165,10 @@ namespace PrintCostCalculator3d.ViewModels
                 }
 
                 {
-                    // Unlike the lists above, the default lists have no null fallback. A null
-                    // DefaultManufacturers, DefaultMaterialTypes, DefaultMaterials,
-                    // DefaultPrinters or DefaultColors throws here, and the catch block then skips
-                    // every selection step.
+                    // The default lists are null until the remote config has been read, so they
+                    // get the same empty fallback as the lists above.
                     ObservableCollection<Manufacturer>? temp = [];
-                    foreach (Manufacturer? item in Singleton.AppData.DefaultManufacturers)
+                    foreach (Manufacturer? item in Singleton.AppData.DefaultManufacturers ?? [])
                     {
                         temp.Add(item);
                     }
@@ -178,7 +176,7 @@ namespace PrintCostCalculator3d.ViewModels
                 }
                 {
                     ObservableCollection<Material3dType>? temp = [];
-                    foreach (Material3dType? item in Singleton.AppData.DefaultMaterialTypes)
+                    foreach (Material3dType? item in Singleton.AppData.DefaultMaterialTypes ?? [])
                     {
                         temp.Add(item);
                     }
@@ -186,7 +184,7 @@ namespace PrintCostCalculator3d.ViewModels
                 }
                 {
                     ObservableCollection<Material3d>? temp = [];
-                    foreach (Material3d? item in Singleton.AppData.DefaultMaterials)
+                    foreach (Material3d? item in Singleton.AppData.DefaultMaterials ?? [])
                     {
                         temp.Add(item);
                     }
@@ -194,7 +192,7 @@ namespace PrintCostCalculator3d.ViewModels
                 }
                 {
                     ObservableCollection<Printer3d>? temp = [];
-                    foreach (Printer3d? item in Singleton.AppData.DefaultPrinters)
+                    foreach (Printer3d? item in Singleton.AppData.DefaultPrinters ?? [])
                     {
                         temp.Add(item);
                     }
@@ -202,7 +200,7 @@ namespace PrintCostCalculator3d.ViewModels
                 }
                 {
                     ObservableCollection<ColorInfo>? temp = [];
-                    foreach (ColorInfo item in Singleton.AppData.DefaultColors)
+                    foreach (ColorInfo item in Singleton.AppData.DefaultColors ?? [])
                     {
                         temp.Add(item);
                     }

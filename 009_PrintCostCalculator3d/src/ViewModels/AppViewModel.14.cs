@@ -221,7 +221,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         [ObservableProperty]
         [NotifyPropertyChangedFor(nameof(ShowCalculations))]
-        public partial ObservableCollection<Calculation3dEnhanced>? Calculations { get; set; }
+        public partial ObservableCollection<Calculation3dEnhanced>? Calculations { get; set; } = [];
 
         /// <summary>
         /// Runs before the new list is stored, so the current selection is saved to the shared app
@@ -257,7 +257,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         [ObservableProperty]
         [NotifyPropertyChangedFor(nameof(ShowCustomers))]
-        public partial ObservableCollection<Customer3d>? Customers { get; set; }
+        public partial ObservableCollection<Customer3d>? Customers { get; set; } = [];
 
         /// <summary>
         /// Runs before the new list is stored, so the current customer is saved while it still

@@ -446,6 +446,13 @@ namespace PrintCostCalculator3d.ViewModels
                         // Logout
                         FirebaseHandler.Instance.Logout();
                     }
+                    // Without the default account, the config is the one read without a user
+                    // (empty default lists), as in the signed-in branch below.
+                    else
+                    {
+                        FirebaseRemoteConfig config = await FirebaseHandler.Instance.GetRemoteConfigAsync();
+                        await DispatchManager.Instance.DispatchAsync(() => RemoteConfig = config);
+                    }
                 }
                 else
                 {

@@ -478,7 +478,7 @@ namespace PrintCostCalculator3d.ViewModels
                     {
                         throw new NotSupportedException("Google Login isn't supported yet!");
                     }
-                    await RegisterFirebaseWithCredentialsAsync(EmailAddress, Password, DisplayName, async() =>
+                    await RegisterFirebaseWithCredentialsAsync(EmailAddress, DisplayName, Password, async() =>
                     {
                         // Wait for backend completion
                         await Task.Delay(250);

@@ -47,7 +47,7 @@ namespace PrintCostCalculator3d.ViewModels
                 // does not replace the listed instance.
                 var exists = CalculationFiles?.FirstOrDefault(f => f?.Id == value?.Id);
                 if (exists is null)
-                    CalculationFiles?.Add(value);
+                    (CalculationFiles ??= []).Add(value);
                 // Clearing the selection lets the same file be picked again and still raise a
                 // change. The nested call with null does nothing because of the null check above.
                 PrintInfo = null;
@@ -144,7 +144,7 @@ namespace PrintCostCalculator3d.ViewModels
                 // merges into the existing usage instead of adding a second row.
                 var exists = CalculationWorksteps?.FirstOrDefault(v => v?.Workstep?.Id == value?.Workstep?.Id);
                 if (exists is null)
-                    CalculationWorksteps?.Add(value);
+                    (CalculationWorksteps ??= []).Add(value);
                 else
                 {
                     // The values are summed only when both usages carry a parameter. Otherwise the
@@ -233,7 +233,7 @@ namespace PrintCostCalculator3d.ViewModels
             {
                 var exists = CalculationItems?.FirstOrDefault(v => v?.Item?.Id == value?.Item?.Id);
                 if (exists is null)
-                    CalculationItems?.Add(value);
+                    (CalculationItems ??= []).Add(value);
                 else
                 {
                    // A repeated item adds its quantity to the existing row. Picking a filament

@@ -41,8 +41,8 @@ public partial class CalculatorPageViewModel : AppViewModel, IQueryAttributable
 
         if (query.TryGetValue("customer", out object? customerObj) && customerObj is TelmeNia.Print3d.SQLite.Customer3d customer)
         {
-            Customer = customer;
-            OnPropertyChanged(nameof(Customer));
+            SelectedCustomer = customer;
+            OnPropertyChanged(nameof(SelectedCustomer));
         }
 
         if (query.TryGetValue("item", out object? itemObj) && itemObj is TelmeNia.Print3d.SQLite.Item3d item)

@@ -98,12 +98,12 @@ namespace PrintCostCalculator3d.ViewModels
             base.LoadSettings();
             this.IsLoading = true;
 
-            this.IsReady = this.Printers.Count > 0;
+            this.IsReady = this.Printers?.Count > 0;
             // A reloaded printer list holds new instances, so the previous selection is found
             // again by Id. With no previous selection the first printer is taken. If the selected
             // printer no longer exists, the selection becomes null and the maintenance list is not
             // rebuilt here.
-            this.SelectedPrinter = this.SelectedPrinter is null && this.Printers.Count > 0 ? this.Printers[0] : this.Printers.FirstOrDefault(printer => printer.Id == this.SelectedPrinter?.Id);
+            this.SelectedPrinter = this.SelectedPrinter is null && this.Printers?.Count > 0 ? this.Printers[0] : this.Printers?.FirstOrDefault(printer => printer.Id == this.SelectedPrinter?.Id);
             if (this.SelectedPrinter is not null)
             {
                 ObservableCollection<Maintenance3d> maintenancesCollection = [];

@@ -70,6 +70,8 @@ namespace PrintCostCalculator3d.ViewModels
             // save values back while they are being loaded.
             IsLoading = true;
             LoadSettings();
+            // The switch shows the stored demo mode (the base load reads it into IsDemoModeOn).
+            DemoMode = IsDemoModeOn;
             IsLoading = false;
         }
         #endregion

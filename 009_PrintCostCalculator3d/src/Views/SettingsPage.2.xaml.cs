@@ -145,4 +145,11 @@ public partial class SettingsPage : ContentPage
             .SetBinding(Button.CommandProperty, static ICommand (SettingsViewModel m) => m.DeleteAllSettingsCommand);
     }
 
+    // The view model tells the app about a changed demo mode when the page closes.
+    protected override void OnDisappearing()
+    {
+        base.OnDisappearing();
+        _pageModel?.OnDisappearing();
+    }
+
 }

@@ -276,7 +276,7 @@ public partial class ExportCalculationsModalPageViewModel : AppViewModel, IQuery
 			{
 				// The Excel path always receives the configured culture and the live collection
 				// rather than the snapshot.
-				await Models.Syncfusion.ExcelHandler.ExportCaclulationsAsync(SelectedCalculations, $"{Resources.Localization.Strings.CalculationReport}.pdf", culture);
+				await Models.Syncfusion.ExcelHandler.ExportCaclulationsAsync(SelectedCalculations, $"{Resources.Localization.Strings.CalculationReport}.xlsx", culture);
 			}
 		}
 		catch (Exception ex)
@@ -389,11 +389,11 @@ public partial class ExportCalculationsModalPageViewModel : AppViewModel, IQuery
 
     public void ApplyQueryAttributes(IDictionary<string, object> query)
     {
-        // Only an ObservableCollection of calculations under the key "calculations" is accepted. A
+        // Only a collection of calculations under the key "calculations" is accepted. A
         // missing key or any other type leaves the current selection unchanged.
-        if (query.TryGetValue("calculations", out var value) && value is ObservableCollection<TelmeNia.Print3d.SQLite.Calculation3dEnhanced> calculations)
+        if (query.TryGetValue("calculations", out var value) && value is IEnumerable<TelmeNia.Print3d.SQLite.Calculation3dEnhanced> calculations)
         {
-            SelectedCalculations = calculations;
+            SelectedCalculations = [.. calculations];
             // The generated setter raises a change only for a different reference. This explicit
             // raise also notifies when the same instance is passed again.
             OnPropertyChanged(nameof(SelectedCalculations));

@@ -316,7 +316,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                                 }
                             ],
                         };
-                        Customers.Add(Customer);
+                        Customers?.Add(Customer);
                     }
                 });
                 // The database write runs after the dispatched block so that Customer is already

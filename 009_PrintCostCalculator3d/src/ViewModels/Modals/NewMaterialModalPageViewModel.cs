@@ -366,7 +366,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         {
             try
             {
-                FilteredMaterialTypes = new(MaterialTypes.Where(type =>
+                FilteredMaterialTypes = new((MaterialTypes ?? []).Where(type =>
                 {
                     return type.Family == family;
                 }));

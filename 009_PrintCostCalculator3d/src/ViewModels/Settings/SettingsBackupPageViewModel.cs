@@ -161,7 +161,9 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                 {
                     Progress = 25;
                 });
-                jsonString = JsonConvert.SerializeObject(settingsObject);
+                // The settings are static members, which an instance does not serialize: the copy's
+                // settings go in as name → (value, type), the form a restore reads back.
+                jsonString = JsonConvert.SerializeObject(FullBackup || BackupSettings ? await SettingsApp.ToDictionaryAsync(null, Password) : settingsObject);
                 await Task.Delay(50);
                 await DispatchManager.Instance.DispatchAsync(() =>
                 {

@@ -18,6 +18,8 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             // busy-state updates use the same dispatcher the page was created with.
             Dispatcher = dispatcher;
             Provider = provider;
+            // The lists each command clears and counts are the app's loaded data.
+            UpdateFromInstanceData();
         }
         #endregion
 

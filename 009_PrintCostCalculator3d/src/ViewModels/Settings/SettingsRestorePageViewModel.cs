@@ -6,11 +6,15 @@ using CommunityToolkit.Mvvm.Input;
 using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Firebase;
 using PrintCostCalculator3d.Resources.Localization;
+using PrintCostCalculator3d.Models.Settings;
+using PrintCostCalculator3d.SourceGeneration;
 
 namespace PrintCostCalculator3d.ViewModels.Settings
 {
     public partial class SettingsRestorePageViewModel : AppViewModel
     {
+
+        Dictionary<string, Tuple<object?, Type>>? backup;
 
         #region Constructor
         /// <summary>
@@ -53,13 +57,16 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                     SetBusy(true);
                     FileSelected = false;
                 }, false);
-                // A non-null pick only clears BackupValid; FileSelected stays false, so Restore
-                // cannot run from this path alone.
-                if (await FileHelper.OpenFileAsync(FilePicker.Default, Strings.SelectBackupFile) is not null)
+                if (await FileHelper.OpenFileAsync(FilePicker.Default, Strings.SelectBackupFile) is FileResult file)
                 {
+                    // A backup holds the settings as name → (value, type); valid when the password opens every value.
+                    backup = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, Tuple<object?, Type>>>(await System.IO.File.ReadAllTextAsync(file.FullPath));
+                    bool valid = backup is not null && await SettingsApp.TryLoadSettingsAsync(backup, AppSourceGenerationContext.Default, Password);
                     await DispatchManager.Instance.DispatchAsync(() =>
                     {
-                        BackupValid = false;
+                        SelectedFileName = file.FileName;
+                        FileSelected = true;
+                        BackupValid = valid;
                     }, false);
                 }
             }
@@ -111,6 +118,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                     }, false);
                     // Wait a little until the ui is reacting
                     await Task.Delay(50);
+                    await SettingsApp.LoadSettingsAsync(backup!, AppSourceGenerationContext.Default, true, Password);
                 }
                 await Task.Delay(50);
             }

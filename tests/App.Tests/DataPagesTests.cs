@@ -1,0 +1,149 @@
+using MauiHost;
+using Microsoft.Extensions.DependencyInjection;
+using PrintCostCalculator3d;
+using PrintCostCalculator3d.Controls;
+using PrintCostCalculator3d.Enums;
+using PrintCostCalculator3d.Models.Filtering;
+using PrintCostCalculator3d.Models.Filtering.Custom;
+using PrintCostCalculator3d.Models.Settings;
+using PrintCostCalculator3d.Resources.Localization;
+using PrintCostCalculator3d.ViewModels;
+using PrintCostCalculator3d.ViewModels.Modals;
+using TelmeNia.Print3d.SQLite;
+
+namespace App.Tests;
+
+/// <summary>The data pages (issue 16): list pages and their New* dialogs, saving through the domain's DatabaseHandler.</summary>
+[Collection("App")]
+public class DataPagesTests
+{
+    /// <summary>Makes the app's container over <paramref name="folder"/> and opens the database there, as LoadingPage does.</summary>
+    static async Task<MauiApp> OpenAppAsync(string folder)
+    {
+        MauiPlatform.Install(folder, typeof(PrintCostCalculator3d.App).Assembly);
+        MauiApp app = MauiProgram.CreateMauiApp();
+        await MauiPlatform.Dispatcher.InvokeAsync(() => app.Services.GetRequiredService<IApplication>());
+        // The app keeps its database under the user's local data folder (SettingsStaticDefault.DatabasePath), which the platform puts in the data folder.
+        Directory.CreateDirectory(Path.GetDirectoryName(SettingsStaticDefault.DatabasePath)!);
+        DatabaseHandler.Instance = new(SettingsStaticDefault.DatabasePath);
+        return app;
+    }
+
+    static Task<T> Resolve<T>(MauiApp app) where T : notnull => MauiPlatform.Dispatcher.InvokeAsync(() => app.Services.GetRequiredService<T>());
+
+    static string NewFolder() => Path.Combine(Path.GetTempPath(), "app-tests", Guid.NewGuid().ToString("N"));
+
+    /// <summary>DeleteItem (the lists' swipe and menu "Delete"): in demo mode only the app's "not available" alert; otherwise
+    /// after the user confirms, the entry is flagged deleted and no longer listed.</summary>
+    [Fact]
+    public async Task DeleteIsBlockedInDemoModeAndOtherwiseRemovesTheEntryAfterConfirming()
+    {
+        MauiApp app = await OpenAppAsync(NewFolder());
+        MauiPlatform.Start(app);
+        Material3d material = new() { Name = "Spare ASA", UnitPrice = 30 };
+        await DatabaseHandler.Instance.SetMaterialAsync(material);
+        MaterialsPageViewModel page = await Resolve<MaterialsPageViewModel>(app);
+
+        await MauiPlatform.Dispatcher.InvokeAsync(() => page.IsDemoModeOn = true);
+        MauiPlatform.Answers.Enqueue(Strings.Delete);
+        await page.DeleteItemCommand.ExecuteAsync(material);
+        Assert.Contains(MauiPlatform.Log, l => l.StartsWith($"alert: {Strings.DialogActionNotAvailableInDemoModeHeadline}"));
+        Assert.Contains(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync(), m => m.Name == "Spare ASA");
+
+        MauiPlatform.Answers.Clear();
+        await MauiPlatform.Dispatcher.InvokeAsync(() => page.IsDemoModeOn = false);
+        MauiPlatform.Answers.Enqueue(Strings.Delete);
+        await page.DeleteItemCommand.ExecuteAsync(material);
+        Assert.DoesNotContain(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync(), m => m.Name == "Spare ASA");
+        await page.RefreshCommand.ExecuteAsync(null);
+        Assert.DoesNotContain(page.Materials!, m => m.Name == "Spare ASA");
+    }
+
+    [Fact]
+    public async Task NewMaterialIsSavedListedAndStillThereAfterReopening()
+    {
+        string folder = NewFolder();
+        MauiApp app = await OpenAppAsync(folder);
+        NewMaterialModalPageViewModel dialog = await Resolve<NewMaterialModalPageViewModel>(app);
+        await MauiPlatform.Dispatcher.InvokeAsync(() => { dialog.Name = "Test PETG"; dialog.Price = 25; dialog.PackageSize = 1; dialog.Density = 1.27; return true; });
+        Assert.True(dialog.SaveCommand.CanExecute(null));
+        await dialog.SaveCommand.ExecuteAsync(null);
+
+        MaterialsPageViewModel page = await Resolve<MaterialsPageViewModel>(app);
+        await page.RefreshCommand.ExecuteAsync(null);
+        Assert.Contains(page.Materials!, m => m.Name == "Test PETG" && m.UnitPrice == 25);
+
+        // A restart over the same data folder: a new container, the database opened again.
+        app = await OpenAppAsync(folder);
+        page = await Resolve<MaterialsPageViewModel>(app);
+        await page.RefreshCommand.ExecuteAsync(null);
+        Assert.Contains(page.Materials!, m => m.Name == "Test PETG" && m.Density == 1.27);
+        Assert.StartsWith(folder, DatabaseHandler.Instance.DbConnection.DatabasePath);
+    }
+}
+
+/// <summary>The rules the data pages rest on.</summary>
+[Collection("App")]
+public class DataPagesRuleTests
+{
+    static Manufacturer Prusa { get; } = new() { Id = Guid.NewGuid(), Name = "Prusa" };
+
+    static readonly Material3d[] materials =
+    [
+        new() { Id = Guid.NewGuid(), Name = "PLA Galaxy Black", Manufacturer = Prusa, ColorCode = "#000000" },
+        new() { Id = Guid.NewGuid(), Name = "PETG Orange", Manufacturer = new() { Id = Guid.NewGuid(), Name = "Extrudr" }, ColorCode = "#FF8000" },
+        new() { Id = Guid.NewGuid(), Name = "ASA white" },
+    ];
+
+    static Task<List<string>> ShownAsync(FilterMaterial3d filter) => MauiPlatform.Dispatcher.InvokeAsync(() =>
+    {
+        SearchableListView view = new() { Filter = filter };
+        return materials.Where(view.FilterListView).Select(m => m.Name).ToList();
+    });
+
+    static ListViewFilterProperty By(FilterProperty property) => new() { Property = property, LocalisedName = property.ToString() };
+
+    /// <summary>SearchableListView.FilterListView: an inactive filter shows all; the search text (trimmed, any case, literal)
+    /// matches the searched properties; a manufacturer list and colours narrow further (AND).</summary>
+    [Fact]
+    public async Task FilterListViewNarrowsMaterialsBySearchManufacturerAndColour()
+    {
+        MauiPlatform.Install(Path.Combine(Path.GetTempPath(), "app-tests", Guid.NewGuid().ToString("N")));
+        Assert.Equal(3, (await ShownAsync(new() { IsActive = false, SearchText = "nothing matches" })).Count);
+        Assert.Equal(["PLA Galaxy Black"], await ShownAsync(new() { IsActive = true, SearchText = " galaxy ", SearchedPropertiesList = [By(FilterProperty.Name)] }));
+        Assert.Equal(["PLA Galaxy Black"], await ShownAsync(new() { IsActive = true, SearchText = "prusa", SearchedPropertiesList = [By(FilterProperty.Manufacturer)] }));
+        Assert.Equal(["PLA Galaxy Black"], await ShownAsync(new() { IsActive = true, Manufacturers = [new() { Id = Prusa.Id }] }));
+        Assert.Equal(["PETG Orange"], await ShownAsync(new() { IsActive = true, Colors = [Color.FromArgb("#FF8000")] }));
+        Assert.Empty(await ShownAsync(new() { IsActive = true, SearchText = "PETG", SearchedPropertiesList = [By(FilterProperty.Name)], Manufacturers = [Prusa] }));
+    }
+
+    /// <summary>NewHourlyMachineRateModalPage: depreciation (price / years), interest (half the price × rate %), running costs;
+    /// monthly figures are taken ×12 against the hours ×12. Save is allowed only with a name, hours and a price.</summary>
+    [Fact]
+    public async Task MachineHourRateIsComputedFromTheDialogsInputs()
+    {
+        MauiPlatform.Install(Path.Combine(Path.GetTempPath(), "app-tests", Guid.NewGuid().ToString("N")), typeof(PrintCostCalculator3d.App).Assembly);
+        MauiApp app = MauiProgram.CreateMauiApp();
+        NewHourlyMachineModalPageViewModel dialog = await MauiPlatform.Dispatcher.InvokeAsync(() =>
+        {
+            app.Services.GetRequiredService<IApplication>();
+            return app.Services.GetRequiredService<NewHourlyMachineModalPageViewModel>();
+        });
+        await MauiPlatform.Dispatcher.InvokeAsync(() =>
+        {
+            dialog.IsPerYear = false;
+            dialog.UsefulYears = 4;
+            dialog.InterestRate = 3;
+            dialog.ReplacementCosts = 1000;
+            dialog.MaintenanceCosts = 10;
+            dialog.MachineHours = 50;
+            return true;
+        });
+        Assert.Equal(250, dialog.Depreciation);
+        Assert.Equal(15, dialog.Interest);
+        Assert.Equal((250 + 15 + 120) / 600.0, dialog.MachineHourRate, 6);
+        Assert.False(dialog.SaveCommand.CanExecute(null));
+        await MauiPlatform.Dispatcher.InvokeAsync(() => dialog.Name = "Workshop");
+        Assert.True(dialog.SaveCommand.CanExecute(null));
+    }
+}

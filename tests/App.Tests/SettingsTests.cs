@@ -1,0 +1,129 @@
+using MauiHost;
+using Microsoft.Extensions.DependencyInjection;
+using PrintCostCalculator3d;
+using PrintCostCalculator3d.Models.Settings;
+using PrintCostCalculator3d.Models.Singleton;
+using PrintCostCalculator3d.Resources.Localization;
+using PrintCostCalculator3d.ViewModels;
+using PrintCostCalculator3d.ViewModels.Settings;
+using TelmeNia.Print3d.SQLite;
+using TelmeNia.Shared.Core.EventLogger;
+using EventManager = PrintCostCalculator3d.Models.EventLogger.EventManager;
+
+namespace App.Tests;
+
+/// <summary>Job "settings": settings pages, backup and restore, clearing data sets and the event log, through the app's own
+/// view models in a started app on the platform stand-in (preferences kept in the data folder).</summary>
+[Collection("App")]
+public class SettingsTests
+{
+    /// <summary>Starts the app over <paramref name="folder"/> as a device does, and waits until its loading page has loaded the data.</summary>
+    static async Task<MauiApp> Start(string folder)
+    {
+        MauiPlatform.Install(folder, typeof(PrintCostCalculator3d.App).Assembly);
+        while (MauiPlatform.Answers.TryDequeue(out _)) { }
+        AppData.LastRefresh = null;
+        MauiApp app = MauiProgram.CreateMauiApp();
+        MauiPlatform.Start(app);
+        for (int i = 0; i < 300 && AppData.LastRefresh is null; i++) await Task.Delay(50);
+        Assert.NotNull(AppData.LastRefresh);
+        return app;
+    }
+
+    static string NewFolder() => Path.Combine(Path.GetTempPath(), "app-tests", Guid.NewGuid().ToString("N"));
+
+    static Task<T> Ui<T>(Func<T> work) => MauiPlatform.Dispatcher.InvokeAsync(work);
+
+    static Task<T> Resolve<T>(MauiApp app) where T : notnull => Ui(() => app.Services.GetRequiredService<T>());
+
+    /// <summary>Answers the platform's questions with <paramref name="answer"/> (null: dismissed) while <paramref name="work"/> runs.</summary>
+    static async Task Answering(Func<Ask, string?> answer, Func<Task> work)
+    {
+        MauiPlatform.Answer = ask => Task.FromResult(answer(ask));
+        try { await work(); }
+        finally { MauiPlatform.Answer = null; }
+    }
+
+    /// <summary>Accepts the alert titled <paramref name="title"/>, dismisses every other question.</summary>
+    static string? Accept(Ask ask, string title) => ask.Kind == "alert" && ask.Title == title ? ask.Choices[0] : null;
+
+    /// <summary>The job: a default margin set on the calculator defaults page is saved, is there after the app restarts over
+    /// the same data folder, and is the calculator's default.</summary>
+    [Fact]
+    public async Task ADefaultMarginIsTheCalculatorsDefaultAfterARestart()
+    {
+        string folder = NewFolder();
+        MauiApp app = await Start(folder);
+        SettingsCalculatorDefaultsPageViewModel defaults = await Resolve<SettingsCalculatorDefaultsPageViewModel>(app);
+        await Ui(() => defaults.Margin = 42.5);
+
+        SettingsApp.LoadDefaultSettings();
+        Assert.NotEqual(42.5, SettingsApp.Calculator_Margin);
+        app = await Start(folder);
+
+        CalculatorPageViewModel calculator = await Resolve<CalculatorPageViewModel>(app);
+        Assert.Equal(42.5, calculator.Margin);
+        Assert.Equal(42.5, (await Resolve<SettingsCalculatorDefaultsPageViewModel>(app)).Margin);
+    }
+
+    /// <summary>A backup writes the settings to a file; after a change, restoring that file brings back what it held, also
+    /// in the store (a new page reads it).</summary>
+    [Fact]
+    public async Task ARestoredBackupBringsBackItsSettings()
+    {
+        MauiApp app = await Start(NewFolder());
+        SettingsCalculatorDefaultsPageViewModel defaults = await Resolve<SettingsCalculatorDefaultsPageViewModel>(app);
+        await Ui(() => defaults.TaxRate = 7);
+        SettingsBackupPageViewModel backup = await Resolve<SettingsBackupPageViewModel>(app);
+        await Answering(ask => ask.Kind == "save" ? string.Empty : null, () => backup.BackupCommand.ExecuteAsync(null));
+        string file = Assert.Single(Directory.GetFiles(Path.Combine(MauiPlatform.DataFolder, "Documents", "Backups"), "*.json"));
+
+        await Ui(() => defaults.TaxRate = 21);
+        SettingsRestorePageViewModel restore = await Resolve<SettingsRestorePageViewModel>(app);
+        await Answering(ask => ask.Kind == "file" ? file : null, () => restore.SelectBackupFileCommand.ExecuteAsync(null));
+        Assert.True(restore.FileSelected && restore.BackupValid);
+        Assert.True(restore.RestoreCommand.CanExecute(null));
+        await Answering(ask => Accept(ask, Strings.DialogWarningRestoreFromBackupHeadline), () => restore.RestoreCommand.ExecuteAsync(null));
+
+        Assert.Equal(7, SettingsApp.Calculator_TaxRate);
+        SettingsApp.LoadSettings();
+        Assert.Equal(7, (await Resolve<SettingsCalculatorDefaultsPageViewModel>(app)).TaxRate);
+    }
+
+    /// <summary>Clearing a data set on the clear page empties that list after the user confirms, and reports how many went.</summary>
+    [Fact]
+    public async Task AClearedDataSetIsGoneFromItsList()
+    {
+        MauiApp app = await Start(NewFolder());
+        AppData.Printers = [new Printer3d { Model = "Clear me" }, new Printer3d { Model = "And me" }];
+        SettingsCalculatorClearPageViewModel clear = await Resolve<SettingsCalculatorClearPageViewModel>(app);
+        Assert.Equal(2, clear.Printers?.Count);
+
+        await Answering(ask => Accept(ask, Strings.DialogResetHeadline), () => clear.ClearPrintersCommand.ExecuteAsync(null));
+
+        Assert.Empty(clear.Printers!);
+        string report = string.Format(Strings.DialogSettingsResetSuccessfullyFormatedContent, Strings.Printers, 2);
+        lock (MauiPlatform.Log) Assert.Contains(MauiPlatform.Log, line => line.Contains(report));
+    }
+
+    /// <summary>An action that fails (a file that is no backup) logs its error; the event manager page shows it, and
+    /// clearing empties the log.</summary>
+    [Fact]
+    public async Task TheEventLogShowsAnErrorAFailingActionLogged()
+    {
+        MauiApp app = await Start(NewFolder());
+        string notABackup = Path.Combine(MauiPlatform.DataFolder, "notes.txt");
+        await File.WriteAllTextAsync(notABackup, "this is no backup");
+        SettingsRestorePageViewModel restore = await Resolve<SettingsRestorePageViewModel>(app);
+        await Answering(ask => ask.Kind == "file" ? notABackup : null, () => restore.SelectBackupFileCommand.ExecuteAsync(null));
+        Assert.False(restore.BackupValid);
+
+        EventManagerPageViewModel events = await Resolve<EventManagerPageViewModel>(app);
+        await Ui(() => true);
+        Assert.Contains(events.Events, e => e is AppErrorEvent error && error.Exception is Newtonsoft.Json.JsonException);
+
+        await Ui(() => { events.ClearErrorsCommand.Execute(null); return true; });
+        await Ui(() => true);
+        Assert.Empty(events.Events);
+    }
+}
