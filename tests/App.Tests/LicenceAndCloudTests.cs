@@ -96,7 +96,7 @@ public class LicenceAndCloudTests
 
     /// <summary>Sign up on the auth page, the local printers go up to the cloud stand-in on sign-in, the account page logs
     /// out, and a second sign-in with no local printers brings them back down.</summary>
-    [Fact(Skip = "blocked: JsonConvertHelper.ToObject (008, System.Text.Json) cannot read the cloud settings' Tuple<object, Type> (System.Type), so GetAppSettingsDictionaryAsync gives an empty dictionary and the sign-in never downloads")]
+    [Fact]
     public async Task ACloudSyncRoundTripBringsBackTheUploadedData()
     {
         MauiApp app = Start();
@@ -123,6 +123,8 @@ public class LicenceAndCloudTests
     {
         AuthPageViewModel signIn = await Resolve<AuthPageViewModel>(app);
         await Ui(() => { signIn.Index = 0; signIn.EmailAddress = email; signIn.Password = password; return true; });
+        MauiPlatform.Answers.Enqueue(null);                // first sign-in on this device: not "local settings up", but
+        MauiPlatform.Answers.Enqueue(Strings.Overwrite);   // "cloud down", which syncs the data both ways
         await signIn.LoginCommand.ExecuteAsync(null);
         Assert.True(signIn.IsLoggedIn);
     }

@@ -6,6 +6,7 @@ using PrintCostCalculator3d.Models.Singleton;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.ViewModels.Settings;
+using PrintCostCalculator3d.Views;
 using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.EventLogger;
 using EventManager = PrintCostCalculator3d.Models.EventLogger.EventManager;
@@ -104,6 +105,30 @@ public class SettingsTests
         Assert.Empty(clear.Printers!);
         string report = string.Format(Strings.DialogSettingsResetSuccessfullyFormatedContent, Strings.Printers, 2);
         lock (MauiPlatform.Log) Assert.Contains(MauiPlatform.Log, line => line.Contains(report));
+    }
+
+    /// <summary>Demo mode switched on and then off on the settings hub is saved; when the hub closes with it off, the shell
+    /// goes back to the loading page (the app's rule for leaving demo mode).</summary>
+    [Fact]
+    public async Task SwitchingDemoModeOffSendsTheShellToTheLoadingPage()
+    {
+        MauiApp app = await Start(NewFolder());
+        Shell shell = await Ui(() => (Shell)MauiPlatform.Window!.Page!);
+        List<string> visited = [];
+        shell.Navigating += (_, e) => { lock (visited) visited.Add(e.Target.Location.ToString()); };
+        await Ui(() => shell.GoToAsync("//SettingsPage"));
+        SettingsViewModel hub = await Ui(() => (SettingsViewModel)shell.CurrentPage.BindingContext);
+        await Ui(() => hub.DemoMode = true);
+        Assert.True(SettingsApp.DemoMode_Enabled);
+        await Ui(() => shell.GoToAsync("//AboutPage"));
+        await Ui(() => shell.GoToAsync("//SettingsPage"));
+        await Ui(() => hub.DemoMode = false);
+        await Ui(() => shell.GoToAsync("//AboutPage"));
+
+        bool Went() { lock (visited) return visited.SkipWhile(l => l != "//AboutPage").Skip(1).SkipWhile(l => l != "//AboutPage").Any(l => l.StartsWith("//LoadingPage")); }
+        for (int i = 0; i < 100 && !Went(); i++) await Task.Delay(50);
+        Assert.True(Went(), string.Join(" ", visited));
+        Assert.False(SettingsApp.DemoMode_Enabled);
     }
 
     /// <summary>An action that fails (a file that is no backup) logs its error; the event manager page shows it, and

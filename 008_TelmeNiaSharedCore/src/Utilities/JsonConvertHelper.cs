@@ -6,7 +6,7 @@ namespace TelmeNia.Shared.Core.Utilities
 {
     /// <summary>
     /// JSON (System.Text.Json) for settings values: through a source-generated context when one
-    /// is given and knows the type, else through reflection. Failures give the default value instead of an exception.
+    /// is given and knows the type, else through reflection (reading: Newtonsoft). Failures give the default value instead of an exception.
     /// </summary>
     public static class JsonConvertHelper
     {
@@ -42,8 +42,10 @@ namespace TelmeNia.Shared.Core.Utilities
                     not null => new JsonSerializerOptions(options ?? JsonSerializerOptions.Default) { TypeInfoResolver = resolver }.GetTypeInfo(typeof(T)),
                     _ => null,
                 };
-                // A context that doesn't know T falls back to reflection.
-                T? value = info is not null ? (T?)JsonSerializer.Deserialize(json, info) : JsonSerializer.Deserialize<T>(json, options);
+                // A context that doesn't know T falls back to reflection: Newtonsoft without options, which reads
+                // System.Type (the settings' Tuple<object, Type>) and matches names case-insensitively.
+                T? value = info is not null ? (T?)JsonSerializer.Deserialize(json, info)
+                    : options is null ? Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json) : JsonSerializer.Deserialize<T>(json, options);
                 return value ?? defaultValue;
             }
             catch (Exception)

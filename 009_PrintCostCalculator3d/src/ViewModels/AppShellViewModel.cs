@@ -87,6 +87,9 @@ namespace PrintCostCalculator3d.ViewModels
                     });
             }
 
+            // The base view model has already registered its own demo-mode handler for this object;
+            // the shell's, which also navigates, takes its place.
+            WeakReferenceMessenger.Default.Unregister<DemoModeChangedMessage>(this);
             if (!WeakReferenceMessenger.Default.IsRegistered<DemoModeChangedMessage>(this))
             {
                 WeakReferenceMessenger.Default.Register<DemoModeChangedMessage>(
