@@ -63,13 +63,13 @@ namespace PrintCostCalculator3d.ViewModels
         [ObservableProperty]
         private ObservableCollection<object>? _selectedCalculationFiles;
         [ObservableProperty]
-        private ObservableCollection<Printer3d>? _calculationPrinters;
+        private ObservableCollection<Printer3d>? _calculationPrinters = [];
         [ObservableProperty]
-        private ObservableCollection<Material3d>? _calculationMaterials;
+        private ObservableCollection<Material3d>? _calculationMaterials = [];
         [ObservableProperty]
-        private ObservableCollection<WorkstepUsage>? _calculationWorksteps;
+        private ObservableCollection<WorkstepUsage>? _calculationWorksteps = [];
         [ObservableProperty]
-        private ObservableCollection<Item3dUsage>? _calculationItems;
+        private ObservableCollection<Item3dUsage>? _calculationItems = [];
         /// <summary>
         /// Resin tank wear is off by default, so the replacement cost and wear factor below have no
         /// effect until enabled.

@@ -323,14 +323,14 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 ObservableCollection<SQLite3d.Material3d> mats = [];
                 // Unlike Refresh, this works on the cached Materials without a database reload. A
                 // null printer brings back the full list.
-                foreach (SQLite3d.Material3d mat in Materials.Where(m => m.MaterialFamily == value.MaterialType))
+                foreach (SQLite3d.Material3d mat in (Materials ?? []).Where(m => m.MaterialFamily == value.MaterialType))
                     mats.Add(mat);
                 AvailableMaterials = mats;
             }
             else
             {
                 ObservableCollection<SQLite3d.Material3d> mats = [];
-                foreach (SQLite3d.Material3d mat in Materials)
+                foreach (SQLite3d.Material3d mat in Materials ?? [])
                     mats.Add(mat);
                 AvailableMaterials = mats;
             }
