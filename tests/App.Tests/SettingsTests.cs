@@ -18,7 +18,7 @@ namespace App.Tests;
 [Collection("App")]
 public class SettingsTests
 {
-    /// <summary>Starts the app over <paramref name="folder"/> as a device does, and waits until its loading page has loaded the data.</summary>
+    /// <summary>Starts the app over <paramref name="folder"/> as a device does, and waits until its loading page has loaded the data and moved on.</summary>
     static async Task<MauiApp> Start(string folder)
     {
         MauiPlatform.Install(folder, typeof(PrintCostCalculator3d.App).Assembly);
@@ -26,8 +26,9 @@ public class SettingsTests
         AppData.LastRefresh = null;
         MauiApp app = MauiProgram.CreateMauiApp();
         MauiPlatform.Start(app);
-        for (int i = 0; i < 300 && AppData.LastRefresh is null; i++) await Task.Delay(50);
-        Assert.NotNull(AppData.LastRefresh);
+        bool Loaded() => AppData.LastRefresh is not null && MauiPlatform.Window?.Page is Shell { CurrentPage: not LoadingPage };
+        for (int i = 0; i < 300 && !await Ui(Loaded); i++) await Task.Delay(50);
+        Assert.True(await Ui(Loaded));
         return app;
     }
 
@@ -117,7 +118,7 @@ public class SettingsTests
         List<string> visited = [];
         shell.Navigating += (_, e) => { lock (visited) visited.Add(e.Target.Location.ToString()); };
         await Ui(() => shell.GoToAsync("//SettingsPage"));
-        SettingsViewModel hub = await Ui(() => (SettingsViewModel)shell.CurrentPage.BindingContext);
+        SettingsViewModel hub = await Resolve<SettingsViewModel>(app);
         await Ui(() => hub.DemoMode = true);
         Assert.True(SettingsApp.DemoMode_Enabled);
         await Ui(() => shell.GoToAsync("//AboutPage"));
