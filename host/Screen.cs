@@ -126,7 +126,7 @@ public static class Screen
             Switch toggle => Named(new Shown(Kind.Toggle, e, "", depth) { Value = On(toggle.IsToggled), Enabled = enabled }, hint),
             CheckBox box => Named(new Shown(Kind.Toggle, e, "", depth) { Value = On(box.IsChecked), Enabled = enabled }, hint),
             RadioButton radio => Named(new Shown(Kind.Toggle, e, "", depth) { Value = On(radio.IsChecked), Enabled = enabled }, hint, radio.Content as string),
-            Button button => Named(new Shown(Kind.Button, e, Clean(button.Text) is { Length: > 0 } text ? text : Unnamed(e), depth) { Enabled = enabled }, button.Text),
+            Button button => Named(new Shown(Kind.Button, e, Clean(button.Text) is { Length: > 0 } text ? text : Unnamed(e, button.Text), depth) { Enabled = enabled }, button.Text),
             ImageButton => Named(new Shown(Kind.Button, e, Unnamed(e), depth) { Enabled = enabled }),
             _ when Has(e, "IsChecked", typeof(bool), typeof(bool?)) => Named(new Shown(Kind.Toggle, e, "", depth) { Value = On(Get(e, "IsChecked") as bool?), Enabled = enabled }, hint),
             _ when e is View && Has(e, "Value", typeof(double), typeof(double?)) && Has(e, "Minimum", typeof(double)) =>
@@ -267,7 +267,12 @@ public static class Screen
         return shown;
     }
 
-    static string Unnamed(Element e) => Clean(e.AutomationId) is { Length: > 0 } id ? id : Clean(SemanticProperties.GetDescription(e)) is { Length: > 0 } d ? d : "(icon)";
+    static string Unnamed(Element e, string? glyph = null) => Clean(e.AutomationId) is { Length: > 0 } id ? id : Clean(SemanticProperties.GetDescription(e)) is { Length: > 0 } d ? d
+        : glyph is not null && glyphs.TryGetValue(glyph.Trim(), out string? icon) ? $"(icon) {icon}" : "(icon)";
+
+    /// <summary>The icon fonts' glyphs by name (each glyph has a code point of its own), so an icon button reads as the icon it shows.</summary>
+    static readonly Dictionary<string, string> glyphs = new[] { typeof(TelmeNia.Shared.FontIcons.MaterialIcons), typeof(TelmeNia.Shared.Syncfusion.FontIcons.SyncfusionIcons) }
+        .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static)).Where(f => f.IsLiteral).ToDictionary(f => (string)f.GetRawConstantValue()!, f => f.Name);
 
     static string On(bool? on) => on switch { true => "on", false => "off", null => "-" };
 

@@ -14,6 +14,7 @@ using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.ViewModels.Modals;
 using PrintCostCalculator3d.ViewModels.Settings;
 using TelmeNia.API.LexOffice;
+using TelmeNia.API.SevDesk;
 using TelmeNia.Print3d.SQLite;
 
 namespace App.Tests;
@@ -150,6 +151,30 @@ public class LicenceAndCloudTests
             List<Customer3d> stored = await DatabaseHandler.Instance.GetCustomersWithChildrenAsync();
             Assert.Equal(3, stored.Count(c => c.Handler == LexOfficeClient.HandlerName));
             Assert.Contains(stored, c => c.Name == "Muster Werkstatt GmbH" && c.VAT == "DE123456789");
+        }
+        finally { server.Kill(); }
+    }
+
+    /// <summary>The SevDesk import behind the Pro gate (the settings page's own command) takes only the service's
+    /// customers, keeps the service's id beside the app's own and stores a person under first and last name.</summary>
+    [Fact]
+    public async Task TheSevDeskImportStoresTheServicesCustomers()
+    {
+        int port = FreePort();
+        using Process server = await StartApiServerAsync(port);
+        try
+        {
+            SevDeskClient.BaseUri = $"http://127.0.0.1:{port}/sevdesk/v1";
+            MauiApp app = Start();
+            for (int i = 0; i < 100 && AppData.Customers is null; i++) await Task.Delay(100);
+            SettingsSynchronizationSevDeskPageViewModel sev = await Resolve<SettingsSynchronizationSevDeskPageViewModel>(app);
+            await Ui(() => sev.AccessToken = "sev-token");
+
+            await sev.SynchronizeCustomersCommand.ExecuteAsync(true);
+
+            List<Customer3d> stored = [.. (await DatabaseHandler.Instance.GetCustomersWithChildrenAsync()).Where(c => c.Handler == SevDeskClient.HandlerName)];
+            Assert.Equal(["901", "902"], stored.Select(c => c.CustomerId).Order());
+            Assert.Contains(stored, c => c.Name == "Jonas" && c.LastName == "Weber" && !c.IsCompany && c.Addresses.Single().City == "München");
         }
         finally { server.Kill(); }
     }

@@ -158,7 +158,7 @@ public partial class SettingsSynchronizationSevDeskPage : ContentPage
         syncActionsStack.Children.Add(syncAllGrid);
 
         TapAnimationGrid syncCustomersNowGrid = new() { Style = FindStaticResource("Style.Core.TapAnimationGrid.Default") as Style };
-        syncCustomersNowGrid.SetBinding(TapAnimationGrid.CommandProperty, "SyncCustomers");
+        syncCustomersNowGrid.SetBinding(TapAnimationGrid.CommandProperty, "SynchronizeCustomersCommand");
         syncCustomersNowGrid.SetValue(TapAnimationGrid.TappedProperty, false);
         syncCustomersNowGrid.ColumnDefinitions = new ColumnDefinitionCollection(new ColumnDefinition(GridLength.Auto), new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Auto));
         syncCustomersNowGrid.Children.Add(CreateSettingsIconLabel(MaterialIcons.SyncCircle));
