@@ -181,7 +181,7 @@ public class LicenceAndCloudTests
 
     static string Repo([CallerFilePath] string file = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file)!, "..", ".."));
 
-    static int FreePort()
+    internal static int FreePort()
     {
         TcpListener listener = new(IPAddress.Loopback, 0);
         listener.Start();
@@ -191,7 +191,7 @@ public class LicenceAndCloudTests
     }
 
     /// <summary>The project's stand-in server (stubs/ApiServer, built with the solution) as a child process on 127.0.0.1.</summary>
-    static async Task<Process> StartApiServerAsync(int port)
+    internal static async Task<Process> StartApiServerAsync(int port)
     {
         string project = Path.Combine(Repo(), "stubs", "ApiServer");
         string dll = Path.Combine(project, "bin", "Debug", "net10.0", "ApiServer.dll");

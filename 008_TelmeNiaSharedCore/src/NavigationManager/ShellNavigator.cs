@@ -126,7 +126,8 @@ namespace TelmeNia.Shared.Core.NavigationManager
             => CurrentPage is Page page ? page.Dispatcher.DispatchAsync(async () => { await page.DisplayAlertAsync(title, message, cancel); return false; }) : Task.FromResult(false);
 
         public Task<bool> DisplayAlertAsync(string title, string message, string accept, string? cancel)
-            => CurrentPage is Page page ? page.Dispatcher.DispatchAsync(() => page.DisplayAlertAsync(title, message, accept, cancel)) : Task.FromResult(false);
+            => cancel is null ? DisplayAlertAsync(title, message, accept)
+            : CurrentPage is Page page ? page.Dispatcher.DispatchAsync(() => page.DisplayAlertAsync(title, message, accept, cancel)) : Task.FromResult(false);
 
         public Task<string?> DisplayPromptAsync(string title, string message, string accept = "OK", string cancel = "Cancel", string? placeholder = null, int maxLength = -1, Keyboard? keyboard = null, string? initialValue = "")
             => CurrentPage is Page page

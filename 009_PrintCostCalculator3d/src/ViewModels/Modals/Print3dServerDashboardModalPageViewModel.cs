@@ -38,7 +38,7 @@ public partial class Print3dServerDashboardModalPageViewModel : AppViewModel, IQ
     partial void OnClientIdChanged(Guid value) {
         // Yields null when no available server has this id, which leaves the dashboard empty
         // without an error.
-        Client = AvailableServers.FirstOrDefault(s => s.Id == value);
+        Client = AvailableServers?.FirstOrDefault(s => s.Id == value);
     }
 
     [ObservableProperty]
