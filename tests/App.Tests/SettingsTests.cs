@@ -1,3 +1,4 @@
+using System.Globalization;
 using MauiHost;
 using Microsoft.Extensions.DependencyInjection;
 using PrintCostCalculator3d;
@@ -66,6 +67,65 @@ public class SettingsTests
         CalculatorPageViewModel calculator = await Resolve<CalculatorPageViewModel>(app);
         Assert.Equal(42.5, calculator.Margin);
         Assert.Equal(42.5, (await Resolve<SettingsCalculatorDefaultsPageViewModel>(app)).Margin);
+    }
+
+    /// <summary>A language picked on the language page is saved; after a restart it is the app's language and the UI
+    /// thread's culture (number formats; the app ships only English texts). The UI thread's culture is put back after.</summary>
+    [Fact]
+    public async Task APickedLanguageIsTheAppsCultureAfterARestart()
+    {
+        string folder = NewFolder();
+        MauiApp app = await Start(folder);
+        CultureInfo culture = await Ui(() => CultureInfo.CurrentCulture), uiCulture = await Ui(() => CultureInfo.CurrentUICulture);
+        try
+        {
+            SettingsLanguagePageViewModel language = await Resolve<SettingsLanguagePageViewModel>(app);
+            await Ui(() => language.CurrentLanguage = language.Languages.Single(l => l.Code == "de-DE"));
+            Assert.Equal("de-DE", SettingsApp.Localization_CultureCode);
+
+            SettingsApp.LoadDefaultSettings();
+            app = await Start(folder);
+            await Ui(() => true);
+            Assert.Equal("de-DE", (await Resolve<SettingsLanguagePageViewModel>(app)).CurrentLanguage?.Code);
+            Assert.Equal("42,5", await Ui(() => 42.5.ToString()));
+            Assert.Equal("de-DE", Strings.Culture?.Name);
+        }
+        finally
+        {
+            MauiPlatform.Dispatcher.Dispatch(() => (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = (culture, uiCulture));
+            await Ui(() => true);
+        }
+    }
+
+    /// <summary>A currency culture picked on the currency page is saved and stays saved when the page opens again (a new
+    /// view model, which starts from the app's current culture).</summary>
+    [Fact]
+    public async Task APickedCurrencyCultureIsKeptWhenTheCurrencyPageOpensAgain()
+    {
+        MauiApp app = await Start(NewFolder());
+        SettingsCalculatorCurrencyPageViewModel currency = await Resolve<SettingsCalculatorCurrencyPageViewModel>(app);
+        await Ui(() => currency.SelectedCulture = currency.Cultures.Single(c => c.Name == "de-DE"));
+        Assert.Equal("de-DE", SettingsApp.Calculator_OverwriteCurrencyCulture);
+
+        Assert.Equal("de-DE", (await Resolve<SettingsCalculatorCurrencyPageViewModel>(app)).SelectedCulture?.Name);
+        Assert.Equal("de-DE", SettingsApp.Calculator_OverwriteCurrencyCulture);
+    }
+
+    /// <summary>"Delete all settings" on the settings hub, once confirmed, removes the stored settings: after a restart a
+    /// changed default is back at its default, whatever the memory held.</summary>
+    [Fact]
+    public async Task DeletedSettingsAreAtTheirDefaultsAfterARestart()
+    {
+        string folder = NewFolder();
+        MauiApp app = await Start(folder);
+        SettingsCalculatorDefaultsPageViewModel defaults = await Resolve<SettingsCalculatorDefaultsPageViewModel>(app);
+        await Ui(() => defaults.Margin = 42.5);
+        SettingsViewModel hub = await Resolve<SettingsViewModel>(app);
+        await Answering(ask => Accept(ask, Strings.DialogDeleteAllSettingsHeadline), () => hub.DeleteAllSettingsCommand.ExecuteAsync(null));
+
+        SettingsApp.Calculator_Margin = 42.5;
+        app = await Start(folder);
+        Assert.Equal(50, (await Resolve<SettingsCalculatorDefaultsPageViewModel>(app)).Margin);
     }
 
     /// <summary>A backup writes the settings to a file; after a change, restoring that file brings back what it held, also

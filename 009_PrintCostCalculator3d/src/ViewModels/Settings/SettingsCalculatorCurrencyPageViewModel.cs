@@ -132,6 +132,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             Provider = provider;
             // CurrentCulture and SelectedCulture stay null when no localization manager exists;
             // the symbol falls back to "$" during loading.
+            IsLoading = true;
             if (LocalizationManager is not null)
             {
                 CurrentCulture = LocalizationManager.CurrentCulture;
