@@ -16,7 +16,7 @@ public sealed class Session : IDisposable
         Commands (a name may be the start or a part of what is shown; case does not matter):
           show                    show the page again          menu          list the flyout entries
           open <title|route>      open a flyout entry          back          go back
-          tap <text>              tap a button, toolbar item, list item or tappable text
+          tap <text>              tap a button, toolbar item, list item or tappable text ("<text> #2": the second)
           type <field> = <text>   type into a field named by its label, placeholder or hint
           toggle <name>           flip a switch or check box
           pick <picker> = <item>  choose an item of a picker or drop-down
@@ -274,21 +274,26 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>Index of the best match of <paramref name="name"/>: equal, else starting with it, else holding it.</summary>
-    static int Match(IList<string> texts, string name)
+    static int Match(IList<string> texts, string name) => Matches(texts, name).DefaultIfEmpty(-1).First();
+
+    /// <summary>Indexes of the best matches of <paramref name="name"/>, in order.</summary>
+    static List<int> Matches(IList<string> texts, string name)
     {
         foreach (Func<string, bool> test in new Func<string, bool>[] { t => t.Equals(name, StringComparison.CurrentCultureIgnoreCase),
             t => t.StartsWith(name, StringComparison.CurrentCultureIgnoreCase), t => t.Contains(name, StringComparison.CurrentCultureIgnoreCase) })
-            for (int i = 0; i < texts.Count; i++)
-                if (test(texts[i])) return i;
-        return -1;
+            if (Enumerable.Range(0, texts.Count).Where(i => test(texts[i])).ToList() is { Count: > 0 } found) return found;
+        return [];
     }
 
+    /// <summary>The thing called <paramref name="name"/>; "name #2" is the second of that name on the page.</summary>
     static Shown? Find(List<Shown> shown, string name, params Kind[] kinds)
     {
+        int hash = name.LastIndexOf(" #", StringComparison.Ordinal), nth = 1;
+        if (hash > 0 && int.TryParse(name[(hash + 2)..], out int n)) (name, nth) = (name[..hash].Trim(), n);
         List<Shown> candidates = [.. shown.Where(s => kinds.Contains(s.Kind))];
         List<(Shown shown, string name)> names = [.. candidates.SelectMany(s => s.Names.Append(s.Text).Select(n => (s, n)))];
-        int at = Match([.. names.Select(n => n.name)], name);
-        return at < 0 ? null : names[at].shown;
+        List<Shown> found = [.. Matches([.. names.Select(n => n.name)], name).Select(i => names[i].shown).Distinct()];
+        return nth >= 1 && nth <= found.Count ? found[nth - 1] : null;
     }
 
     static string? Tap(string name)

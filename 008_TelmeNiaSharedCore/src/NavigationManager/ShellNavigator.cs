@@ -67,6 +67,7 @@ namespace TelmeNia.Shared.Core.NavigationManager
             return await NavigateAsync($"//{RootPage.TrimStart('/')}", null, false) && await NavigateAsync(route, parameters, true);
         }
 
+        /// <summary>Navigates; the parameters are handed over once (a page's later returns don't get them again).</summary>
         async Task<bool> NavigateAsync(string route, Dictionary<string, object>? parameters, bool animate)
         {
             if (Shell is not Shell shell)
@@ -76,7 +77,7 @@ namespace TelmeNia.Shared.Core.NavigationManager
             {
                 await shell.Dispatcher.DispatchAsync(() => parameters is null
                     ? shell.GoToAsync(route, animate)
-                    : shell.GoToAsync(route, animate, parameters));
+                    : shell.GoToAsync(route, animate, new ShellNavigationQueryParameters(parameters)));
                 return true;
             }
             catch (Exception ex)
@@ -120,23 +121,24 @@ namespace TelmeNia.Shared.Core.NavigationManager
         #endregion
 
         #region Dialogs
+        /// <summary>The page shown; each dialog takes it again when it opens (the page asked on may have closed in between, e.g. a dialog handing its pick back).</summary>
         static Page? CurrentPage => Shell?.CurrentPage ?? Shell;
 
         public Task<bool> DisplayAlertAsync(string title, string message, string cancel)
-            => CurrentPage is Page page ? page.Dispatcher.DispatchAsync(async () => { await page.DisplayAlertAsync(title, message, cancel); return false; }) : Task.FromResult(false);
+            => CurrentPage is Page page ? page.Dispatcher.DispatchAsync(async () => { await (CurrentPage ?? page).DisplayAlertAsync(title, message, cancel); return false; }) : Task.FromResult(false);
 
         public Task<bool> DisplayAlertAsync(string title, string message, string accept, string? cancel)
             => cancel is null ? DisplayAlertAsync(title, message, accept)
-            : CurrentPage is Page page ? page.Dispatcher.DispatchAsync(() => page.DisplayAlertAsync(title, message, accept, cancel)) : Task.FromResult(false);
+            : CurrentPage is Page page ? page.Dispatcher.DispatchAsync(() => (CurrentPage ?? page).DisplayAlertAsync(title, message, accept, cancel)) : Task.FromResult(false);
 
         public Task<string?> DisplayPromptAsync(string title, string message, string accept = "OK", string cancel = "Cancel", string? placeholder = null, int maxLength = -1, Keyboard? keyboard = null, string? initialValue = "")
             => CurrentPage is Page page
-                ? page.Dispatcher.DispatchAsync(() => page.DisplayPromptAsync(title, message, accept, cancel, placeholder, maxLength, keyboard, initialValue ?? string.Empty))!
+                ? page.Dispatcher.DispatchAsync(() => (CurrentPage ?? page).DisplayPromptAsync(title, message, accept, cancel, placeholder, maxLength, keyboard, initialValue ?? string.Empty))!
                 : Task.FromResult<string?>(null);
 
         public Task<string?> DisplayActionSheetAsync(string title, string? cancel, string? destruction, params string[] buttons)
             => CurrentPage is Page page
-                ? page.Dispatcher.DispatchAsync(() => page.DisplayActionSheetAsync(title, cancel, destruction, buttons))!
+                ? page.Dispatcher.DispatchAsync(() => (CurrentPage ?? page).DisplayActionSheetAsync(title, cancel, destruction, buttons))!
                 : Task.FromResult(cancel);
         #endregion
     }

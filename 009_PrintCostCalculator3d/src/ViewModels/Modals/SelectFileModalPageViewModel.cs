@@ -40,7 +40,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         public partial ObservableCollection<File3d> SelectableFiles { get; set; } = [];
 
         [ObservableProperty]
-        public partial SelectionMode SelectionMode { get; set; }
+        public partial SelectionMode SelectionMode { get; set; } = SelectionMode.Single;
 
         [ObservableProperty]
         [NotifyCanExecuteChangedFor(nameof(UseSelectedItemCommand))]
@@ -301,8 +301,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         #region OnChanged
         partial void OnMultiSelectionChanged(bool value)
         {
-            // Turning multiple selection off maps to SelectionMode.None, not Single.
-            SelectionMode = value ? SelectionMode.Multiple : SelectionMode.None;
+            SelectionMode = value ? SelectionMode.Multiple : SelectionMode.Single;
         }
 
         partial void OnFilterChanged(FilterFile3d value)
