@@ -66,7 +66,7 @@ public class Print3dServersTests
         page.Pages_Loaded(null!, EventArgs.Empty);
         await WaitFor(() => page.AvailableServers?.Count == servers.Length && !AppData.DataChanged, "the saved servers");
         await Ui(() => { page.OnAppearing(); page.OnAppearing(); return true; });
-        await WaitFor(() => page.AvailableServers!.Any(s => s.IsOnline && s.Files.Count > 0), "a refreshed server");
+        await WaitFor(() => page.AvailableServers!.Any(s => s.IsOnline && s.Files.Count > 0 && s.Jobs.Count > 0), "a refreshed server");
         return page;
     }
 
@@ -109,7 +109,7 @@ public class Print3dServersTests
 
             await await Ui(() => page.ShowDashboardCommand.ExecuteAsync(page.AvailableServers![0]));
             Print3dServerDashboardModalPageViewModel? dashboard = null;
-            await WaitFor(() => (dashboard = Shell.Current?.CurrentPage?.BindingContext as Print3dServerDashboardModalPageViewModel)?.Gcodes.Count > 0, "the dashboard");
+            await WaitFor(() => (dashboard = Shell.Current?.CurrentPage?.BindingContext as Print3dServerDashboardModalPageViewModel)?.Gcodes.Count > 0 && dashboard.ActiveToolhead is not null && dashboard.Client?.Jobs.Count > 0, "the dashboard");
 
             Assert.Equal("voron", dashboard!.Client?.ActivePrinter?.Slug);
             Assert.Equal(["frame_corner.gcode", "cable_clip.gcode", "skirt_duct.gcode"], dashboard.Gcodes.Select(g => g.FileName));
