@@ -237,7 +237,10 @@ public class CalculatorTests
         await Ui(() => list.ExportItemCommand.ExecuteAsync(shown));
         Assert.Contains(MauiPlatform.Log, l => l.Contains(Strings.FeatureOnlyAvailableInProVersionDots));
 
-        await Ui(() => list.ExportItemCommand.ExecuteAsync(new List<Calculation3dEnhanced> { shown }));
+        // The page's export button hands over its selection (the list's selected items).
+        await Ui(() => list.SelectedCalculations = [shown]);
+        Assert.Equal(bracket.TotalCosts, list.TotalCosts, 6);
+        await Ui(() => list.ExportItemCommand.ExecuteAsync(list.SelectedCalculations));
         ExportCalculationsModalPageViewModel export = await Shown<ExportCalculationsModalPageViewModel>();
         string documents = Path.Combine(FileSystem.Current.AppDataDirectory, "Documents");
         foreach (string kind in new[] { Strings.AsPdf, Strings.AsExcel })
@@ -255,8 +258,6 @@ public class CalculatorTests
             Assert.Equal(bracket.TotalCosts, sheet.Cell(2, 11).GetDouble(), 6);
         }
 
-        await Ui(() => list.SelectedCalculations = [shown]);
-        Assert.Equal(bracket.TotalCosts, list.TotalCosts, 6);
         MauiPlatform.Answers.Enqueue(Strings.Delete);
         await Ui(() => list.DeleteSelectionCommand.ExecuteAsync(null));
         Assert.DoesNotContain(list.Calculations ?? [], c => c.Name == "Bracket");

@@ -322,7 +322,7 @@ public partial class AppViewModel
                     { "calculation", calculation }
                 });
             }
-            else if (parameter is ICollection<TelmeNia.Print3d.SQLite.Calculation3dEnhanced> calculations && calculations.ToList() is List<TelmeNia.Print3d.SQLite.Calculation3dEnhanced> calculationsList)
+            else if (parameter is System.Collections.IEnumerable calculations && calculations.OfType<TelmeNia.Print3d.SQLite.Calculation3dEnhanced>().ToList() is List<TelmeNia.Print3d.SQLite.Calculation3dEnhanced> calculationsList)
             {
                 await ShellNavigator.Instance.GoToAsync(nameof(ExportCalculationsModalPage), new Dictionary<string, object>()
                 {
