@@ -19,13 +19,15 @@ public class AppStartTests
         using (Session session = new(output))
         {
             Assert.True(await session.Start(PrintCostCalculator3d.MauiProgram.CreateMauiApp()));
-            await session.Run("wait CalculatorPage");
+            // The first-run dialogs open over the calculator (the program shows the page on top) and close with back.
+            foreach (string line in new[] { "wait WelcomeModalPage", "back", "wait InitialSetupModalPage", "back", "wait CalculatorPage" })
+                await session.Run(line);
             string shown = output.ToString();
-            Assert.InRange(shown.IndexOf("LoadingPage ==", StringComparison.Ordinal), 0, shown.IndexOf("CalculatorPage ==", StringComparison.Ordinal));
+            Assert.InRange(shown.IndexOf("LoadingPage ==", StringComparison.Ordinal), 0, shown.LastIndexOf("CalculatorPage ==", StringComparison.Ordinal));
             // The database lies in the data folder (the app's sandbox), not in the user's own folders.
             Assert.True(File.Exists(Path.Combine(data, ".local", "share", "3dPrintCostCalculator3", "db", "pcc3.db3")));
-            // The first-run dialogs close with back; then a settings page takes a value.
-            foreach (string line in new[] { "wait WelcomeModalPage", "back", "wait InitialSetupModalPage", "back", "open Settings", "tap Project name", "type Project name = Bracket job" })
+            // Then a settings page takes a value.
+            foreach (string line in new[] { "open Settings", "tap Project name", "type Project name = Bracket job" })
                 await session.Run(line);
             Assert.Contains("Project name: [Bracket job]", await session.Screen());
             await session.Run("quit");
