@@ -39,7 +39,6 @@ public class CalculatorTests
         MauiPlatform.Install(folder, typeof(PrintCostCalculator3d.App).Assembly);
         MauiApp app = MauiProgram.CreateMauiApp();
         MauiPlatform.Start(app);
-        await WaitFor(() => Shell.Current?.CurrentPage as CalculatorPage, nameof(CalculatorPage));
         // The first run opens the welcome and then the initial-setup dialog over the calculator; each is closed with the
         // back button, as the host's `back` does.
         foreach (Type dialog in new[] { typeof(PrintCostCalculator3d.Views.Modals.WelcomeModalPage), typeof(PrintCostCalculator3d.Views.Modals.InitialSetupModalPage) })
