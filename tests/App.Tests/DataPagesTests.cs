@@ -11,6 +11,8 @@ using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.ViewModels.Modals;
 using TelmeNia.Print3d.SQLite;
 
+using static App.Tests.TestApp;
+
 namespace App.Tests;
 
 /// <summary>The data pages (issue 16): list pages and their New* dialogs, saving through the domain's DatabaseHandler.</summary>
@@ -28,10 +30,6 @@ public class DataPagesTests
         DatabaseHandler.Instance = new(SettingsStaticDefault.DatabasePath);
         return app;
     }
-
-    static Task<T> Resolve<T>(MauiApp app) where T : notnull => MauiPlatform.Dispatcher.InvokeAsync(() => app.Services.GetRequiredService<T>());
-
-    static string NewFolder() => Path.Combine(Path.GetTempPath(), "app-tests", Guid.NewGuid().ToString("N"));
 
     /// <summary>DeleteItem (the lists' swipe and menu "Delete"): in demo mode only the app's "not available" alert; otherwise
     /// after the user confirms, the entry is flagged deleted and no longer listed.</summary>

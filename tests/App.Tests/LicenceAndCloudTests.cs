@@ -17,6 +17,8 @@ using TelmeNia.API.LexOffice;
 using TelmeNia.API.SevDesk;
 using TelmeNia.Print3d.SQLite;
 
+using static App.Tests.TestApp;
+
 namespace App.Tests;
 
 /// <summary>Job "licence": licence, purchases, updates, cloud account and sync, accounting import — each through the app's
@@ -33,10 +35,6 @@ public class LicenceAndCloudTests
         MauiPlatform.Start(app);
         return app;
     }
-
-    static Task<T> Ui<T>(Func<T> work) => MauiPlatform.Dispatcher.InvokeAsync(work);
-
-    static Task<T> Resolve<T>(MauiApp app) where T : notnull => Ui(() => app.Services.GetRequiredService<T>());
 
     static void Shown(string text)
     {

@@ -12,6 +12,8 @@ using TelmeNia.API.Print3dServer.Core.Enums;
 using TelmeNia.API.Print3dServer.Core.Interfaces;
 using TelmeNia.Shared.Core.NavigationManager;
 
+using static App.Tests.TestApp;
+
 namespace App.Tests;
 
 /// <summary>Job "print servers": the print-servers page, its dashboard and the "select files from a print server" dialog,
@@ -20,10 +22,6 @@ namespace App.Tests;
 [Collection("App")]
 public class Print3dServersTests
 {
-    static Task<T> Ui<T>(Func<T> work) => MauiPlatform.Dispatcher.InvokeAsync(work);
-
-    static Task<T> Resolve<T>(MauiApp app) where T : notnull => Ui(() => app.Services.GetRequiredService<T>());
-
     /// <summary>Polls (on the UI thread) until <paramref name="probe"/> holds.</summary>
     static async Task WaitFor(Func<bool> probe, string what)
     {
@@ -32,15 +30,10 @@ public class Print3dServersTests
         throw new TimeoutException($"{what} did not come; log:\n{string.Join("\n", MauiPlatform.Log.TakeLast(15))}");
     }
 
-    /// <summary>Starts the app over a new data folder and waits until its loading page has loaded the data and moved on.</summary>
+    /// <summary>Starts the app over a new data folder, waits until it has loaded, and closes the first-run dialogs.</summary>
     static async Task<MauiApp> Start()
     {
-        MauiPlatform.Install(Path.Combine(Path.GetTempPath(), "app-tests", Guid.NewGuid().ToString("N")), typeof(PrintCostCalculator3d.App).Assembly);
-        while (MauiPlatform.Answers.TryDequeue(out _)) { }
-        AppData.LastRefresh = null;
-        MauiApp app = MauiProgram.CreateMauiApp();
-        MauiPlatform.Start(app);
-        await WaitFor(() => AppData.LastRefresh is not null && MauiPlatform.Window?.Page is Shell { CurrentPage: not LoadingPage }, "the loaded app");
+        MauiApp app = await TestApp.Start(NewFolder());
         // The first run opens the welcome and then the initial-setup dialog over the calculator; each is closed (as `back` does).
         foreach (Type dialog in new[] { typeof(WelcomeModalPage), typeof(InitialSetupModalPage) })
         {

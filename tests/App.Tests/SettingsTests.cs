@@ -12,6 +12,8 @@ using TelmeNia.Print3d.SQLite;
 using TelmeNia.Shared.Core.EventLogger;
 using EventManager = PrintCostCalculator3d.Models.EventLogger.EventManager;
 
+using static App.Tests.TestApp;
+
 namespace App.Tests;
 
 /// <summary>Job "settings": settings pages, backup and restore, clearing data sets and the event log, through the app's own
@@ -19,26 +21,6 @@ namespace App.Tests;
 [Collection("App")]
 public class SettingsTests
 {
-    /// <summary>Starts the app over <paramref name="folder"/> as a device does, and waits until its loading page has loaded the data and moved on.</summary>
-    static async Task<MauiApp> Start(string folder)
-    {
-        MauiPlatform.Install(folder, typeof(PrintCostCalculator3d.App).Assembly);
-        while (MauiPlatform.Answers.TryDequeue(out _)) { }
-        AppData.LastRefresh = null;
-        MauiApp app = MauiProgram.CreateMauiApp();
-        MauiPlatform.Start(app);
-        bool Loaded() => AppData.LastRefresh is not null && MauiPlatform.Window?.Page is Shell { CurrentPage: not LoadingPage };
-        for (int i = 0; i < 300 && !await Ui(Loaded); i++) await Task.Delay(50);
-        Assert.True(await Ui(Loaded));
-        return app;
-    }
-
-    static string NewFolder() => Path.Combine(Path.GetTempPath(), "app-tests", Guid.NewGuid().ToString("N"));
-
-    static Task<T> Ui<T>(Func<T> work) => MauiPlatform.Dispatcher.InvokeAsync(work);
-
-    static Task<T> Resolve<T>(MauiApp app) where T : notnull => Ui(() => app.Services.GetRequiredService<T>());
-
     /// <summary>Answers the platform's questions with <paramref name="answer"/> (null: dismissed) while <paramref name="work"/> runs.</summary>
     static async Task Answering(Func<Ask, string?> answer, Func<Task> work)
     {

@@ -1,10 +1,14 @@
 using MauiHost;
+using Microsoft.Extensions.DependencyInjection;
 using PrintCostCalculator3d;
+using PrintCostCalculator3d.Models.Singleton;
+using PrintCostCalculator3d.Views;
 
 namespace App.Tests;
 
-/// <summary>The app on the platform stand-in, made once per test run: MAUI's shell routes are process-wide, so a second
-/// MauiProgram.CreateMauiApp() throws "Duplicated Route". Tests that use it are in the collection "App" (one at a time).</summary>
+/// <summary>The app on the platform stand-in, made once per test run for the tests that only need one, and the helpers the
+/// app tests share. The platform stand-in and the app's statics are process-wide, so the tests are in the collection "App"
+/// (one at a time).</summary>
 public static class TestApp
 {
     static readonly Lazy<MauiApp> app = new(() =>
@@ -14,4 +18,24 @@ public static class TestApp
     });
 
     public static MauiApp App => app.Value;
+
+    public static string NewFolder() => Path.Combine(Path.GetTempPath(), "app-tests", Guid.NewGuid().ToString("N"));
+
+    public static Task<T> Ui<T>(Func<T> work) => MauiPlatform.Dispatcher.InvokeAsync(work);
+
+    public static Task<T> Resolve<T>(MauiApp app) where T : notnull => Ui(() => app.Services.GetRequiredService<T>());
+
+    /// <summary>Starts the app over <paramref name="folder"/> as a device does, and waits until its loading page has loaded the data and moved on.</summary>
+    public static async Task<MauiApp> Start(string folder)
+    {
+        MauiPlatform.Install(folder, typeof(PrintCostCalculator3d.App).Assembly);
+        while (MauiPlatform.Answers.TryDequeue(out _)) { }
+        AppData.LastRefresh = null;
+        MauiApp app = MauiProgram.CreateMauiApp();
+        MauiPlatform.Start(app);
+        bool Loaded() => AppData.LastRefresh is not null && MauiPlatform.Window?.Page is Shell { CurrentPage: not LoadingPage };
+        for (int i = 0; i < 300 && !await Ui(Loaded); i++) await Task.Delay(50);
+        Assert.True(await Ui(Loaded));
+        return app;
+    }
 }
