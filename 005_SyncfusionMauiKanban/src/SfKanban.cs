@@ -1265,9 +1265,7 @@ namespace Syncfusion.Maui.Kanban
             {
                 foreach (var workflow in Workflows)
                 {
-                    // The category and the value are both object, so == compares references. A
-                    // boxed value or a string not interned does not match.
-                    if (workflow.Category == categoryValue)
+                    if (Equals(workflow.Category, categoryValue))
                     {
                         return workflow.AllowedTransitions;
                     }

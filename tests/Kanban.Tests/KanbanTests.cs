@@ -113,6 +113,19 @@ public class KanbanTests
         Assert.True(end!.Cancel);
     }
 
+    [Fact]
+    public void TheWorkflowHoldsForACategoryEqualButNotTheSameInstance()
+    {
+        cards[1].Category = new string("Open");
+        var kanban = CreateBoard();
+
+        Drag(kanban, cards[1], "Done");
+        Assert.Equal("Open", cards[1].Category);
+
+        Drag(kanban, cards[1], "In Progress");
+        Assert.Equal("In Progress", cards[1].Category);
+    }
+
     [Theory]
     [InlineData(1, 0, false, false)] // In Progress already holds its maximum of 1
     [InlineData(2, 2, false, false)] // Open would fall below its minimum of 2
