@@ -155,10 +155,7 @@ namespace Syncfusion.Maui.Chat
             bool isOutgoing = (item as ITextMessage)?.Author == chat.CurrentUser;
             // Separate caches let one message type map to two templates, one for each side.
             var cache = isOutgoing ? outgoingtemplateCache : incomingtemplateCache;
-            // The cache key is the runtime type alone. The first calendar, date or time message of
-            // a type decides the template for every later one on that side, whatever its input
-            // flag.
-            if (cache.TryGetValue(itemType, out var cachedTemplate))
+            if (item is not (ICalendarMessage or IDatePickerMessage or ITimePickerMessage) && cache.TryGetValue(itemType, out var cachedTemplate))
             {
                 return cachedTemplate;
             }

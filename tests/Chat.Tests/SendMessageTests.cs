@@ -122,6 +122,18 @@ public class SendMessageTests
         Assert.True(question.IsSuggestionViewHiddenAfterSelection);
     });
 
+    [Fact]
+    public Task ADatePickerInputAfterAPlainDateMessageGetsItsOwnTemplate() => Ui.Run(() =>
+    {
+        var chat = NewChat();
+        var shop = new Author { Name = "Shop" };
+        chat.Messages.Add(new DatePickerMessage { Author = shop, Text = "Ready on" });
+        chat.Messages.Add(new DatePickerMessage { Author = shop, Text = "When do you need it?", IsDatePickerInput = true });
+
+        var rows = chat.GetVisualTreeDescendants().OfType<SfListView>().Single().VisualContainer.Children.OfType<ListViewItem>().Where(r => r.ItemType == ItemType.Item);
+        Assert.Equal([typeof(DateTimeMessageTemplate), typeof(IncomingDateTimeInputMessageTemplate)], rows.Select(r => r.Content!.GetType()));
+    });
+
     record Note(string From, string Text);
 
     sealed class NoteConverter : IChatMessageConverter
