@@ -1,9 +1,10 @@
 // Drives an SfChat without a screen: two authors and messages of several kinds, then a message typed into the
 // editor and sent the way the send button does (a tap on it). Prints the rows the chat's list shows and the
-// suggestions on offer.
+// suggestion chips it shows.
 using Microsoft.Maui.Dispatching;
 using MauiHost;
 using Syncfusion.Maui.Chat;
+using Syncfusion.Maui.Chat.Helpers;
 using Syncfusion.Maui.Chat.Internals;
 using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.ListView;
@@ -43,7 +44,15 @@ await ui.InvokeAsync(async () =>
         Console.WriteLine($"  {message.Author.Name,-10} {message.GetType().Name,-18} {(message as ITextMessage)?.Text,-40} [{row.Content?.GetType().Name}]");
     }
 
+    // The suggestion chips the chat shows: the visible ones, grouped by the message row they stand under (none: above the editor).
     Console.WriteLine();
-    Console.WriteLine("Suggestions above the editor: " + string.Join(", ", chat.Suggestions.Items.Select(i => i.Text)));
-    Console.WriteLine($"Suggestions under \"{greeting.Text}\": " + string.Join(", ", greeting.Suggestions.Items.Select(i => i.Text)));
+    var chips = chat.GetVisualTreeDescendants().OfType<SfBorder>().Where(b => b.BindingContext is ISuggestion && Shown(b));
+    foreach (var group in chips.GroupBy(b => RowMessage(b)))
+        Console.WriteLine($"Suggestions {(group.Key is null ? "above the editor" : $"under \"{group.Key.Text}\"")}: " + string.Join(", ", group.Select(b => ((Label)b.Content!).Text)));
 });
+
+// Whether the element and all that hold it are visible.
+static bool Shown(Element? element) => element is null || (element is not VisualElement { IsVisible: false } && Shown(element.Parent));
+
+// The message whose row holds the element; null for the suggestions above the editor.
+static ITextMessage? RowMessage(Element? element) => element is null or MessageSuggestionView ? element?.BindingContext as ITextMessage : RowMessage(element.Parent);
