@@ -9,6 +9,9 @@ using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.ViewModels.Modals;
+using PrintCostCalculator3d.Views;
+using PrintCostCalculator3d.Views.Modals;
+using Syncfusion.Maui.Inputs;
 using TelmeNia.Print3d.SQLite;
 
 using static App.Tests.TestApp;
@@ -77,6 +80,106 @@ public class DataPagesTests
         await page.RefreshCommand.ExecuteAsync(null);
         Assert.Contains(page.Materials!, m => m.Name == "Test PETG" && m.Density == 1.27);
         Assert.StartsWith(folder, DatabaseHandler.Instance.DbConnection.DatabasePath);
+    }
+
+    /// <summary>Items (issue 24; behind the Pro overlay in Lite): the dialog's manufacturer box gives Save its pick, and an
+    /// edit of the stored item (handed over under "item", as EditItem does) is kept over a restart.</summary>
+    [Fact]
+    public async Task ItemKeepsItsManufacturerAndAnEditAfterARestart()
+    {
+        string folder = NewFolder();
+        MauiApp app = await OpenAppAsync(folder);
+        Manufacturer acme = new() { Name = "Acme" };
+        await DatabaseHandler.Instance.SetManufacturerWithChildrenAsync(acme);
+        NewItemModalPage view = await Resolve<NewItemModalPage>(app);
+        NewItemModalPageViewModel dialog = (NewItemModalPageViewModel)view.BindingContext;
+        await Ui(() => { view.GetVisualTreeDescendants().OfType<SfAutocomplete>().Single().SelectedItem = acme; dialog.Name = "Magnet"; dialog.Price = 10; return true; });
+        await dialog.SaveCommand.ExecuteAsync(null);
+
+        app = await OpenAppAsync(folder);
+        Item3d item = Assert.Single(await DatabaseHandler.Instance.GetItemsWithChildrenAsync());
+        dialog = await Resolve<NewItemModalPageViewModel>(app);
+        await Ui(() => { dialog.ApplyQueryAttributes(new Dictionary<string, object> { ["item"] = item }); dialog.Name = "Magnet 10 mm"; return true; });
+        await dialog.SaveCommand.ExecuteAsync(null);
+
+        app = await OpenAppAsync(folder);
+        ItemsPageViewModel page = await Resolve<ItemsPageViewModel>(app);
+        await page.RefreshCommand.ExecuteAsync(null);
+        Assert.Equal(("Magnet 10 mm", "Acme"), (Assert.Single(page.Items!).Name, page.Items![0].Manufacturer?.Name));
+    }
+
+    /// <summary>Customers and hourly rates (behind the Pro overlay in Lite): an edit of a stored one (handed over as EditItem
+    /// does) is kept over a restart; the salutations are plain English.</summary>
+    [Fact]
+    public async Task CustomerAndHourlyRateEditsAreKeptAfterARestart()
+    {
+        string folder = NewFolder();
+        MauiApp app = await OpenAppAsync(folder);
+        await DatabaseHandler.Instance.SetCustomerAsync(new() { Name = "Jonas" });
+        await DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(new() { Name = "Workshop", ReplacementCosts = 1000, MachineHours = 50 });
+        NewCustomerModalPageViewModel customer = await Resolve<NewCustomerModalPageViewModel>(app);
+        NewHourlyMachineModalPageViewModel rate = await Resolve<NewHourlyMachineModalPageViewModel>(app);
+        Customer3d storedCustomer = Assert.Single(await DatabaseHandler.Instance.GetCustomersWithChildrenAsync());
+        HourlyMachineRate storedRate = Assert.Single(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
+        Assert.Equal(["Mrs", "Mr", "Mx"], customer.Salutations);
+        await Ui(() =>
+        {
+            customer.ApplyQueryAttributes(new Dictionary<string, object> { ["customer"] = storedCustomer });
+            customer.Salutation = "Mr";
+            customer.LastName = "Weber";
+            rate.ApplyQueryAttributes(new Dictionary<string, object> { ["hourlymachinerate"] = storedRate });
+            rate.MachineHours = 80;
+            return true;
+        });
+        await customer.SaveCommand.ExecuteAsync(null);
+        await rate.SaveCommand.ExecuteAsync(null);
+
+        app = await OpenAppAsync(folder);
+        Customer3d kept = Assert.Single(await DatabaseHandler.Instance.GetCustomersWithChildrenAsync());
+        Assert.Equal(("Mr", "Jonas", "Weber"), (kept.Salutation, kept.Name, kept.LastName));
+        HourlyMachineRate keptRate = Assert.Single(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
+        Assert.Equal(("Workshop", 1000, 80), (keptRate.Name, keptRate.ReplacementCosts, keptRate.MachineHours));
+    }
+
+    /// <summary>DeleteItem of an item's and an hourly rate's row: after the user confirms, both are gone.</summary>
+    [Fact]
+    public async Task ItemsAndHourlyRatesDeleteAfterConfirming()
+    {
+        MauiApp app = await OpenAppAsync(NewFolder());
+        MauiPlatform.Start(app);
+        Item3d item = new() { Name = "Magnet" };
+        HourlyMachineRate rate = new() { Name = "Workshop" };
+        await DatabaseHandler.Instance.SetItemWithChildrenAsync(item);
+        await DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(rate);
+        MauiPlatform.Answers.Enqueue(Strings.Delete);
+        await (await Resolve<ItemsPageViewModel>(app)).DeleteItemCommand.ExecuteAsync(item);
+        MauiPlatform.Answers.Enqueue(Strings.Delete);
+        await (await Resolve<MachineHourRatesPageViewModel>(app)).DeleteItemCommand.ExecuteAsync(rate);
+        Assert.Empty(await DatabaseHandler.Instance.GetItemsWithChildrenAsync());
+        Assert.Empty(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
+    }
+
+    /// <summary>CustomerPage's toolbar delete takes the customers picked in the page's list and removes them from it, two at
+    /// once (the page's own DeleteSelection, which leaves the database as it is).</summary>
+    [Fact]
+    public async Task TwoCustomersAreDeletedAtOnceFromTheToolbar()
+    {
+        MauiApp app = await OpenAppAsync(NewFolder());
+        MauiPlatform.Start(app);
+        foreach (string name in new[] { "Anna", "Ben", "Cem" })
+            await DatabaseHandler.Instance.SetCustomerAsync(new() { Name = name });
+        CustomerPage view = await Resolve<CustomerPage>(app);
+        CustomerPageViewModel page = (CustomerPageViewModel)view.BindingContext;
+        await page.RefreshCommand.ExecuteAsync(null);
+        await Ui(() =>
+        {
+            CollectionView list = view.GetVisualTreeDescendants().OfType<CollectionView>().Single();
+            foreach (Customer3d customer in page.Customers!.Where(c => c.Name != "Cem")) list.SelectedItems.Add(customer);
+            return true;
+        });
+        MauiPlatform.Answers.Enqueue(Strings.Delete);
+        await page.DeleteSelectionCommand.ExecuteAsync(null);
+        Assert.Equal(["Cem"], page.Customers!.Select(c => c.Name));
     }
 }
 

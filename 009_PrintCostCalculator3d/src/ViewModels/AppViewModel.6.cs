@@ -162,6 +162,9 @@ namespace PrintCostCalculator3d.ViewModels
 		/// </summary>
 		internal void Initialize()
 		{
+			// The picker lists the views bind are the enum lists above.
+			(PrinterTypes, MaterialFamilies, Units, Targets, PrintServerTargets, Types, CalculationTypes, WorkstepTypes) =
+				(printer3dTypes, material3dFamilies, units, procedureAdditionTargets, print3DServerTargets, procedureCalculationTypes, calculationTypes, workstepTypes);
 			LoadSettings();
 			RegisterMessages();
 			InitializeFirebase();

@@ -118,6 +118,8 @@ public partial class AppViewModel
                     or TelmeNia.Print3d.SQLite.WorkstepCategory
                     or TelmeNia.Print3d.SQLite.Maintenance3d
                     or TelmeNia.Print3d.SQLite.File3d
+                    or TelmeNia.Print3d.SQLite.Item3d
+                    or TelmeNia.Print3d.SQLite.HourlyMachineRate
                     or IPrint3dServerClient))
                     throw new NotImplementedException($"The parameter type '{parameter?.GetType()}'  hasn't been setup yet!");
                 // Items are only flagged IsDeleted and saved again, not removed from the database.
@@ -193,6 +195,16 @@ public partial class AppViewModel
                             file.IsDeleted = true;
                             await DatabaseHandler.Instance.SetFileAsync(file);
                         }
+                        else if (parameter is TelmeNia.Print3d.SQLite.Item3d item)
+                        {
+                            item.IsDeleted = true;
+                            await DatabaseHandler.Instance.SetItemWithChildrenAsync(item);
+                        }
+                        else if (parameter is TelmeNia.Print3d.SQLite.HourlyMachineRate rate)
+                        {
+                            rate.IsDeleted = true;
+                            await DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(rate);
+                        }
                         else if (parameter is IPrint3dServerClient printClient)
                         {
                             // The clients live in settings as a JSON string. When deserializing
@@ -242,6 +254,8 @@ public partial class AppViewModel
                         (parameter is TelmeNia.Print3d.SQLite.Maintenance3d maintenance) ? maintenance.Description :
                         (parameter is TelmeNia.Print3d.SQLite.File3d file) ? file.Name :
                         (parameter is TelmeNia.Print3d.SQLite.WorkstepCategory workstepCategory) ? workstepCategory.Name :
+                        (parameter is TelmeNia.Print3d.SQLite.Item3d item) ? item.Name :
+                        (parameter is TelmeNia.Print3d.SQLite.HourlyMachineRate rate) ? rate.Name :
                         (parameter is IPrint3dServerClient client) ? client.ServerName :
                         string.Empty),
                     affirmativeButton: Strings.Delete,

@@ -104,18 +104,15 @@ public partial class CustomerPageViewModel : AppViewModel, IQueryAttributable
         PropertyName = nameof(TelmeNia.Print3d.SQLite.Material3d.Name),
     };
 
-    [ObservableProperty]
-    IList<object> selectedCustomers;
-    partial void OnSelectedCustomersChanged(IList<object> value)
-    {
-    }
-
     public CustomerPageViewModel(IDispatcher dispatcher, IServiceProvider provider)
         : base(dispatcher, provider)
     {
         Dispatcher = dispatcher;
         Provider = provider;
         LoadSettings();
+        // The page's list keeps its selection in the list it is given, so the list is there from
+        // the start; its Count shows or hides the toolbar's delete button.
+        SelectedCustomerList = new ObservableCollection<object>();
 
         // Any data change signalled through OnDataChanged reloads the customer list.
         OnDataChanged = new (Refresh);

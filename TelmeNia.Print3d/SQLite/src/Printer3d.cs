@@ -37,7 +37,7 @@ public partial class Printer3dAttribute : ObservableObject
 /// <see cref="PerYear"/> is off.
 /// </summary>
 [Table("HourlyMachineRates")]
-public partial class HourlyMachineRate : Entity3d
+public partial class HourlyMachineRate : Entity3d, IDeletable
 {
     [ObservableProperty] public partial Guid PrinterId { get; set; }
     [ObservableProperty] public partial string Name { get; set; } = string.Empty;
@@ -54,6 +54,7 @@ public partial class HourlyMachineRate : Entity3d
     [ObservableProperty, NotifyPropertyChangedFor(nameof(CalcMachineHourRate))] public partial double EnergyCostsVariable { get; set; }
     [ObservableProperty, NotifyPropertyChangedFor(nameof(CalcMachineHourRate))] public partial double AdditionalCosts { get; set; }
     [ObservableProperty, NotifyPropertyChangedFor(nameof(CalcMachineHourRate))] public partial double AdditionalCostsVariable { get; set; }
+    [ObservableProperty] public partial bool IsDeleted { get; set; }
 
     /// <summary>The machine-hour rate; 0 without machine hours.</summary>
     public double CalcMachineHourRate

@@ -38,7 +38,7 @@ public partial class WorkstepUsageParameter : ObservableObject
 
 /// <summary>An additional item (e.g. screws or magnets) sold in packages.</summary>
 [Table("Items")]
-public partial class Item3d : Entity3d
+public partial class Item3d : Entity3d, IDeletable
 {
     [ObservableProperty] public partial string Name { get; set; } = string.Empty;
     [ObservableProperty] public partial string SKU { get; set; } = string.Empty;
@@ -52,6 +52,7 @@ public partial class Item3d : Entity3d
     /// <summary>Tax rate in percent contained in <see cref="PackagePrice"/> when <see cref="PriceIncludesTax"/>.</summary>
     [ObservableProperty] public partial double Tax { get; set; }
     [ObservableProperty] public partial bool PriceIncludesTax { get; set; }
+    [ObservableProperty] public partial bool IsDeleted { get; set; }
 }
 
 /// <summary>An item used in a calculation or print job with its quantity, optionally linked to a print file.</summary>

@@ -330,13 +330,13 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 if(HourlyMachineRate is not null)
                 {
                     Id = HourlyMachineRate.Id;
-                    Name = HourlyMachineRate.Name;
                     // With no matching printer, this falls back to the first printer, or to a new
-                    // empty one when the list is empty.
-                    Printer = Printers.FirstOrDefault(printer => printer.Id == HourlyMachineRate.PrinterId) 
-                        ?? ( Printers.Count > 0 ? Printers[0] : new() );
+                    // empty one when the list is empty or not loaded yet.
+                    Printer = Printers?.FirstOrDefault(printer => printer.Id == HourlyMachineRate.PrinterId) 
+                        ?? ( Printers?.Count > 0 ? Printers[0] : new() );
                     // This must come after Printer is set, because OnPrinterChanged overwrites
-                    // ReplacementCosts with the printer's price.
+                    // Name and ReplacementCosts with the printer's.
+                    Name = HourlyMachineRate.Name;
                     ReplacementCosts = HourlyMachineRate.ReplacementCosts;
                     MachineHours = HourlyMachineRate.MachineHours;
                     InterestRate = HourlyMachineRate.InterestRate;

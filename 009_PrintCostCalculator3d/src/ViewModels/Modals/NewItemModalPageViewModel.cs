@@ -65,7 +65,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 {
                     // Keeps the current selection by Id after reloading; if it is gone, falls back
                     // to the first entry, and to null when the list is empty or null.
-                    Manufacturer = Manufacturers?.FirstOrDefault(m => m?.Id == SelectedManufacturer?.Id) ?? Manufacturers?.FirstOrDefault();
+                    Manufacturer = Manufacturers?.FirstOrDefault(m => m?.Id == Manufacturer?.Id) ?? Manufacturers?.FirstOrDefault();
                 });
             }
             catch (Exception ex)
