@@ -29,12 +29,14 @@ public partial class CollectionViewItemTemplates
     object LoadFile3dTemplate() => new agg(this).LoadDataTemplate();
 
     /// <summary>
-    /// The only body of this row is the hourly-machine-rate row of ListViewItemTemplates
-    /// (key "DataTemplate.Custom.HourlyMachineRate.Default"), merged into the same application resources.
+    /// The hourly-machine-rate row with its Edit and Delete (key "MaterialRateListviewCell" of CollectionViewItemTemplates.3.xaml).
     /// </summary>
-    object LoadHourlyMachineRateTemplate() =>
-        (TryGetValue("DataTemplate.Custom.HourlyMachineRate.Default", out object? t) || Application.Current?.Resources.TryGetValue("DataTemplate.Custom.HourlyMachineRate.Default", out t) == true)
-        && t is DataTemplate template ? template.CreateContent() : new Label();
+    object LoadHourlyMachineRateTemplate()
+    {
+        ResourceDictionary rows = [];
+        rows.SetAndLoadSource(new Uri("/Themes/ItemTemplates/CollectionViewItemTemplates.3.xaml", UriKind.Relative), "Themes/ItemTemplates/CollectionViewItemTemplates.3.xaml", GetType().Assembly, null);
+        return ((DataTemplate)rows["MaterialRateListviewCell"]).CreateContent();
+    }
 
     private sealed partial class AppEventItemTemplate { readonly CollectionViewItemTemplates root; internal AppEventItemTemplate(CollectionViewItemTemplates root) => this.root = root; }
     private sealed partial class ChangeInfoItemTemplate { readonly CollectionViewItemTemplates root; internal ChangeInfoItemTemplate(CollectionViewItemTemplates root) => this.root = root; }
