@@ -200,12 +200,13 @@ public partial class App : Application
                 {
                     culture.NumberFormat.CurrencySymbol = nativeCulture.NumberFormat.CurrencySymbol;
                     culture.NumberFormat.CurrencyDecimalSeparator = nativeCulture.NumberFormat.CurrencyDecimalSeparator;
+                    culture.NumberFormat.CurrencyGroupSeparator = nativeCulture.NumberFormat.CurrencyGroupSeparator;
                     culture.NumberFormat.CurrencyDecimalDigits = nativeCulture.NumberFormat.CurrencyDecimalDigits;
 
                     // Overwrite number format
                     if (SettingsApp.Calculator_OverwriteNumberFormat)
                     {
-                        // Replaces the whole number format, so it also supersedes the three
+                        // Replaces the whole number format, so it also supersedes the four
                         // currency fields copied above.
                         culture.NumberFormat = nativeCulture.NumberFormat;
                     }

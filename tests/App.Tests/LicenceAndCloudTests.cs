@@ -154,7 +154,8 @@ public class LicenceAndCloudTests
     }
 
     /// <summary>The SevDesk import behind the Pro gate (the settings page's own command) takes only the service's
-    /// customers, keeps the service's id beside the app's own and stores a person under first and last name.</summary>
+    /// customers, keeps the service's id beside the app's own and stores a person under first and last name; a second
+    /// import updates the stored customers instead of adding them again.</summary>
     [Fact]
     public async Task TheSevDeskImportStoresTheServicesCustomers()
     {
@@ -168,6 +169,7 @@ public class LicenceAndCloudTests
             SettingsSynchronizationSevDeskPageViewModel sev = await Resolve<SettingsSynchronizationSevDeskPageViewModel>(app);
             await Ui(() => sev.AccessToken = "sev-token");
 
+            await sev.SynchronizeCustomersCommand.ExecuteAsync(true);
             await sev.SynchronizeCustomersCommand.ExecuteAsync(true);
 
             List<Customer3d> stored = [.. (await DatabaseHandler.Instance.GetCustomersWithChildrenAsync()).Where(c => c.Handler == SevDeskClient.HandlerName)];

@@ -134,6 +134,24 @@ public class SettingsTests
         Assert.Equal(7, (await Resolve<SettingsCalculatorDefaultsPageViewModel>(app)).TaxRate);
     }
 
+    /// <summary>The debugger page's log level decides what the log file gets at the next start: "include all" (3) writes the
+    /// loading page's information events to <c>&lt;data&gt;/Logs</c>, "critical errors" (0) keeps them out.</summary>
+    [Fact]
+    public async Task TheLogLevelDecidesWhetherInformationEventsAreFiled()
+    {
+        string folder = NewFolder(), logs = Path.Combine(folder, "Logs");
+        MauiApp app = await Start(folder);
+        foreach ((int level, bool filed) in new[] { (3, true), (0, false) })
+        {
+            SettingsDebuggerPageViewModel debugger = await Resolve<SettingsDebuggerPageViewModel>(app);
+            await Ui(() => debugger.LogLevel = level);
+            if (Directory.Exists(logs)) Directory.Delete(logs, true);
+            app = await Start(folder);
+            string log = Directory.Exists(logs) ? string.Concat(Directory.GetFiles(logs).Select(File.ReadAllText)) : "";
+            Assert.Equal(filed, log.Contains("Database successfully initialized"));
+        }
+    }
+
     /// <summary>Clearing a data set on the clear page empties that list after the user confirms, and reports how many went.</summary>
     [Fact]
     public async Task AClearedDataSetIsGoneFromItsList()

@@ -1,17 +1,18 @@
 namespace TelmeNia.Logging.Enums
 {
     /// <summary>
-    /// Minimum level an event needs to be written to the log file. The values match the app's
-    /// Debugger_LogLevel setting (0 = everything ... 5 = critical only, 6 = nothing).
+    /// An event's level, and the least severe level written to the log file. The values match the app's
+    /// Debugger_LogLevel setting as the debugger page labels it (0 = critical errors, 1 = warnings, 2 = events,
+    /// 3 = all); None writes nothing.
     /// </summary>
     public enum LogLevel
     {
-        Trace = 0,
-        Debug = 1,
+        None = -1,
+        Critical = 0,
+        Error = 0,
+        Warning = 1,
         Information = 2,
-        Warning = 3,
-        Error = 4,
-        Critical = 5,
-        None = 6,
+        Debug = 3,
+        Trace = 3,
     }
 }

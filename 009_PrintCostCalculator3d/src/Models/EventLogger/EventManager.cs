@@ -118,7 +118,7 @@ namespace PrintCostCalculator3d.Models.EventLogger
         {
             lock (fileLock)
             {
-                if (logFolder is null || level < minimumLevel) return;
+                if (logFolder is null || level > minimumLevel) return;
                 try { File.AppendAllText(Path.Combine(logFolder, $"{DateTime.Now:yyyy-MM-dd}.log"), $"{e}{Environment.NewLine}"); }
                 catch (Exception exc) { Debug.WriteLine($"{nameof(EventManager)}: {exc.Message}"); }
             }

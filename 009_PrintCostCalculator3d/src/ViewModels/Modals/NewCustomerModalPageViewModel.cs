@@ -208,7 +208,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
 
             await DispatchManager.Instance.DispatchAsync(() =>
             {
-                SetBusy();
+                SetBusy(false);
                 IsRefreshing = false;
             });
         }

@@ -114,7 +114,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             // was logged.
             await TelmeNia.Shared.Core.Dispatch.DispatchManager.Instance.DispatchAsync(() =>
             {
-                SetBusy();
+                SetBusy(false);
                 IsRefreshing = false;
             }, false);
 
@@ -154,7 +154,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             }
             TelmeNia.Shared.Core.Dispatch.DispatchManager.Instance.Dispatch(() =>
             {
-                SetBusy();
+                SetBusy(false);
                 IsRefreshing = false;
             }, false);
         }
@@ -178,7 +178,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             }
             TelmeNia.Shared.Core.Dispatch.DispatchManager.Instance.Dispatch(() =>
             {
-                SetBusy();
+                SetBusy(false);
                 IsRefreshing = false;
             }, false);
         }
@@ -201,7 +201,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             }
             TelmeNia.Shared.Core.Dispatch.DispatchManager.Instance.Dispatch(() =>
             {
-                SetBusy();
+                SetBusy(false);
                 IsRefreshing = false;
             }, false);
         }
@@ -243,7 +243,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                 // IsStartUp is cleared even when the fetch threw, so the cloud fetch is never
                 // repeated on later appearances.
                 IsStartUp = false;
-                SetBusy();
+                SetBusy(false);
             }, false);
         }
         #endregion

@@ -235,7 +235,7 @@ public partial class SettingsPermissionPageViewModel : BaseViewModel
         DispatchManager.Instance.Dispatch(() =>
         {
             IsStartUp = false;
-            SetBusy();
+            SetBusy(false);
         });
     }
     #endregion

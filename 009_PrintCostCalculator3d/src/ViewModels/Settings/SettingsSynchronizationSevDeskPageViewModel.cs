@@ -216,9 +216,8 @@ public partial class SettingsSynchronizationSevDeskPageViewModel : AppViewModel,
                 {
                     this.IsSyncing = true;
                 });
-                // This works on a snapshot copy, so new entries are added to the copy rather than
-                // to the bound collection while it is being iterated.
-                List<Customer3d> converted = [.. Customers];
+                // The stored customers: a contact imported before is updated, a new one is added.
+                List<Customer3d> converted = await DatabaseHandler.Instance.GetCustomersWithChildrenAsync();
                 SevDeskClient.Instance.SetAccessToken(SecureStringHelper.ConvertToSecureString(this.AccessToken));
                 // Wait for connection
                 await SevDeskClient.Instance.CheckOnlineAsync(10000);
@@ -238,7 +237,7 @@ public partial class SettingsSynchronizationSevDeskPageViewModel : AppViewModel,
                         // Contacts are matched to local customers by CustomerId. A match is
                         // updated in place, and a missing match creates a new Customer3d with a
                         // fresh Guid.
-                        Customer3d? provider = Customers?.FirstOrDefault(item => item.CustomerId == contact.Id);
+                        Customer3d? provider = converted.FirstOrDefault(item => item.CustomerId == contact.Id);
                         try
                         {
                             if (provider == null)

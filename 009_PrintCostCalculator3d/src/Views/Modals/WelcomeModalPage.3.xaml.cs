@@ -13,13 +13,15 @@ public partial class WelcomeModalPage : ContentPage
     /// <summary>
     /// Builds the welcome sections in code. No binding sets a source, so each resolves against the
     /// page's BindingContext. Paths use nameof, so renaming or removing a view model member fails
-    /// at compile time instead of leaving a dead binding.
+    /// at compile time instead of leaving a dead binding. Each region is a step (a tab of
+    /// <c>tabView</c>); the final region's buttons, returned, go under the steps.
     /// </summary>
     View CreateSectionsLayout()
     {
-        VerticalStackLayout layout = new();
+        VerticalStackLayout layout;
 
         #region New disclaimer
+        layout = AddSection();
         layout.Add(CreateHyperlink("Terms of the realtime database", nameof(WelcomeModalPageViewModel.OpenFirebaseTermsOfRealtimeDatabaseCommand)));
         // Same property as the check box under the Firebase Disclaimer region. Both are two-way,
         // so ticking either one ticks the other.
@@ -27,7 +29,8 @@ public partial class WelcomeModalPage : ContentPage
         #endregion
 
         #region Privacy Policy
-        layout.Add(CreateHyperlink("Privacy policy", nameof(WelcomeModalPageViewModel.OpenFirebaseTermsOfRealtimeDatabaseCommand)));
+        layout = AddSection();
+        layout.Add(CreateHyperlink("Privacy policy", nameof(WelcomeModalPageViewModel.OpenWebSiteCommand), "privacy"));
         Label serviceAcceptedLabel = new() { Text = "Cloud service accepted" };
         // One-way, so the label only reflects the view model and never writes back.
         serviceAcceptedLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(WelcomeModalPageViewModel.AcceptedFirebaseService), BindingMode.OneWay);
@@ -36,6 +39,7 @@ public partial class WelcomeModalPage : ContentPage
         #endregion
 
         #region Software Usage
+        layout = AddSection();
         layout.Add(CreateCheckBox("I accept the software usage agreement", nameof(WelcomeModalPageViewModel.AcceptSoftwareUsageAgreement)));
         layout.Add(CreateCheckBox("Use the free version", nameof(WelcomeModalPageViewModel.UseFreeVersion)));
         Label licenseValidLabel = new() { Text = "License is valid" };
@@ -46,22 +50,27 @@ public partial class WelcomeModalPage : ContentPage
         #endregion
 
         #region Terms of Service
+        layout = AddSection();
         layout.Add(CreateCheckBox("I accept the terms of service", nameof(WelcomeModalPageViewModel.AcceptFirebaseTermsOfService)));
         #endregion
 
         #region Data Protection Declaration
+        layout = AddSection();
         layout.Add(CreateCheckBox("I accept the data processing terms", nameof(WelcomeModalPageViewModel.AcceptFirebaseDataProcessing)));
         #endregion
 
         #region Realtime Database
+        layout = AddSection();
         layout.Add(CreateCheckBox("I accept the realtime database terms", nameof(WelcomeModalPageViewModel.AcceptFirebaseRealtimeDatabase)));
         #endregion
 
         #region Firebase Disclaimer
+        layout = AddSection();
         layout.Add(CreateCheckBox("I accept the disclaimer", nameof(WelcomeModalPageViewModel.AcceptFirebaseDisclaimer)));
         #endregion
 
         #region Final
+        layout = new();
         Label readyLabel = new() { Text = "All set" };
         // Uses the same flag as the Close button, so "All set" appears exactly when Close does.
         readyLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(WelcomeModalPageViewModel.CanClose));
@@ -85,12 +94,12 @@ public partial class WelcomeModalPage : ContentPage
         return layout;
     }
 
-    static Label CreateHyperlink(string text, string commandPath)
+    static Label CreateHyperlink(string text, string commandPath, object? parameter = null)
     {
         Label label = new() { Text = text, TextDecorations = TextDecorations.Underline };
-        TapGestureRecognizer tap = new();
-        // The command is bound on the recognizer, which inherits the label's BindingContext. No
-        // CommandParameter is set, so the command receives null.
+        TapGestureRecognizer tap = new() { CommandParameter = parameter };
+        // The command is bound on the recognizer, which inherits the label's BindingContext, and
+        // receives the parameter given (null when none is).
         tap.SetBinding(TapGestureRecognizer.CommandProperty, commandPath);
         label.GestureRecognizers.Add(tap);
         return label;
