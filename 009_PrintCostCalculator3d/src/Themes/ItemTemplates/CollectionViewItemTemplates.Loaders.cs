@@ -33,8 +33,8 @@ public partial class CollectionViewItemTemplates
     /// </summary>
     object LoadHourlyMachineRateTemplate()
     {
-        ResourceDictionary rows = [];
-        rows.SetAndLoadSource(new Uri("/Themes/ItemTemplates/CollectionViewItemTemplates.3.xaml", UriKind.Relative), "Themes/ItemTemplates/CollectionViewItemTemplates.3.xaml", GetType().Assembly, null);
+        var rows = (ResourceDictionary)Activator.CreateInstance(GetType().Assembly.GetCustomAttributes(typeof(Microsoft.Maui.Controls.Xaml.XamlResourceIdAttribute), false)
+            .Cast<Microsoft.Maui.Controls.Xaml.XamlResourceIdAttribute>().First(a => a.Path.EndsWith("CollectionViewItemTemplates.3.xaml")).Type);
         return ((DataTemplate)rows["MaterialRateListviewCell"]).CreateContent();
     }
 
