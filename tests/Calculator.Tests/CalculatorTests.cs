@@ -192,6 +192,26 @@ public class CalculatorTests
         Assert.Equal(before, calculator.CalculationFiles?.Count ?? 0);
     }
 
+    /// <summary>Shares of 0.7, 0.2 and 0.1 make the whole (the job is added); with the margin and handling-fee switches off the price leaves both out.</summary>
+    [Fact]
+    public async Task SharesOfTheWhole_AreTaken_AndSwitchedOffMarginAndFee_AreLeftOut()
+    {
+        await StartAsync(NewFolder());
+        CalculatorPageViewModel calculator = await Shown<CalculatorPageViewModel>();
+        Printer3d printer = Printer("A1", 200, 500);
+        Material3d pla = Material("PLA", 20), petg = Material("PETG", 30);
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(printer);
+        foreach (Material3d m in new[] { pla, petg }) await DatabaseHandler.Instance.SetMaterialWithChildrenAsync(m);
+        AppData.Printers = await DatabaseHandler.Instance.GetPrintersWithChildrenAsync();
+        AppData.Materials = await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync();
+        await Ui(() => { calculator.FailRate = 0; calculator.Margin = 30; calculator.HandlingFee = 5; calculator.ApplyMargin = false; calculator.ApplyHandlingFee = false; });
+
+        await AddPrintJobAsync(calculator, printer, File("Part", 100, 2), 1, [(pla, 0.7), (petg, 0.2), (pla, 0.1)]);
+        await Ui(() => calculator.CalculateCommand.ExecuteAsync(null));
+        CalculationResultModalPageViewModel result = await Shown<CalculationResultModalPageViewModel>();
+        Assert.Equal((100 * 0.8 * 0.02 + 100 * 0.2 * 0.03) + 2 * 0.5, result.Price, 6);
+    }
+
     /// <summary>The inputs saved as a profile (name asked) come back when the profile is loaded (confirmed).</summary>
     [Fact]
     public async Task Profile_SavedAndLoaded_RestoresTheInputs()
@@ -254,7 +274,7 @@ public class CalculatorTests
         {
             ClosedXML.Excel.IXLWorksheet sheet = book.Worksheet(1);
             Assert.Equal("Bracket", sheet.Cell(2, 1).GetString());
-            Assert.Equal(bracket.TotalCosts, sheet.Cell(2, 11).GetDouble(), 6);
+            Assert.Equal(bracket.TotalCosts, sheet.Cell(2, 13).GetDouble(), 6);
         }
 
         MauiPlatform.Answers.Enqueue(Strings.Delete);

@@ -65,6 +65,7 @@ namespace PrintCostCalculator3d.ViewModels
             // A data change reported through the base class triggers the same reload as the
             // refresh command.
             OnDataChanged = Refresh;
+            SelectedCalculations.CollectionChanged += SelectedCalculations_CollectionChanged;
         }
         #endregion
 
@@ -295,6 +296,18 @@ namespace PrintCostCalculator3d.ViewModels
                 TotalPrintTime = value.Cast<Calculation3dEnhanced>().Sum(calc => calc.TotalPrintTime);
             }
         }
+
+        /// <summary>
+        /// The list adds to and removes from the selection, so the totals follow its changes as
+        /// well as its replacement.
+        /// </summary>
+        partial void OnSelectedCalculationsChanged(ObservableCollection<object>? oldValue, ObservableCollection<object> newValue)
+        {
+            if (oldValue is not null) oldValue.CollectionChanged -= SelectedCalculations_CollectionChanged;
+            if (newValue is not null) newValue.CollectionChanged += SelectedCalculations_CollectionChanged;
+        }
+
+        void SelectedCalculations_CollectionChanged(object? sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) => OnSelectedCalculationsChanged(SelectedCalculations);
         #endregion
     }
 }

@@ -112,12 +112,14 @@ namespace PrintCostCalculator3d.ViewModels
                         Type = CalculationAttributeType.RevenueMargin,
                         Value = Margin,
                         IsPercentageValue = true,
+                        SkipForCalculation = !ApplyMargin,
                     },
                     new()
                     {
                         Attribute = nameof(Calculation3dEnhanced.HandlingFee),
                         Type = CalculationAttributeType.AdditionFlat,
                         Value = HandlingFee,
+                        SkipForCalculation = !ApplyHandlingFee,
                     },
                 };
 

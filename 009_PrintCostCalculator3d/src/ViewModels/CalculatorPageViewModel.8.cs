@@ -213,6 +213,7 @@ namespace PrintCostCalculator3d.ViewModels
                     await DispatchManager.Instance.DispatchAsync(() =>
                     {
                         AppData.CalculationProfiles = [.. profiles];
+                        CalculationProfiles = [.. profiles];
                     });
                     AppData.DataChanged = true;
                 }

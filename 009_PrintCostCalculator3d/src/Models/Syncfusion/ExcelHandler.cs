@@ -23,7 +23,7 @@ namespace PrintCostCalculator3d.Models.Syncfusion
             culture ??= CultureInfo.CurrentCulture;
             using XLWorkbook workbook = new();
             IXLWorksheet sheet = workbook.Worksheets.Add(Strings.Calculations);
-            string[] headers = [Strings.Name, Strings.Customer, Strings.Quantity, Strings.PrintingTime, Strings.Material, Strings.Printer, Strings.Worksteps, Strings.HandlingFee, Strings.Margin, Strings.Tax, Strings.Total];
+            string[] headers = [Strings.Name, Strings.Customer, Strings.Quantity, Strings.PrintingTime, Strings.Material, Strings.Printer, Strings.Worksteps, Strings.Items, Strings.CustomAdditions, Strings.HandlingFee, Strings.Margin, Strings.Tax, Strings.Total];
             for (int c = 0; c < headers.Length; c++)
                 sheet.Cell(1, c + 1).Value = headers[c];
             sheet.Row(1).Style.Font.Bold = true;
@@ -43,19 +43,21 @@ namespace PrintCostCalculator3d.Models.Syncfusion
                 sheet.Cell(row, 5).Value = Sum(CalculationAttributeType.Material);
                 sheet.Cell(row, 6).Value = Sum(CalculationAttributeType.Machine, CalculationAttributeType.Energy);
                 sheet.Cell(row, 7).Value = Sum(CalculationAttributeType.Workstep);
-                sheet.Cell(row, 8).Value = Sum(CalculationAttributeType.HandlingFee);
-                sheet.Cell(row, 9).Value = Sum(CalculationAttributeType.Percentage_Margin);
-                sheet.Cell(row, 10).Value = Sum(CalculationAttributeType.Percentage_Tax);
-                sheet.Cell(row, 11).Value = calculation.TotalCosts;
+                sheet.Cell(row, 8).Value = Sum(CalculationAttributeType.AdditionalItem);
+                sheet.Cell(row, 9).Value = Sum(CalculationAttributeType.CustomAddition, CalculationAttributeType.ProcedureSpecific);
+                sheet.Cell(row, 10).Value = Sum(CalculationAttributeType.HandlingFee);
+                sheet.Cell(row, 11).Value = Sum(CalculationAttributeType.Percentage_Margin);
+                sheet.Cell(row, 12).Value = Sum(CalculationAttributeType.Percentage_Tax);
+                sheet.Cell(row, 13).Value = calculation.TotalCosts;
             }
             if (addTotalsRow && row > 1)
             {
                 sheet.Cell(row + 1, 1).Value = Strings.Total;
-                foreach (int column in new[] { 3, 4, 5, 6, 7, 8, 9, 10, 11 })
+                foreach (int column in new[] { 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13 })
                     sheet.Cell(row + 1, column).FormulaA1 = $"SUM({sheet.Cell(2, column).Address}:{sheet.Cell(row, column).Address})";
                 sheet.Row(row + 1).Style.Font.Bold = true;
             }
-            sheet.Range(2, 5, row + 1, 11).Style.NumberFormat.Format = currency;
+            sheet.Range(2, 5, row + 1, 13).Style.NumberFormat.Format = currency;
             sheet.Columns().AdjustToContents();
 
             using MemoryStream stream = new();

@@ -58,5 +58,22 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
             return grid;
         });
 
+        /// <summary>
+        /// Looks in this dictionary first, then in the application's resources, so a key defined
+        /// here takes precedence over an app-wide one. Returns null when the key is in neither
+        /// place, or when the value found is not a Style.
+        /// </summary>
+        Style FindStyle(string key)
+        {
+            if (TryGetValue(key, out object value))
+            {
+                return value as Style;
+            }
+            if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
+            {
+                return value as Style;
+            }
+            return null;
+        }
     }
 }

@@ -66,19 +66,5 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 
 			return grid;
 		}
-
-		/// <summary>
-		/// Looks in this dictionary first, then the application resources, so a local style wins
-		/// over an app-wide one with the same key. Returns null when neither has the key or the
-		/// value is not a Style.
-		/// </summary>
-		Style FindStyle(string key)
-		{
-			if (TryGetValue(key, out object value))
-				return value as Style;
-			if (Application.Current?.Resources.TryGetValue(key, out value) == true)
-				return value as Style;
-			return null;
-		}
 	}
 }

@@ -29,7 +29,7 @@ public partial class ListViewItemTemplates
         Add("DataTemplate.Custom.Material3dType.Default", Material3dTypeTemplate);                                                              // .52
         Add("DataTemplate.Custom.PrintFileProcessingInfo.Default", PrintFileProcessingInfoTemplate);                                            // .17
         Add("DataTemplate.Custom.Printer3d.Default", new DataTemplate(LoadPrinterItemTemplate));                                                // .23
-        Add("DataTemplate.Custom.Printer3d.Selection", CreatePrinterItemTemplate());                                                            // .21
+        Add("DataTemplate.Custom.Printer3d.Selection", new DataTemplate(CreatePrinter3dListItem));                                              // .22
         Add("DataTemplate.Custom.ProcedureCalculationParameter.Default", new DataTemplate(() => new ahl(this).LoadDataTemplate()));             // .38
         Add("DataTemplate.Custom.Storage3dItem.Selection", StorageItemTemplate);                                                                // .78
         Add("DataTemplate.Custom.Storage3dLocation.Default", new DataTemplate(LoadDataTemplate));                                               // .81

@@ -369,10 +369,10 @@ public partial class NewPrintJobInfoModalPageViewModel : AppViewModel, IQueryAtt
             // The total is recalculated before checking it, so edits to a share that left the
             // collection unchanged are still counted.
             TotalPercentage = JobMaterials.Sum(usage => usage.PercentageValue);
-            // This is an exact floating-point comparison against 1.0, so shares that only come
-            // close to 100 percent after summing are still rejected. The alert shows the sum as a
+            // The sum is rounded before it is compared, so shares like 0.7, 0.2 and 0.1 that add
+            // up to 99.99999999999999 percent count as 100. The alert shows the sum as a
             // percentage, for example 0.95 shows as 95.
-            if (TotalPercentage != 1.0)
+            if (Math.Round(TotalPercentage, 9) != 1.0)
             {
                 await ShellNavigator.Instance.DisplayAlertAsync(Strings.DialogPercentageValueOverflowHeadline, string.Format(Strings.DialogPercentageValueOverflowFormatContent, TotalPercentage * 100.0), Strings.OK);
                 // The busy state is cleared here because the early return skips the clear at the
