@@ -22,6 +22,8 @@ public sealed class Shown(Kind kind, Element element, string text, int depth)
     public string? Value { get; init; }
     public IReadOnlyList<string> Choices { get; init; } = [];
     public bool Enabled { get; init; } = true;
+    /// <summary>A visible view with a background lies over it (later in the same grid cells), so it takes no touches.</summary>
+    public bool Covered { get; set; }
     /// <summary>Label, hint, title, placeholder, automation id: what the user calls it by.</summary>
     public List<string> Names { get; } = [];
     /// <summary>A hint or title names it, so no label beside it is taken as its name.</summary>
@@ -32,6 +34,8 @@ public sealed class Shown(Kind kind, Element element, string text, int depth)
     public object? Item { get; init; }
     public Element? List { get; init; }
     public int Row { get; init; } = -1;
+    /// <summary>A list row's swipe items and context-menu items.</summary>
+    public IReadOnlyList<MenuItem> Actions { get; init; } = [];
     public string Name => Names.FirstOrDefault() ?? Text;
 }
 
@@ -104,9 +108,12 @@ public static class Screen
         Kind.Field => $"{s.Name}: [{s.Value}]",
         Kind.Toggle => $"{s.Name}: ({s.Value})",
         Kind.Picker => $"{s.Name}: <{s.Value}>" + (s.Choices.Count == 0 ? "" : $" of {string.Join(" | ", s.Choices.Take(12))}{(s.Choices.Count > 12 ? " | ..." : "")}"),
-        Kind.Item => $"{(s.Value is null ? "-" : "*")} {s.Text}",
+        Kind.Item => $"{(s.Value is null ? "-" : "*")} {s.Text}" + Actions("swipe", s.Actions.OfType<SwipeItem>()) + Actions("menu", s.Actions.Where(a => a is not SwipeItem)),
         _ => $"[{s.Text}]",
-    } + (s.Enabled ? "" : " (disabled)");
+    } + (s.Enabled ? "" : " (disabled)") + (s.Covered ? " (covered)" : "");
+
+    static string Actions(string kind, IEnumerable<MenuItem> items) =>
+        items.Select(i => Clean(i.Text)).ToList() is { Count: > 0 } texts ? $" ({kind}: {string.Join(" | ", texts)})" : "";
 
     static void Walk(Element e, List<Shown> shown, int depth, string? hint)
     {
@@ -146,8 +153,23 @@ public static class Screen
         }
         // A text input layout names the field it holds by its hint (its own hint label is not shown again).
         if (Get(e, "Hint") is string layoutHint && Has(e, "Content", typeof(View))) hint = Clean(layoutHint);
-        foreach (Element child in Children(e)) Walk(child, shown, depth, hint);
+        foreach (Element child in Children(e))
+        {
+            int from = shown.Count;
+            Walk(child, shown, depth, hint);
+            if (e is Grid grid && child is View view && Covered(grid, view)) shown.Skip(from).ToList().ForEach(s => s.Covered = true);
+        }
     }
+
+    /// <summary>
+    /// Whether a later child of the grid lies over all of the child's cells and takes the touches there, as on a device:
+    /// visible, with a background, not input-transparent, filling its cells.
+    /// </summary>
+    static bool Covered(Grid grid, View child) => grid.Children.Skip(grid.Children.IndexOf(child) + 1).OfType<View>().Any(over =>
+        over.IsVisible && !over.InputTransparent && (!Brush.IsNullOrEmpty(over.Background) || over.BackgroundColor is not null)
+        && over.HorizontalOptions.Alignment == LayoutAlignment.Fill && over.VerticalOptions.Alignment == LayoutAlignment.Fill
+        && Grid.GetRow(over) <= Grid.GetRow(child) && Grid.GetRow(over) + Grid.GetRowSpan(over) >= Grid.GetRow(child) + Grid.GetRowSpan(child)
+        && Grid.GetColumn(over) <= Grid.GetColumn(child) && Grid.GetColumn(over) + Grid.GetColumnSpan(over) >= Grid.GetColumn(child) + Grid.GetColumnSpan(child));
 
     static IEnumerable<Element> Children(Element e)
     {
@@ -158,24 +180,24 @@ public static class Screen
     /// <summary>Whether a tap on the element does something: it or one of its three nearest holders has a tap gesture or command.</summary>
     static bool Tappable(Element e) => new[] { e }.Concat(Ancestors(e).Take(3)).Any(a => a is not ItemsView && TapOf(a) is not null);
 
-    /// <summary>The tap gesture, or else the tap command, of an element (not a button's own command).</summary>
+    /// <summary>The tap gesture, or else the tap command, of an element (not a button's own command, nor a swipe or menu item's).</summary>
     internal static object? TapOf(Element e) =>
         e is View { IsEnabled: true } view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(t => t.NumberOfTapsRequired <= 1) is { } tap ? tap
-        : e is not Button and not ImageButton ? Get(e, "Command") as System.Windows.Input.ICommand : null;
+        : e is not Button and not ImageButton and not MenuItem ? Get(e, "Command") as System.Windows.Input.ICommand : null;
 
     internal static IEnumerable<Element> Ancestors(Element e)
     {
         for (Element? a = e.Parent; a is not null and not Page; a = a.Parent) yield return a;
     }
 
-    /// <summary>A list item: its labels make one line; its buttons, fields and switches follow, one level in.</summary>
+    /// <summary>A list item: its labels make one line, then its swipe and context-menu items; its buttons, fields and switches follow, one level in.</summary>
     static void Item(List<Shown> shown, View view, object? data, Element? list, int depth, bool selected, int row = -1)
     {
         List<Shown> inner = [];
         foreach (Element part in Has(view, "DataItem", typeof(object)) ? Children(view) : [view]) Walk(part, inner, depth + 1, null);
         List<string> texts = [.. inner.Where(s => s.Kind == Kind.Label).Select(s => s.Text)];
         string text = texts.Count > 0 ? string.Join(" | ", texts) : Clean(Convert.ToString(data, CultureInfo.CurrentCulture));
-        Shown item = new(Kind.Item, view, text, depth) { Item = data, List = list, Row = row, Value = selected ? "selected" : null };
+        Shown item = new(Kind.Item, view, text, depth) { Item = data, List = list, Row = row, Value = selected ? "selected" : null, Actions = [.. Actions(view)] };
         item.Names.Add(text);
         item.Names.AddRange(texts);
         shown.Add(item);
@@ -185,6 +207,12 @@ public static class Screen
             shown.Add(s);
         }
     }
+
+    /// <summary>The swipe items of a row's swipe views and the items of its views' context menus (visible ones).</summary>
+    static IEnumerable<MenuItem> Actions(Element e) =>
+        (e is SwipeView swipe ? new[] { swipe.LeftItems, swipe.RightItems, swipe.TopItems, swipe.BottomItems }.SelectMany(i => i).OfType<SwipeItem>().Where(i => i.IsVisible) : [])
+        .Concat<MenuItem>(e is View view && FlyoutBase.GetContextFlyout(view) is MenuFlyout menu ? menu.OfType<MenuFlyoutItem>() : [])
+        .Concat(e is ItemsView or Button or ImageButton ? [] : ((IVisualTreeElement)e).GetVisualChildren().OfType<Element>().SelectMany(Actions));
 
     /// <summary>A CollectionView's or CarouselView's header, items (grouped or not) or empty view, and footer.</summary>
     static void Items(ItemsView view, List<Shown> shown, int depth)

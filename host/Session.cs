@@ -1,6 +1,7 @@
 // Typed lines that do what a user's taps and typing would, through the controls on the page: open a flyout entry,
-// tap, type, toggle, pick, answer the platform's questions, go back, quit. After each line the page is shown again
-// once it has settled; a page the app opens by itself (LoadingPage -> CalculatorPage) is shown as it comes.
+// tap, type, toggle, pick, choose a list row's swipe or menu item, answer the platform's questions, go back, quit.
+// After each line the page is shown again once it has settled; a page the app opens by itself (LoadingPage ->
+// CalculatorPage) is shown as it comes.
 using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
@@ -20,6 +21,7 @@ public sealed class Session : IDisposable
           type <field> = <text>   type into a field named by its label, placeholder or hint
           toggle <name>           flip a switch or check box
           pick <picker> = <item>  choose an item of a picker or drop-down
+          choose <row> = <item>   choose a swipe or context-menu item of a list row (shown after the row)
           wait [<text>]           wait until the page shows the text (or is quiet)
           quit                    close the app (Stopped) and end
           <text>                  open the flyout entry of that title, else tap it
@@ -173,6 +175,7 @@ public sealed class Session : IDisposable
                         "type" => Split(rest, out string field, out string text) ?? await Ui(() => Type(field, text)),
                         "toggle" => await Ui(() => Toggle(rest)),
                         "pick" => Split(rest, out string picker, out string choice) ?? await Ui(() => Pick(picker, choice)),
+                        "choose" => Split(rest, out string row, out string action) ?? await Ui(() => Choose(row, action)),
                         "back" => await MauiPlatform.Dispatcher.InvokeAsync(Back),
                         "wait" => await Wait(rest),
                         "answer" => "no question is open",
@@ -304,6 +307,7 @@ public sealed class Session : IDisposable
         if (s is null && MauiPlatform.Window?.Page is Shell { Navigation.ModalStack.Count: 0 } shell && ((IFlyoutView)shell).FlyoutBehavior != FlyoutBehavior.Disabled)
             s = Find(shown = Flyout(shell), name, Kind.Button, Kind.Item) ?? Find(shown, name, Kind.Label);
         if (s is null) return $"nothing called \"{name}\" to tap";
+        if (s.Covered) return $"{s.Name} is covered";
         if (!s.Enabled) return $"{s.Name} is disabled";
         switch (s.Element)
         {
@@ -314,7 +318,7 @@ public sealed class Session : IDisposable
         return new[] { s.Element }.Concat(Host.Screen.Ancestors(s.Element)).Any(FireTap) ? null : $"{s.Name} can't be tapped";
     }
 
-    /// <summary>A tap on a list item: its first tap gesture fires, and the list selects it as its selection mode says.</summary>
+    /// <summary>A tap on a list item: its first tap gesture fires (not a swipe or menu item), and the list selects it as its selection mode says.</summary>
     static string? TapItem(Shown s)
     {
         bool done = Descendants(s.Element).Any(FireTap);
@@ -358,6 +362,7 @@ public sealed class Session : IDisposable
         (_, List<Shown> shown) = Current();
         Shown? s = Find(shown, name, Kind.Field, Kind.Picker);
         if (s is null) return $"no field \"{name}\"";
+        if (s.Covered) return $"{s.Name} is covered";
         if (!s.Enabled) return $"{s.Name} is disabled or read-only";
         switch (s.Element)
         {
@@ -393,6 +398,7 @@ public sealed class Session : IDisposable
         (_, List<Shown> shown) = Current();
         Shown? s = Find(shown, name, Kind.Toggle);
         if (s is null) return $"no switch or check box \"{name}\"";
+        if (s.Covered) return $"{s.Name} is covered";
         if (!s.Enabled) return $"{s.Name} is disabled";
         switch (s.Element)
         {
@@ -411,11 +417,28 @@ public sealed class Session : IDisposable
         (_, List<Shown> shown) = Current();
         Shown? s = Find(shown, name, Kind.Picker);
         if (s is null) return $"no picker \"{name}\"";
+        if (s.Covered) return $"{s.Name} is covered";
         if (!s.Enabled) return $"{s.Name} is disabled";
         int at = Match([.. s.Choices], choice);
         if (at < 0) return $"{s.Name} has no \"{choice}\"";
         if (s.Element is Picker picker) picker.SelectedIndex = at;
         else Host.Screen.Property(s.Element, "SelectedItem")!.SetValue(s.Element, (Host.Screen.Get(s.Element, "ItemsSource") as System.Collections.IEnumerable)!.Cast<object?>().ElementAt(at));
+        return null;
+    }
+
+    /// <summary>A list row's swipe or context-menu item, invoked as a swipe (or long press) and a tap on the item does.</summary>
+    static string? Choose(string name, string action)
+    {
+        (_, List<Shown> shown) = Current();
+        Shown? s = Find(shown, name, Kind.Item);
+        if (s is null) return $"no list item \"{name}\"";
+        if (s.Covered) return $"{s.Name} is covered";
+        int at = Match([.. s.Actions.Select(a => Host.Screen.Clean(a.Text))], action);
+        if (at < 0) return $"{s.Name} has no swipe or context-menu item \"{action}\"";
+        MenuItem item = s.Actions[at];
+        if (!item.IsEnabled) return $"{Host.Screen.Clean(item.Text)} is disabled";
+        if (item is Microsoft.Maui.ISwipeItem swipe) swipe.OnInvoked();
+        else ((IMenuItemController)item).Activate();
         return null;
     }
 
