@@ -385,9 +385,9 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is File3d file)
             {
-                // Editing a file opens NewPrintFileInfoModalPage, a different page from the
-                // NewPrintFileModalPage used to create one.
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewPrintFileInfoModalPage)}"
+                // Editing a file opens NewPrintFileModalPage, the page that creates one and takes
+                // a file under "file" to edit (NewPrintFileInfoModalPage edits a file's usage).
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewPrintFileModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"file", file}

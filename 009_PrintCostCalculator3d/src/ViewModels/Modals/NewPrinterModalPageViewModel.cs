@@ -340,7 +340,9 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     // The stored manufacturer is matched by name, not by Id, against the loaded
                     // list. If no name matches, the printer's own manufacturer is added to the
                     // list, but SelectedManufacturer is still set to the null match, so Save stays
-                    // disabled until one is picked.
+                    // disabled until one is picked. The printer comes with the navigation, before the
+                    // page has loaded its lists, so the list is taken from the loaded data here.
+                    Manufacturers ??= [.. AppData.Manufacturers ?? []];
                     var selectedManufacturer = Manufacturers.FirstOrDefault(manufacturer => manufacturer?.Name == Printer?.Manufacturer?.Name);
                     if (selectedManufacturer is null && Printer.Manufacturer is not null) Manufacturers?.Add(Printer.Manufacturer);
                     SelectedManufacturer = selectedManufacturer;
