@@ -108,17 +108,22 @@ public class DataPagesTests
         Assert.Equal(("Magnet 10 mm", "Acme"), (Assert.Single(page.Items!).Name, page.Items![0].Manufacturer?.Name));
     }
 
-    /// <summary>Customers and hourly rates (behind the Pro overlay in Lite): an edit of a stored one (handed over as EditItem
-    /// does) is kept over a restart; the salutations are plain English.</summary>
+    /// <summary>Customers and hourly rates (behind the Pro overlay in Lite): an edit of a stored one is kept over a restart
+    /// (the rate opened by its page's EditItem, as the row's Edit does, with the printer list the app has loaded); the
+    /// salutations are plain English.</summary>
     [Fact]
     public async Task CustomerAndHourlyRateEditsAreKeptAfterARestart()
     {
         string folder = NewFolder();
         MauiApp app = await OpenAppAsync(folder);
         await DatabaseHandler.Instance.SetCustomerAsync(new() { Name = "Jonas" });
-        await DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(new() { Name = "Workshop", ReplacementCosts = 1000, MachineHours = 50 });
+        Printer3d printer = new() { Model = "B2", Price = 900 };
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(new() { Model = "A1", Price = 500 });
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(printer);
+        await DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(new() { Name = "Workshop", ReplacementCosts = 1000, MachineHours = 50, PrinterId = printer.Id });
+        app = await Start(folder);
         NewCustomerModalPageViewModel customer = await Resolve<NewCustomerModalPageViewModel>(app);
-        NewHourlyMachineModalPageViewModel rate = await Resolve<NewHourlyMachineModalPageViewModel>(app);
+        MachineHourRatesPageViewModel rates = await Resolve<MachineHourRatesPageViewModel>(app);
         Customer3d storedCustomer = Assert.Single(await DatabaseHandler.Instance.GetCustomersWithChildrenAsync());
         HourlyMachineRate storedRate = Assert.Single(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
         Assert.Equal(["Mrs", "Mr", "Mx"], customer.Salutations);
@@ -127,12 +132,16 @@ public class DataPagesTests
             customer.ApplyQueryAttributes(new Dictionary<string, object> { ["customer"] = storedCustomer });
             customer.Salutation = "Mr";
             customer.LastName = "Weber";
-            rate.ApplyQueryAttributes(new Dictionary<string, object> { ["hourlymachinerate"] = storedRate });
-            rate.MachineHours = 80;
+            rates.EditItemCommand.Execute(storedRate);
             return true;
         });
+        NewHourlyMachineModalPageViewModel? rate = null;
+        for (int i = 0; i < 100 && (rate = await Ui(() => Shell.Current.CurrentPage?.BindingContext as NewHourlyMachineModalPageViewModel)) is null; i++) await Task.Delay(50);
+        await Task.Delay(500);
+        Assert.Equal(("Workshop", 1000, "B2"), await Ui(() => (rate!.Name, rate.ReplacementCosts, rate.Printer?.Model)));
+        await Ui(() => rate!.MachineHours = 80);
         await customer.SaveCommand.ExecuteAsync(null);
-        await rate.SaveCommand.ExecuteAsync(null);
+        await rate!.SaveCommand.ExecuteAsync(null);
 
         app = await OpenAppAsync(folder);
         Customer3d kept = Assert.Single(await DatabaseHandler.Instance.GetCustomersWithChildrenAsync());

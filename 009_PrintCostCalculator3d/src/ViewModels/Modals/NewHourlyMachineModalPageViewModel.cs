@@ -331,9 +331,11 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 {
                     Id = HourlyMachineRate.Id;
                     // With no matching printer, this falls back to the first printer, or to a new
-                    // empty one when the list is empty or not loaded yet.
-                    Printer = Printers?.FirstOrDefault(printer => printer.Id == HourlyMachineRate.PrinterId) 
-                        ?? ( Printers?.Count > 0 ? Printers[0] : new() );
+                    // empty one when the list is empty. The rate comes with the navigation, before the
+                    // page has loaded its lists, so the list is taken from the loaded data here.
+                    Printers ??= [.. AppData.Printers ?? []];
+                    Printer = Printers.FirstOrDefault(printer => printer.Id == HourlyMachineRate.PrinterId) 
+                        ?? ( Printers.Count > 0 ? Printers[0] : new() );
                     // This must come after Printer is set, because OnPrinterChanged overwrites
                     // Name and ReplacementCosts with the printer's.
                     Name = HourlyMachineRate.Name;
