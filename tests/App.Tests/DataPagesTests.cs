@@ -136,7 +136,7 @@ public class DataPagesTests
             return true;
         });
         NewHourlyMachineModalPageViewModel? rate = null;
-        for (int i = 0; i < 100 && (rate = await Ui(() => Shell.Current.CurrentPage?.BindingContext as NewHourlyMachineModalPageViewModel)) is null; i++) await Task.Delay(50);
+        await WaitFor(() => (rate = Shell.Current.CurrentPage?.BindingContext as NewHourlyMachineModalPageViewModel) is not null, "the hourly-rate dialog");
         await Task.Delay(500);
         Assert.Equal(("Workshop", 1000, "B2"), await Ui(() => (rate!.Name, rate.ReplacementCosts, rate.Printer?.Model)));
         await Ui(() => rate!.MachineHours = 80);

@@ -22,14 +22,6 @@ namespace App.Tests;
 [Collection("App")]
 public class Print3dServersTests
 {
-    /// <summary>Polls (on the UI thread) until <paramref name="probe"/> holds.</summary>
-    static async Task WaitFor(Func<bool> probe, string what)
-    {
-        for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end; await Task.Delay(100))
-            if (await Ui(probe)) return;
-        throw new TimeoutException($"{what} did not come; log:\n{string.Join("\n", MauiPlatform.Log.TakeLast(15))}");
-    }
-
     /// <summary>Starts the app over a new data folder, waits until it has loaded, and closes the first-run dialogs.</summary>
     static async Task<MauiApp> Start()
     {

@@ -25,6 +25,14 @@ public static class TestApp
 
     public static Task<T> Resolve<T>(MauiApp app) where T : notnull => Ui(() => app.Services.GetRequiredService<T>());
 
+    /// <summary>Polls (on the UI thread) until <paramref name="probe"/> holds.</summary>
+    public static async Task WaitFor(Func<bool> probe, string what)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end; await Task.Delay(100))
+            if (await Ui(probe)) return;
+        throw new TimeoutException($"{what} did not come; log:\n{string.Join("\n", MauiPlatform.Log.TakeLast(15))}");
+    }
+
     /// <summary>Starts the app over <paramref name="folder"/> as a device does, and waits until its loading page has loaded the data and moved on.</summary>
     public static async Task<MauiApp> Start(string folder)
     {
