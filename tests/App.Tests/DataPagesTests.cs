@@ -60,13 +60,17 @@ public class DataPagesTests
         Assert.DoesNotContain(page.Materials!, m => m.Name == "Spare ASA");
     }
 
+    /// <summary>A new material is saved, listed and there after a restart; opened by its page's EditItem (as the row's Edit
+    /// does), the dialog picks its manufacturer, and a changed price is saved with the manufacturer kept.</summary>
     [Fact]
-    public async Task NewMaterialIsSavedListedAndStillThereAfterReopening()
+    public async Task NewMaterialIsSavedListedAndKeepsItsManufacturerOverAnEdit()
     {
         string folder = NewFolder();
         MauiApp app = await OpenAppAsync(folder);
+        Manufacturer orbit = new() { Name = "Orbit Labs" };
+        await DatabaseHandler.Instance.SetManufacturerWithChildrenAsync(orbit);
         NewMaterialModalPageViewModel dialog = await Resolve<NewMaterialModalPageViewModel>(app);
-        await MauiPlatform.Dispatcher.InvokeAsync(() => { dialog.Name = "Test PETG"; dialog.Price = 25; dialog.PackageSize = 1; dialog.Density = 1.27; return true; });
+        await MauiPlatform.Dispatcher.InvokeAsync(() => { dialog.Name = "Test PETG"; dialog.Price = 25; dialog.PackageSize = 1; dialog.Density = 1.27; dialog.SelectedManufacturer = orbit; return true; });
         Assert.True(dialog.SaveCommand.CanExecute(null));
         await dialog.SaveCommand.ExecuteAsync(null);
 
@@ -78,8 +82,23 @@ public class DataPagesTests
         app = await OpenAppAsync(folder);
         page = await Resolve<MaterialsPageViewModel>(app);
         await page.RefreshCommand.ExecuteAsync(null);
-        Assert.Contains(page.Materials!, m => m.Name == "Test PETG" && m.Density == 1.27);
+        Assert.Contains(page.Materials!, m => m.Name == "Test PETG" && m.Density == 1.27 && m.Manufacturer?.Name == "Orbit Labs");
         Assert.StartsWith(folder, DatabaseHandler.Instance.DbConnection.DatabasePath);
+
+        app = await Start(folder);
+        page = await Resolve<MaterialsPageViewModel>(app);
+        Material3d stored = Assert.Single(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync());
+        await Ui(() => { page.EditItemCommand.Execute(stored); return true; });
+        NewMaterialModalPageViewModel? edit = null;
+        await WaitFor(() => (edit = Shell.Current.CurrentPage?.BindingContext as NewMaterialModalPageViewModel) is not null, "the material dialog");
+        await Task.Delay(500);
+        Assert.Equal("Orbit Labs", await Ui(() => edit!.SelectedManufacturer?.Name));
+        await Ui(() => edit!.Price = 28);
+        await edit!.SaveCommand.ExecuteAsync(null);
+
+        app = await OpenAppAsync(folder);
+        Material3d kept = Assert.Single(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync());
+        Assert.Equal((28, "Orbit Labs"), (kept.UnitPrice, kept.Manufacturer?.Name));
     }
 
     /// <summary>Items (issue 24; behind the Pro overlay in Lite): the dialog's manufacturer box gives Save its pick, and an

@@ -314,6 +314,9 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     MaterialFamily = Material.MaterialFamily;
                     TypeOfMaterial = Material.TypeOfMaterial;
                     Manufacturer = Material.Manufacturer;
+                    // The material comes before the page has loaded its lists: the picker's list is taken from the loaded data.
+                    Manufacturers ??= [.. AppData.Manufacturers ?? []];
+                    SelectedManufacturer = Manufacturers.FirstOrDefault(m => m?.Id == Manufacturer?.Id);
                     Price = Material.UnitPrice;
                     Density = Material.Density;
                     FactorLiterToKg = Material.FactorLToKg;
