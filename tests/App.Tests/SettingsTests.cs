@@ -111,27 +111,37 @@ public class SettingsTests
     }
 
     /// <summary>A backup writes the settings to a file; after a change, restoring that file brings back what it held, also
-    /// in the store (a new page reads it).</summary>
+    /// in the store (a new page reads it). A backup made with a password, restored with it, keeps the settings the app
+    /// stores encrypted (the company name) over a restart.</summary>
     [Fact]
     public async Task ARestoredBackupBringsBackItsSettings()
     {
-        MauiApp app = await Start(NewFolder());
+        string folder = NewFolder();
+        MauiApp app = await Start(folder);
         SettingsCalculatorDefaultsPageViewModel defaults = await Resolve<SettingsCalculatorDefaultsPageViewModel>(app);
-        await Ui(() => defaults.TaxRate = 7);
+        SettingsCalculatorExportCompanyInfoPageViewModel company = await Resolve<SettingsCalculatorExportCompanyInfoPageViewModel>(app);
+        await Ui(() => { defaults.TaxRate = 7; company.CompanyName = "Filamentwerk Kiel"; return true; });
         SettingsBackupPageViewModel backup = await Resolve<SettingsBackupPageViewModel>(app);
+        await Ui(() => backup.Password = "secret-pass-1");
         await Answering(ask => ask.Kind == "save" ? string.Empty : null, () => backup.BackupCommand.ExecuteAsync(null));
         string file = Assert.Single(Directory.GetFiles(Path.Combine(MauiPlatform.DataFolder, "Documents", "Backups"), "*.json"));
 
-        await Ui(() => defaults.TaxRate = 21);
+        await Ui(() => { defaults.TaxRate = 21; company.CompanyName = "Renamed"; return true; });
         SettingsRestorePageViewModel restore = await Resolve<SettingsRestorePageViewModel>(app);
+        await Ui(() => restore.Password = "secret-pass-1");
         await Answering(ask => ask.Kind == "file" ? file : null, () => restore.SelectBackupFileCommand.ExecuteAsync(null));
         Assert.True(restore.FileSelected && restore.BackupValid);
         Assert.True(restore.RestoreCommand.CanExecute(null));
         await Answering(ask => Accept(ask, Strings.DialogWarningRestoreFromBackupHeadline), () => restore.RestoreCommand.ExecuteAsync(null));
 
-        Assert.Equal(7, SettingsApp.Calculator_TaxRate);
+        Assert.Equal((7, "Filamentwerk Kiel"), (SettingsApp.Calculator_TaxRate, SettingsApp.Calculator_Export_CompanyName));
         SettingsApp.LoadSettings();
         Assert.Equal(7, (await Resolve<SettingsCalculatorDefaultsPageViewModel>(app)).TaxRate);
+
+        SettingsApp.LoadDefaultSettings();
+        app = await Start(folder);
+        Assert.Equal((7, "Filamentwerk Kiel"), (SettingsApp.Calculator_TaxRate, SettingsApp.Calculator_Export_CompanyName));
+        Assert.Equal("Filamentwerk Kiel", (await Resolve<SettingsCalculatorExportCompanyInfoPageViewModel>(app)).CompanyName);
     }
 
     /// <summary>The debugger page's log level decides what the log file gets at the next start: "include all" (3) writes the

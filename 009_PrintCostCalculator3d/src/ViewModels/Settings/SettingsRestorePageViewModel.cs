@@ -118,7 +118,9 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                     }, false);
                     // Wait a little until the ui is reacting
                     await Task.Delay(50);
-                    await SettingsApp.LoadSettingsAsync(backup!, AppSourceGenerationContext.Default, true, Password);
+                    // The backup's password only reads its values; they are stored as the app stores its settings.
+                    await SettingsApp.LoadSettingsAsync(backup!, AppSourceGenerationContext.Default, false, Password);
+                    await SettingsApp.SaveSettingsEncryptedAsync(SettingsApp.Firebase_PassPhrase, SettingsApp.Encryption_Password);
                 }
                 await Task.Delay(50);
             }
