@@ -144,21 +144,23 @@ public class SettingsTests
         Assert.Equal("Filamentwerk Kiel", (await Resolve<SettingsCalculatorExportCompanyInfoPageViewModel>(app)).CompanyName);
     }
 
-    /// <summary>The debugger page's log level decides what the log file gets at the next start: "include all" (3) writes the
-    /// loading page's information events to <c>&lt;data&gt;/Logs</c>, "critical errors" (0) keeps them out.</summary>
+    /// <summary>The debugger page's log level decides what the log file gets at the next start: "include all" (3) and
+    /// "include events" (2) write the loading page's information events and the events LogEvent files to
+    /// <c>&lt;data&gt;/Logs</c>, "critical errors" (0) keeps them out.</summary>
     [Fact]
     public async Task TheLogLevelDecidesWhetherInformationEventsAreFiled()
     {
         string folder = NewFolder(), logs = Path.Combine(folder, "Logs");
         MauiApp app = await Start(folder);
-        foreach ((int level, bool filed) in new[] { (3, true), (0, false) })
+        foreach ((int level, bool filed) in new[] { (3, true), (2, true), (0, false) })
         {
             SettingsDebuggerPageViewModel debugger = await Resolve<SettingsDebuggerPageViewModel>(app);
             await Ui(() => debugger.LogLevel = level);
             if (Directory.Exists(logs)) Directory.Delete(logs, true);
             app = await Start(folder);
+            EventManager.Instance.LogEvent(new AppEvent { Message = $"An event at level {level}" });
             string log = Directory.Exists(logs) ? string.Concat(Directory.GetFiles(logs).Select(File.ReadAllText)) : "";
-            Assert.Equal(filed, log.Contains("Database successfully initialized"));
+            Assert.Equal((filed, filed), (log.Contains("Database successfully initialized"), log.Contains($"An event at level {level}")));
         }
     }
 

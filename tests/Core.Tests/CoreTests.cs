@@ -200,14 +200,14 @@ public class CoreTests
 
         Assert.True(events.LogError(new InvalidOperationException("disk full"), showAlert: true));
         Assert.True(events.LogInfo(new AppInfoEvent { Message = "loaded", SourceName = "Test" }));
-        Assert.True(events.LogEvent(new AppEvent { Message = "below the file level" }));
+        Assert.True(events.LogEvent(new AppEvent { Message = "an event" }));
         Assert.False(events.LogWarning(null!));
         await MauiPlatform.Dispatcher.InvokeAsync(() => true);
-        Assert.Equal(["disk full", "loaded", "below the file level"], events.Events.Select(e => e.Message));
+        Assert.Equal(["disk full", "loaded", "an event"], events.Events.Select(e => e.Message));
         Assert.IsType<InvalidOperationException>(Assert.IsType<AppErrorEvent>(events.Events[0]).Exception);
         string log = File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "logs")).Single());
         Assert.Contains("disk full", log);
-        Assert.DoesNotContain("below the file level", log);
+        Assert.Contains("an event", log);
 
         string file = Path.Combine(folder, "a-file");
         File.WriteAllText(file, "");

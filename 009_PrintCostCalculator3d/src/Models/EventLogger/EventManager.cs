@@ -51,7 +51,7 @@ namespace PrintCostCalculator3d.Models.EventLogger
         public bool LogInfo(AppInfoEvent e, bool sendToFirebase = false, IDispatcher? dispatcher = null) => Log(e, LogLevel.Information, false, dispatcher);
         public bool LogWarning(AppWarningEvent e) => Log(e, LogLevel.Warning, false, null);
         /// <inheritdoc cref="LogInfo"/>
-        public bool LogEvent(AppEvent e, bool sendToFirebase = false) => Log(e, LogLevel.Debug, false, null);
+        public bool LogEvent(AppEvent e, bool sendToFirebase = false) => Log(e, LogLevel.Information, false, null);
 
         bool Log(AppEvent e, LogLevel level, bool showAlert, IDispatcher? caller)
         {
