@@ -98,14 +98,17 @@ public static class MauiPlatform
         essential.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(null, implementation);
 
     /// <summary>Does what a device does at launch, on the UI thread: resolves the app, sets <see cref="IPlatformApplication.Current"/>,
-    /// asks the app for its window, gives the window and each page in it a handler, shows the shell's first page and runs Created and Resumed.</summary>
-    public static Window Start(MauiApp app) => OnUi(() =>
+    /// asks the app for its window and, after the work already queued on the UI thread, gives the window and each page in it a handler,
+    /// shows the shell's first page and runs Created and Resumed.</summary>
+    public static Window Start(MauiApp app) => Dispatcher.InvokeAsync(async () =>
     {
         IPlatformApplication.Current = new HostApplication(app.Services);
         IApplication application = app.Services.GetRequiredService<IApplication>();
         MauiContext context = new(new HostServices(app.Services));
         Window window = (Window)application.CreateWindow(new ActivationState(context));
         Window = window;
+        // On a device the window's content is attached and loaded after the work queued so far (the app's own start work) has run.
+        await Task.Yield();
         window.Handler = Handler(new HostWindowHandler(), context);
         window.DescendantAdded += (_, e) => { if (e.Element is Page { Handler: null } page) page.Handler = Handler(new HostViewHandler(), context); };
         // A shell's renderer makes the page of the item it shows, also after a navigation (flyout, route).
@@ -125,7 +128,7 @@ public static class MauiPlatform
         ((IWindow)window).Created();
         ((IWindow)window).Resumed();
         return window;
-    });
+    }).GetAwaiter().GetResult();
 
     /// <summary>The app goes to the background (the window is stopped).</summary>
     public static void Stop() => OnUi(() => { ((IWindow?)Window)?.Stopped(); return true; });
