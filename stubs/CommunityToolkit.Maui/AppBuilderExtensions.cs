@@ -1,5 +1,6 @@
 // Stands in for CommunityToolkit.Maui's hosting and service-collection helpers: UseMauiCommunityToolkit and the
 // registrations of a view with its view model (optionally with a shell route).
+using MauiHost;
 using Microsoft.Extensions.DependencyInjection;
 
 [assembly: XmlnsDefinition("http://schemas.microsoft.com/dotnet/2022/maui/toolkit", "CommunityToolkit.Maui.Behaviors")]
@@ -16,10 +17,11 @@ public sealed class Options
 
 public static class AppBuilderExtensions
 {
-    /// <summary>Turns the toolkit on and applies its options.</summary>
+    /// <summary>Turns the toolkit on and applies its options; the platform stand-in's pickers then return files that open.</summary>
     public static MauiAppBuilder UseMauiCommunityToolkit(this MauiAppBuilder builder, Action<Options>? options = null)
     {
         options?.Invoke(new Options());
+        MauiPlatform.PickedFile = (path, type) => new Storage.PickedFile(path, type);
         return builder;
     }
 }

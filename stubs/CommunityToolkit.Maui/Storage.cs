@@ -1,5 +1,6 @@
 // Stands in for CommunityToolkit.Maui.Storage (FolderPicker, FileSaver): the choice of folder or file is asked
 // through the platform stand-in; an empty answer takes the offered default, no answer cancels. Works on this machine's files.
+// Also the platform stand-in's picked files, which only this assembly's name may open (Essentials' internals).
 using CommunityToolkit.Maui.Core.Primitives;
 using MauiHost;
 
@@ -58,6 +59,12 @@ sealed class FolderPickerImplementation : IFolderPicker
 
     public Task<FolderPickerResult> PickAsync(CancellationToken cancellationToken = default) =>
         PickAsync(Directory.CreateDirectory(Places.Documents).FullName, cancellationToken);
+}
+
+/// <summary>A file the platform stand-in's pickers return, opened as on a device (Essentials opens its internals to this assembly's name).</summary>
+sealed class PickedFile(string fullPath, string contentType) : FileResult(fullPath, contentType)
+{
+    internal override Task<Stream> PlatformOpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
 }
 
 sealed class FileSaverImplementation : IFileSaver

@@ -204,7 +204,7 @@ sealed class HostPickers : IFilePicker, IMediaPicker
         List<FileResult> files = [];
         foreach (string path in (answer ?? string.Empty).Split(Path.PathSeparator, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
         {
-            if (File.Exists(path)) files.Add(new FileResult(Path.GetFullPath(path), Types.GetValueOrDefault(Path.GetExtension(path), "application/octet-stream")));
+            if (File.Exists(path)) files.Add(MauiPlatform.PickedFile(Path.GetFullPath(path), Types.GetValueOrDefault(Path.GetExtension(path), "application/octet-stream")));
             else MauiPlatform.Write($"{kind}: no such file {path}");
         }
         return files;

@@ -42,6 +42,10 @@ public static class MauiPlatform
     /// <summary>What the platform showed or was asked to open (toasts, browser, launcher, e-mail, share, questions and answers).</summary>
     public static List<string> Log { get; } = [];
 
+    /// <summary>Makes a picked file (path, content type). Essentials' portable <see cref="FileResult"/> can't be opened; the
+    /// CommunityToolkit.Maui stand-in, which may override its opening, sets one that opens the file.</summary>
+    public static Func<string, string, FileResult> PickedFile { get; set; } = (path, type) => new FileResult(path, type);
+
     /// <summary>Raised for each line added to <see cref="Log"/>.</summary>
     public static event Action<string>? Logged;
 
