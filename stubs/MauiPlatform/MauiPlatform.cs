@@ -42,6 +42,10 @@ public static class MauiPlatform
     /// <summary>What the platform showed or was asked to open (toasts, browser, launcher, e-mail, share, questions and answers).</summary>
     public static List<string> Log { get; } = [];
 
+    /// <summary>Makes a picked file (path, content type). Essentials' portable <see cref="FileResult"/> can't be opened; the
+    /// CommunityToolkit.Maui stand-in, which may override its opening, sets one that opens the file.</summary>
+    public static Func<string, string, FileResult> PickedFile { get; set; } = (path, type) => new FileResult(path, type);
+
     /// <summary>Raised for each line added to <see cref="Log"/>.</summary>
     public static event Action<string>? Logged;
 
@@ -98,14 +102,17 @@ public static class MauiPlatform
         essential.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(null, implementation);
 
     /// <summary>Does what a device does at launch, on the UI thread: resolves the app, sets <see cref="IPlatformApplication.Current"/>,
-    /// asks the app for its window, gives the window and each page in it a handler, shows the shell's first page and runs Created and Resumed.</summary>
-    public static Window Start(MauiApp app) => OnUi(() =>
+    /// asks the app for its window and, after the work already queued on the UI thread, gives the window and each page in it a handler,
+    /// shows the shell's first page and runs Created and Resumed.</summary>
+    public static Window Start(MauiApp app) => Dispatcher.InvokeAsync(async () =>
     {
         IPlatformApplication.Current = new HostApplication(app.Services);
         IApplication application = app.Services.GetRequiredService<IApplication>();
         MauiContext context = new(new HostServices(app.Services));
         Window window = (Window)application.CreateWindow(new ActivationState(context));
         Window = window;
+        // On a device the window's content is attached and loaded after the work queued so far (the app's own start work) has run.
+        await Task.Yield();
         window.Handler = Handler(new HostWindowHandler(), context);
         window.DescendantAdded += (_, e) => { if (e.Element is Page { Handler: null } page) page.Handler = Handler(new HostViewHandler(), context); };
         // A shell's renderer makes the page of the item it shows, also after a navigation (flyout, route).
@@ -125,7 +132,7 @@ public static class MauiPlatform
         ((IWindow)window).Created();
         ((IWindow)window).Resumed();
         return window;
-    });
+    }).GetAwaiter().GetResult();
 
     /// <summary>The app goes to the background (the window is stopped).</summary>
     public static void Stop() => OnUi(() => { ((IWindow?)Window)?.Stopped(); return true; });
