@@ -187,7 +187,10 @@ namespace Syncfusion.Maui.AIAssistView
 		{
 			AssistStyle = style;
 			InputView.AssistStyle = style;
-			SetStopRespondingStyle();
+			if (stopRespondingChip != null)
+			{
+				SetStopRespondingStyle();
+			}
 			SetScrollTobottomButtonStyle();
 		}
 		internal void ChangeStopRespondingViewVisibility(bool visibility)
