@@ -37,16 +37,16 @@ namespace Syncfusion.Maui.AIAssistView
 
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            // Templates are cached per item type and per side (request or response), so the first
-            // template chosen for a type is reused for every later item of that type. A custom
-            // DataTemplateSelector assigned to the view is therefore asked only once per type, and
-            // it cannot vary its choice by item content.
+            // Templates chosen by the built-in selectors are cached per item type and per side
+            // (request or response). A template or DataTemplateSelector assigned to the view is not
+            // cached, so it is asked for every item and later changes to it take effect.
             var itemType = item.GetType();
             // An item that does not implement IAssistItem becomes null here, and CheckForRequester
             // then returns false, so that item is treated as a response.
             var isRequestItem = CheckForRequester(item as IAssistItem);
             var templateCache = isRequestItem ? requestTemplateCache : responseTemplateCache;
-            if (templateCache.TryGetValue(itemType, out var cachedTemplate))
+            var usesCache = (isRequestItem ? assistView.RequestItemTemplate : assistView.ResponseItemTemplate) == null;
+            if (usesCache && templateCache.TryGetValue(itemType, out var cachedTemplate))
                 return cachedTemplate;
 
             DataTemplate? selected = null;
@@ -61,16 +61,17 @@ namespace Syncfusion.Maui.AIAssistView
                 selected = SelectItemTemplate(isRequestItem, item, container);
             }
 
-            // A null result from a selector is replaced by an empty DataTemplate and cached, so
-            // this type always renders as blank afterwards.
+            // A null result from a selector is replaced by an empty DataTemplate, which is cached
+            // only when the built-in selectors are in use.
             if (selected != null)
                 SetTemplateAssistViewProperty(selected, isRequestItem, itemType);
             else
                 selected = new DataTemplate();
 
-            // The cache is written even for the empty fallback, so a selector is never asked again
-            // for this type.
-            templateCache[itemType] = selected;
+            // When the built-in selectors are in use, the cache is written even for the empty
+            // fallback, so they are never asked again for this type.
+            if (usesCache)
+                templateCache[itemType] = selected;
             return selected;
         }
 
