@@ -173,6 +173,7 @@ namespace Syncfusion.Maui.AIAssistView
         private HyperlinkContentLabel? hyperlinkContentLabel;
         private Helpers.SfImage? hyperlinkImage;
         private SfAIAssistView? assistView;
+        private AssistHyperlinkItem? currentMessage;
 
         #endregion
 
@@ -202,12 +203,19 @@ namespace Syncfusion.Maui.AIAssistView
         /// <param name="message">The hyperlink item whose page details are fetched.</param>
         internal async Task GetMetaTagValuesAsync(AssistHyperlinkItem message)
         {
+            currentMessage = message;
+            this.IsVisible = true;
+            hyperlinkImage!.IsVisible = true;
             try
             {
                 // A new HttpClient is created and disposed on every fetch. It exists only for the
                 // lifetime of this call.
                 using var client = new HttpClient();
                 var response = await client.GetAsync(message.Url);
+                if (!ReferenceEquals(currentMessage, message))
+                {
+                    return;
+                }
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -217,15 +225,30 @@ namespace Syncfusion.Maui.AIAssistView
                     // ConfigureAwait(true) returns to the captured context, so the label and image
                     // properties are assigned back on the UI thread after each parse runs on the
                     // thread pool.
-                    hyperlinkTitleLabel!.Text = await Task.Run(() => GetLinkTitle(responseFromServer!)).ConfigureAwait(true);
+                    var title = await Task.Run(() => GetLinkTitle(responseFromServer!)).ConfigureAwait(true);
+                    if (!ReferenceEquals(currentMessage, message))
+                    {
+                        return;
+                    }
+                    hyperlinkTitleLabel!.Text = title;
                     // The title is parsed before the description on purpose. GetDescription falls
                     // back to the title label's current Text, which by this point holds the parsed
                     // title.
-                    hyperlinkContentLabel!.Text = await Task.Run(() => GetDescription(responseFromServer!)).ConfigureAwait(true);
+                    var description = await Task.Run(() => GetDescription(responseFromServer!)).ConfigureAwait(true);
+                    if (!ReferenceEquals(currentMessage, message))
+                    {
+                        return;
+                    }
+                    hyperlinkContentLabel!.Text = description;
                     // GetLinkImage can throw (for example, new Uri on a relative og:image value).
                     // The catch below then hides the whole preview, even though the title and
                     // description are already set.
-                    hyperlinkImage!.Source = await Task.Run(() => GetLinkImage(responseFromServer!)).ConfigureAwait(true);
+                    var image = await Task.Run(() => GetLinkImage(responseFromServer!)).ConfigureAwait(true);
+                    if (!ReferenceEquals(currentMessage, message))
+                    {
+                        return;
+                    }
+                    hyperlinkImage!.Source = image;
                     SetDetailsFrameAutomationId();
                     // The title, description and image parsers each fall back to a value that may
                     // be null. The checks that follow collapse whichever parts have nothing to
@@ -249,7 +272,10 @@ namespace Syncfusion.Maui.AIAssistView
             }
             catch (Exception)
             {
-                HideLinkDetails(message);
+                if (ReferenceEquals(currentMessage, message))
+                {
+                    HideLinkDetails(message);
+                }
             }
         }
 
@@ -410,10 +436,10 @@ namespace Syncfusion.Maui.AIAssistView
             }
             else
             {
-                // This runs on a thread-pool thread and touches the label directly. It keeps the
-                // current Text (possibly null), which is what triggers HideLinkDetails afterwards.
+                // This runs on a thread-pool thread and touches the label directly. It returns
+                // null, which is what triggers HideLinkDetails afterwards.
                 hyperlinkTitleLabel!.IsVisible = true;
-                return hyperlinkTitleLabel.Text!;
+                return null!;
             }
         }
 
