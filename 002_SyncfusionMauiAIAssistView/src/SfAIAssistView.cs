@@ -1646,15 +1646,16 @@ namespace Syncfusion.Maui.AIAssistView
         }
 
         /// <summary>
-        /// Only three cases add anything. With no ItemsSource and no converter, the item goes
-        /// straight into AssistItems. With an IList source, the converted data object is added to
+        /// Only three cases add anything. With no converter, the item goes straight into
+        /// AssistItems, since an unconverted source is not applied. With an IList source and a
+        /// converter, the converted data object is added to
         /// that source, not to AssistItems. A converter returning null, or a source that is not an
         /// IList, adds nothing. The editor is cleared in every case.
         /// </summary>
         void AddRequestItemAndClearEditor(AssistItem assistItem)
         {
             var list = this.AssistItems;
-            if (ItemsSource == null && ItemsSourceConverter == null)
+            if (ItemsSourceConverter == null)
             {
                 list.Add(assistItem);
             }
