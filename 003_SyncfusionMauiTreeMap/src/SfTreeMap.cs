@@ -711,6 +711,10 @@ namespace Syncfusion.Maui.TreeMap
             // below raises no handlers, and the engine goes last because the clear steps use it to
             // unwire data and level events.
             UnWireEvents();
+            if (DataSource is INotifyCollectionChanged dataSourceCollection)
+            {
+                UnWireDataSourceCollectionChanged(dataSourceCollection);
+            }
             ResetParentSettings();
             RemoveTreeMapLayoutHandler();
             RemoveLegendLayoutHandler();
@@ -949,7 +953,7 @@ namespace Syncfusion.Maui.TreeMap
             if (newValue is not null && treeMap.IsLoaded)
             {
                 treeMap.InvalidateLayout();
-                treeMap.UpdateTreeMapLayout();
+                treeMap.UpdateTreeMapViewOnCollectionChange();
                 treeMap.treeMapLayout?.UpdateSelectedItems();
             }
         }
@@ -1339,13 +1343,13 @@ namespace Syncfusion.Maui.TreeMap
             {
                 InitializeTreeMapLegendView();
             }
-            else if (EnableDrillDown)
-            {
-                InitializeDrillDownHeaderLayout();
-            }
             else if (!hasLegend && legendLayout is not null)
             {
                 RemoveLegendLayoutHandler();
+            }
+            else if (EnableDrillDown)
+            {
+                InitializeDrillDownHeaderLayout();
             }
         }
 
