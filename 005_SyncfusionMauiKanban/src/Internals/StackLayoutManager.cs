@@ -46,7 +46,7 @@ namespace Syncfusion.Maui.Kanban.Internals
                 totalheight = squareSize.Width + columnCountSize.Width;
 
                 // When the stacked labels don't fit the height, no Arrange call is made.
-                if (totalheight < bounds.Height)
+                if (totalheight <= bounds.Height)
                 {
                     var x = bounds.X + (bounds.Width / 2);
                     var y = bounds.Y + (bounds.Height / 2);
