@@ -86,10 +86,15 @@ internal class CalendarMessageView : Syncfusion.Maui.Chat.Helpers.SfGrid
         if (chat is not null && BindingContext is CalendarMessage calendarMessage)
         {
             // Keeps the first three "/"-separated parts of the date string and drops the time. For
-            // example, "3/15/2024 12:00:00 AM" becomes "3/15/2024". This relies on the culture
-            // writing dates with "/".
-            var arrDate = e.NewValue?.ToString()?.Split("/");
-            var currentDate = arrDate![0] + "/" + arrDate[1] + "/" + arrDate[2].Split(" ")[0];
+            // example, "3/15/2024 12:00:00 AM" becomes "3/15/2024". Other cultures use the short
+            // date string. A cleared selection sends nothing.
+            var dateText = e.NewValue?.ToString();
+            if (dateText is null)
+            {
+                return;
+            }
+            var arrDate = dateText.Split("/");
+            var currentDate = arrDate.Length >= 3 ? arrDate[0] + "/" + arrDate[1] + "/" + arrDate[2].Split(" ")[0] : (e.NewValue is DateTime selectedDate ? selectedDate.ToShortDateString() : dateText);
             // A true result skips the hide, remove and refresh steps below.
             bool command = chat.RaiseSendButtonCommand(currentDate, "CalendarInputMessage");
 
