@@ -508,11 +508,14 @@ namespace Syncfusion.Maui.Chat
 
                     // Later visibility changes of the header raise load-more each time it scrolls
                     // into view.
+                    headerItem.PropertyChanged -= OnHeaderItemPropertyChanged;
                     headerItem.PropertyChanged += OnHeaderItemPropertyChanged;
+                    container.ChildAdded -= Container_ChildAdded;
                 }
                 else
                 {
                     // Header not created yet: waits for it to be added, then wires it.
+                    container!.ChildAdded -= Container_ChildAdded;
                     container!.ChildAdded += Container_ChildAdded;
                 }
             }
