@@ -41,7 +41,7 @@ internal class HyperlinkDetailsViewFrame : SfBorder
     /// Regex to find the description meta tag anywhere in HTML.
     /// </summary>
     private readonly Regex descriptionRegex = new Regex(
-        @"<meta\b(?=[^>]*\bname\s*=\s*['""]description['""])(?=[^>]*\bcontent\s*=\s*['""](?<v>[^'""]+)['""]).*?>",
+        @"<meta\b(?=[^>]*\bname\s*=\s*['""]description['""])(?=[^>]*\bcontent\s*=\s*(?:""(?<v>[^""]+)""|'(?<v>[^']+)')).*?>",
         RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.CultureInvariant);
 
     /// <summary>
@@ -107,7 +107,7 @@ internal class HyperlinkDetailsViewFrame : SfBorder
         #region Description
 
         // The lookaheads let name and content appear in either order and with other attributes
-        // between them; the content value cannot hold a quote, so it ends at the first one.
+        // between them; the content value ends at the quote character that opened it.
         Match match = this.descriptionRegex.Match(htmlCode);
 
         if (match.Success)
