@@ -25,6 +25,11 @@ namespace Syncfusion.Maui.Chat.Internals
         /// </summary>
         protected override void SetStyle()
         {
+            if (this.Chat == null)
+            {
+                return;
+            }
+
             // The base style runs first so the settings below take precedence over it.
             base.SetStyle();
 
