@@ -24,6 +24,10 @@ namespace Syncfusion.Maui.Chat.Internals
         /// <inheritdoc/>
         protected override void SetStyle()
         {
+            if (this.Chat == null)
+            {
+                return;
+            }
             base.SetStyle();
             this.actualMessageBorder.IsVisible = true;
             this.textMessageBorder.StrokeShape = new RoundRectangle() { CornerRadius = SfChatHelpers.GetBorderShape(this.Chat, "Incoming", 8) };
