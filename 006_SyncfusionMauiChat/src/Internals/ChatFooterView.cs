@@ -65,7 +65,7 @@ public class ChatFooterView : ContentView, IKeyboardListener
 
                 SendMessage();
             }
-            else if (!this.Chat.AllowMultilineInput && args.IsShiftKeyPressed)
+            else if (!this.Chat.AllowMultilineInput && args.Key == KeyboardKey.Enter && args.IsShiftKeyPressed)
             {
                 args.Handled = true;
             }
