@@ -38,8 +38,8 @@ namespace Syncfusion.Maui.Chat.Internals
             this.hyperlinkDetailsFrame.SetHyperlinkContentStyle(this.Chat);
         }
         /// <summary>
-        /// Runs on every rebind; the fetch result arrives later and writes into whichever labels
-        /// this template holds then.
+        /// Runs on every rebind; the fetch result arrives later and is applied only while this
+        /// template still shows the same message.
         /// </summary>
         protected async override void OnBindingContextChanged()
         {
@@ -71,6 +71,10 @@ namespace Syncfusion.Maui.Chat.Internals
                 if (response.IsSuccessStatusCode)
                 {
                     var responseFromServer = await response.Content.ReadAsStringAsync();
+                    if (!ReferenceEquals(this.BindingContext, message))
+                    {
+                        return;
+                    }
 
                     if (hyperlinkDetailsViewFrame.HyperlinkTitleLabel != null)
                     {
@@ -124,8 +128,12 @@ namespace Syncfusion.Maui.Chat.Internals
             catch (Exception)
             {
                 // Any failure in the request, the read or the parsing ends here, so no exception
-                // reaches the async void caller; the preview is hidden and the row redrawn.
-                this.HideLinkDetails(message);
+                // reaches the async void caller; the preview is hidden and the row redrawn while
+                // the template still shows that message.
+                if (ReferenceEquals(this.BindingContext, message))
+                {
+                    this.HideLinkDetails(message);
+                }
             }
         }
 
