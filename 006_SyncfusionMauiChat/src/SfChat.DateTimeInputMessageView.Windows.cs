@@ -22,7 +22,7 @@ namespace Syncfusion.Maui.Chat
                 this.DatePickerBorder.SetBinding(Border.StrokeProperty, BindingHelper.CreateBinding(nameof(ChatStyle.DatePickerStroke), (ChatStyle style) => style.DatePickerStroke, null, BindingMode.Default, null, null, chat.ChatStyle));
                 // Hides the prompt once the message's IsMessageContentHiddenAfterSelection becomes
                 // true, through the inverse converter.
-                this.DatePickerBorder.SetBinding(VisualElement.IsVisibleProperty, BindingHelper.CreateBinding<MessageBase, object>("IsMessageContentHiddenAfterSelection", (MessageBase messageBase) => messageBase.BindingContext, null, BindingMode.Default, new Internals.InverseBoolConverter(), null, BindingContext));
+                this.DatePickerBorder.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsMessageContentHiddenAfterSelection", BindingMode.Default, new Internals.InverseBoolConverter()));
             }
         }
     }
