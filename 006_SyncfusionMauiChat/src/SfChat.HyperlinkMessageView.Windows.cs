@@ -18,14 +18,21 @@ namespace Syncfusion.Maui.Chat
             this.AddGestureListener(this);
         }
 
-        public void OnTap(TapEventArgs e)
+        public async void OnTap(TapEventArgs e)
         {
             var hyperlinkMessage = this.BindingContext as HyperlinkMessage;
-            if (hyperlinkMessage != null)
+            if (hyperlinkMessage != null && Uri.TryCreate(hyperlinkMessage.Url, UriKind.Absolute, out var uri))
             {
-                // new Uri throws on a null or malformed Url, and the launch is not awaited, so its
-                // failures do not reach this handler.
-                Launcher.OpenAsync(new Uri(hyperlinkMessage.Url));
+                // A null, relative or malformed Url is not opened, and the launch is awaited so its
+                // failures reach this handler.
+                try
+                {
+                    await Launcher.OpenAsync(uri);
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Debug.WriteLine(ex);
+                }
             }
         }
 
