@@ -903,10 +903,10 @@ namespace Syncfusion.Maui.Chat
                         control.ChatListView.LoadMoreTemplate = null;
                         if (!control.ShowTimeBreak)
                         {
-                            // LoadMoreTemplate was set to null just above, so this always takes
+                            // The chat's LoadMoreTemplate is used when set; otherwise this takes
                             // the CreateLoadMoreTemplate(true) branch.
-                            control.ChatListView.HeaderTemplate = control.ChatListView.LoadMoreTemplate != null
-                                ? control.ChatListView.LoadMoreTemplate
+                            control.ChatListView.HeaderTemplate = control.LoadMoreTemplate != null
+                                ? control.LoadMoreTemplate
                                 : control.ChatListView.CreateLoadMoreTemplate(true);
                         }
                         control.ChatListView.LoadMoreOption = LoadMoreOption.None;
