@@ -260,7 +260,10 @@ namespace PrintCostCalculator3d.Models.Firebase
             // Write to property on GUI thread
             await DispatchManager.Instance.DispatchAsync(() =>
             {
-                CurrentUser = currentUser;
+                // The same user signs in again here, so the credential is refreshed without the
+                // changing hook, which would dispose the settings stream.
+                this.currentUser = currentUser;
+                OnPropertyChanged(nameof(CurrentUser));
                 Token = token;
             });
             return token;
@@ -460,6 +463,8 @@ namespace PrintCostCalculator3d.Models.Firebase
             {
                 Subscribe<object>(async p =>
                 {
+                    try
+                    {
                     if (p.Item2 is JObject)
                     {
                         bool update = false;
@@ -499,6 +504,11 @@ namespace PrintCostCalculator3d.Models.Firebase
                                 });
                             }
                         }
+                    }
+                    }
+                    catch (Exception exc)
+                    {
+                        EventManager.Instance.LogError(exc);
                     }
                 }, username, password);
             }
@@ -614,8 +624,19 @@ namespace PrintCostCalculator3d.Models.Firebase
                 if (settings is null || CurrentUser == null || CurrentUser.User?.IsAnonymous == true)
                     return;
                 bool update = false;
-                // Retrieve the currently stored settings
-                ConcurrentDictionary<string, Tuple<object, Type>> cloudSettings = await GetAppSettingsConcurrentDictionaryAsync(child);
+                // Retrieve the currently stored settings. A failed read or parse stops here, since
+                // the Put below replaces the whole node.
+                client ??= ConnectWithToken(Token);
+                string json = await client
+                    .Child("users")
+                    .Child(CurrentUser?.User.Uid)
+                    .Child(child)
+                    .OnceAsJsonAsync();
+                ConcurrentDictionary<string, Tuple<object, Type>> cloudSettings = json is null || json == "null"
+                    ? new()
+                    : json.ToObject<ConcurrentDictionary<string, Tuple<object, Type>>>();
+                if (cloudSettings is null)
+                    return;
                 // Check if they do not match. If not, add or update them
                 if (
                     cloudSettings.TryGetValue(settingsKey, out Tuple<object, Type> oldVal)
@@ -683,7 +704,7 @@ namespace PrintCostCalculator3d.Models.Firebase
                 // Example: new [A, B] and stored [B, C] give [A, B, C].
                 if (appendData && data is IList collection)
                 {
-                    T previousData = await GetUserDataAsync<T>(child);
+                    T previousData = await GetUserDataAsync<T>(child, key: key);
                     if (previousData is not null && previousData is IList previousDataCollection)
                     {
                         foreach (object item in previousDataCollection)
@@ -903,7 +924,7 @@ namespace PrintCostCalculator3d.Models.Firebase
                 client ??= ConnectWithToken(Token);
                 if (appendData && data is IList collection)
                 {
-                    T previousData = await GetUserDataAsync<T>(child);
+                    T previousData = await GetDefaultDataAsync<T>(child);
                     if (previousData is not null && previousData is IList previousDataCollection)
                     {
                         foreach (object item in previousDataCollection)
