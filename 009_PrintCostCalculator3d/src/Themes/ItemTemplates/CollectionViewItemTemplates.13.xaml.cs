@@ -103,7 +103,7 @@ public partial class CollectionViewItemTemplates
     private void Entry_Color_Completed(object sender, EventArgs e)
     {
         if (sender is Entry entry                
-            && BindingContext is Material3dUsage usage
+            && entry.BindingContext is Material3dUsage usage
             && usage.Material is not null
             )
         {
@@ -114,7 +114,7 @@ public partial class CollectionViewItemTemplates
     private void Entry_Name_Completed(object sender, EventArgs e)
     {
         if (sender is Entry entry
-            && BindingContext is Material3dUsage usage
+            && entry.BindingContext is Material3dUsage usage
             && usage.Material is not null
             )
         {
@@ -128,7 +128,7 @@ public partial class CollectionViewItemTemplates
     private void Entry_Manufacturer_Completed(object sender, EventArgs e)
     {
         if (sender is Entry entry
-            && BindingContext is Material3dUsage usage
+            && entry.BindingContext is Material3dUsage usage
             && usage.Material?.Manufacturer is not null
             )
         {
@@ -143,7 +143,7 @@ public partial class CollectionViewItemTemplates
     private void Entry_Percentage_Completed(object sender, EventArgs e)
     {
         if (sender is Entry entry
-            && BindingContext is Material3dUsage usage
+            && entry.BindingContext is Material3dUsage usage
             && double.TryParse(entry.Text, out double val)
             && usage is not null
             )
@@ -155,7 +155,7 @@ public partial class CollectionViewItemTemplates
     private void Entry_Percentage_Changed(object sender, EventArgs e)
     {
         if (sender is Entry entry
-            && BindingContext is Material3dUsage usage
+            && entry.BindingContext is Material3dUsage usage
             && double.TryParse(entry.Text, out double val)
             && usage is not null
             )
