@@ -108,7 +108,7 @@ public partial class CollectionViewItemTemplates : ResourceDictionary
                 BasedOn = (Style)GetStaticResource("Style.Core.Label.Default"),
             };
             // When Customer is null the trigger shows the placeholder text and clears
-            // FormattedText with an empty FormattedString; FormattedText takes precedence over
+            // FormattedText by setting it to null; any non-null FormattedText takes precedence over
             // Text on a Label, so without that second setter the bound spans would hide the
             // placeholder.
             customerStyle.Triggers.Add(new DataTrigger(typeof(Label))
@@ -118,7 +118,7 @@ public partial class CollectionViewItemTemplates : ResourceDictionary
                 Setters =
                 {
                     new Setter { Property = Label.TextProperty, Value = Strings.NoCustomerSelectedDots },
-                    new Setter { Property = Label.FormattedTextProperty, Value = new FormattedString() },
+                    new Setter { Property = Label.FormattedTextProperty, Value = null },
                 },
             });
             var customerText = new FormattedString();
