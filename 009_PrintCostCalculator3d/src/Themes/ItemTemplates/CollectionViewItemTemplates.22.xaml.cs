@@ -81,7 +81,7 @@ public partial class CollectionViewItemTemplates
 			hGrid.SetValue(Grid.ColumnSpacingProperty, 16d);
 			hGrid.SetValue(Grid.RowSpacingProperty, 2d);
 			hGrid.SetValue(Grid.ColumnDefinitionsProperty, new ColumnDefinitionCollection(new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Auto)));
-			hGrid.SetValue(Grid.RowDefinitionsProperty, new RowDefinitionCollection(new RowDefinition(new GridLength(2d, GridUnitType.Absolute)), new RowDefinition(GridLength.Star)));
+			hGrid.SetValue(Grid.RowDefinitionsProperty, new RowDefinitionCollection(new RowDefinition(new GridLength(2d, GridUnitType.Star)), new RowDefinition(GridLength.Star)));
 
 			hMenuFlyoutItem.SetValue(MenuItem.TextProperty, Strings.Edit);
 			hMenuFlyoutItem.SetBinding(MenuItem.CommandProperty, new Binding("BindingContext.EditItemCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CollectionView))));
