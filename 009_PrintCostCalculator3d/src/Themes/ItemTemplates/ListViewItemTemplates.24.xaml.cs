@@ -126,7 +126,6 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 
 				var packageLabel = new Label();
 				packageLabel.SetValue(VisualElement.StyleProperty, LookupStaticResource("Style.Core.Label.Default"));
-				packageLabel.SetBinding(Label.TextProperty, new Binding("UnitPrice", stringFormat: "{0:C}"));
 
 				var formattedText = new FormattedString();
 				// The spans read as "/", then the package size, then the unit, with no separators
