@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
-    [XamlFilePath("Themes\\ItemTemplates\\ListViewItemTemplates.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ListViewItemTemplates : ResourceDictionary
     {
