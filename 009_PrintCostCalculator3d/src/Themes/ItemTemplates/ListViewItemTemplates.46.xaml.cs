@@ -66,7 +66,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 
 				HorizontalStackLayout printTimeLayout = new();
 				Grid.SetRow(printTimeLayout, 1);
-				Grid.SetColumn(printTimeLayout, 3);
+				Grid.SetColumn(printTimeLayout, 2);
 
 				Label timerIconLabel = new();
 				timerIconLabel.SetAppTheme(Label.TextColorProperty, GetResource("Gray800"), GetResource("Gray200"));
@@ -94,8 +94,8 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 				grid.Children.Add(printTimeLayout);
 
 				Label quantityLabel = new();
-				// Stays in row 0 beside the name; print time and cost share row 1, both in column
-				// 3.
+				// Stays in row 0 beside the name; print time and cost share row 1, in columns 2
+				// and 3.
 				Grid.SetColumn(quantityLabel, 3);
 				quantityLabel.Style = (Style)GetResource("Style.Core.Label.Small");
 				Span quantitySpan = new();
