@@ -114,7 +114,6 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
             nameScope.RegisterName("MessageIcon", messageIcon);
             if (messageIcon.StyleId == null)
                 messageIcon.StyleId = "MessageIcon";
-            messageIcon.SetBinding(Label.TextColorProperty, CreateThemeBinding(messageIcon, Label.TextColorProperty, "Gray800", "Gray200"));
 
             Style messageIconStyle = new Style(typeof(Label))
             {
