@@ -28,7 +28,7 @@ public partial class ListViewItemTemplates : ResourceDictionary
         // handler.
         if (sender is not SelectionListView grid)
             return;
-        if (grid.BindingContext is ListViewItem<MoonrakerClient> { IsSelected: true } item)
+        if (grid.BindingContext is ListViewItem<MoonrakerClient> { IsSelected: false } item)
         {
             item.IsSelected = true;
             return;
@@ -47,14 +47,34 @@ public partial class ListViewItemTemplates : ResourceDictionary
             // ServerUrl. Example: "Voron" offline becomes "Voron(Offline / not responding)", with
             // no space before the bracket.
             client.Data.ServerName =
-                $"{(string.IsNullOrEmpty (client.Data.ServerName) ? client.Data.ServerUrl : client.Data.ServerName)}{(client.Data.IsConnecting || client.Data.AuthenticationFailed || !client.Data.IsOnline ? $"({(client.Data.IsConnecting ? "Connecting..." : client.Data.AuthenticationFailed ? "Authentication failed" : "Offline / not responding")})" : "")}";
+                $"{(string.IsNullOrEmpty (StripStatus (client.Data.ServerName)) ? client.Data.ServerUrl : StripStatus (client.Data.ServerName))}{(client.Data.IsConnecting || client.Data.AuthenticationFailed || !client.Data.IsOnline ? $"({(client.Data.IsConnecting ? "Connecting..." : client.Data.AuthenticationFailed ? "Authentication failed" : "Offline / not responding")})" : "")}";
         }
         if (e.RemovedItems?.FirstOrDefault() is ListViewItem<MoonrakerClient> clientRemove)
         {
             // Uses the same label rule for the item leaving the selection.
             clientRemove.Data.ServerName =
-                $"{(string.IsNullOrEmpty(clientRemove.Data.ServerName) ? clientRemove.Data.ServerUrl : clientRemove.Data.ServerName)}{(clientRemove.Data.IsConnecting || clientRemove.Data.AuthenticationFailed || !clientRemove.Data.IsOnline ? $"({(clientRemove.Data.IsConnecting ? "Connecting..." : clientRemove.Data.AuthenticationFailed ? "Authentication failed" : "Offline / not responding")})" : "")}";
+                $"{(string.IsNullOrEmpty(StripStatus(clientRemove.Data.ServerName)) ? clientRemove.Data.ServerUrl : StripStatus(clientRemove.Data.ServerName))}{(clientRemove.Data.IsConnecting || clientRemove.Data.AuthenticationFailed || !clientRemove.Data.IsOnline ? $"({(clientRemove.Data.IsConnecting ? "Connecting..." : clientRemove.Data.AuthenticationFailed ? "Authentication failed" : "Offline / not responding")})" : "")}";
         }
+    }
+
+    static string StripStatus (string? name)
+    {
+        string[] suffixes = { "(Connecting...)", "(Authentication failed)", "(Offline / not responding)" };
+        string result = name ?? string.Empty;
+        bool stripped;
+        do
+        {
+            stripped = false;
+            foreach (string suffix in suffixes)
+            {
+                if (result.EndsWith (suffix, StringComparison.Ordinal))
+                {
+                    result = result.Substring (0, result.Length - suffix.Length);
+                    stripped = true;
+                }
+            }
+        } while (stripped);
+        return result;
     }
     #endregion
     #endregion
