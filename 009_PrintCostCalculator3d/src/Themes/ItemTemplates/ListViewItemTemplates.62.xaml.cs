@@ -106,9 +106,6 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
                 activityIndicator.SetValue(VisualElement.StyleProperty, Resource("Style.Core.ActivityIndicator.Default"));
                 statusStack.Children.Add(activityIndicator);
 
-                // This direct theme colour is replaced by the style assigned below. The style's
-                // own theme setter and triggers decide the final icon colour.
-                messageIcon.SetAppTheme(Label.TextColorProperty, Resource("Gray800"), Resource("Gray200"));
                 messageIcon.Text = MaterialIcons.ServerNetwork;
                 messageIcon.FontSize = 18d;
                 messageIcon.VerticalTextAlignment = TextAlignment.Center;
