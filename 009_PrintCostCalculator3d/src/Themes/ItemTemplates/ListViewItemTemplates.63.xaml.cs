@@ -154,7 +154,11 @@ public partial class ListViewItemTemplates : ResourceDictionary
 			// grid.
 			folderGrid.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsFolder"));
 
-			Grid folderContent = new();
+			Grid folderContent = new()
+			{
+				ColumnDefinitions = CreateColumnDefinitions(),
+			};
+			Grid.SetColumnSpan(folderContent, 4);
 
 			Label folderIcon = new()
 			{
