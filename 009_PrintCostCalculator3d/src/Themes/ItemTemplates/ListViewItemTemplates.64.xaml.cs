@@ -98,7 +98,6 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 				Label messageIcon = new();
 				nameScope.RegisterName("MessageIcon", messageIcon);
 				if (messageIcon.StyleId == null) messageIcon.StyleId = "MessageIcon";
-				messageIcon.SetBinding(Label.TextColorProperty, ThemeBinding("Gray800", "Gray200", messageIcon, Label.TextColorProperty));
 				messageIcon.Text = MaterialIcons.ServerNetwork;
 				messageIcon.FontSize = 18;
 				messageIcon.VerticalTextAlignment = TextAlignment.Center;
