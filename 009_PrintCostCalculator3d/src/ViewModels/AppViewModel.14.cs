@@ -234,12 +234,11 @@ namespace PrintCostCalculator3d.ViewModels
         /// <summary>
         /// Pushes the whole list to the cloud unless a sync is running, so lists filled by the sync
         /// itself are not sent back. The push is not awaited, so this setter never waits on the
-        /// network. The null-forgiving spread means a null list that is assigned outside a sync
-        /// fails in the spread.
+        /// network. A null list is not pushed.
         /// </summary>
         partial void OnCalculationsChanged(ObservableCollection<Calculation3dEnhanced>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateCalculationsAsync([.. value!], "calculations-enhanced");
             }
@@ -269,7 +268,7 @@ namespace PrintCostCalculator3d.ViewModels
         }
         partial void OnCustomersChanged(ObservableCollection<Customer3d>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateCustomersAsync([.. value!], "customers");
             }
@@ -295,7 +294,7 @@ namespace PrintCostCalculator3d.ViewModels
         }
         partial void OnManufacturersChanged(ObservableCollection<Manufacturer>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateManufacturersAsync([.. value!], "manufacturers");
             }
@@ -317,7 +316,7 @@ namespace PrintCostCalculator3d.ViewModels
         /// </summary>
         partial void OnPrintersChanged(ObservableCollection<Printer3d>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdatePrintersAsync([.. value!], "printers");
             }
@@ -329,7 +328,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnMaterialsChanged(ObservableCollection<Material3d>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateMaterialsAsync([.. value!], "materials");
             }
@@ -341,7 +340,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnMaterialTypesChanged(ObservableCollection<Material3dType>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateMaterialTypesAsync([.. value!], "materials_types");
             }
@@ -357,7 +356,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnWorkstepsChanged(ObservableCollection<Workstep>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateWorkstepsAsync([.. value!], "worksteps");
             }
@@ -369,7 +368,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnWorkstepCategoriesChanged(ObservableCollection<WorkstepCategory>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateWorkstepCategoriesAsync([.. value!], "workstep_categories");
             }
@@ -381,7 +380,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnHourlyMachineRatesChanged(ObservableCollection<HourlyMachineRate>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateHourlyMachineRatesAsync([.. value!], "hourlymachinerates");
             }
@@ -393,7 +392,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnFilesChanged(ObservableCollection<File3d>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateFilesAsync([.. value!], "files");
             }
@@ -404,7 +403,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnPrintInfosChanged(ObservableCollection<Print3dInfo>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdatePrintInfosAsync([.. value!], "printjobinfos");
             }
@@ -416,7 +415,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnCalculationProfilesChanged(ObservableCollection<Calculation3dProfile>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateCalculationProfilesAsync([.. value!], "calculation_profiles");
             }
@@ -428,7 +427,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnItemsChanged(ObservableCollection<Item3d>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateItemsAsync([.. value!], "items");
             }
@@ -441,7 +440,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnStoragesChanged(ObservableCollection<Storage3d>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateStoragesAsync([.. value!], "storages");
             }
@@ -483,7 +482,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnProcedureAdditionsChanged(ObservableCollection<ProcedureAddition>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateProcedureAdditionsAsync([.. value!], "procedure_additions");
             }
@@ -494,7 +493,7 @@ namespace PrintCostCalculator3d.ViewModels
 
         partial void OnProcedureCalculationParametersChanged(ObservableCollection<ProcedureCalculationParameter>? value)
         {
-            if (!IsDataSyncing())
+            if (!IsDataSyncing() && value != null)
             {
                 _ = Models.Firebase.FirebaseHandler.Instance.AddOrUpdateProcedureCalculationParametersAsync([.. value!], "procedure_calculation_parameters");
             }
