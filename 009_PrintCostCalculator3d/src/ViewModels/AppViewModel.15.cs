@@ -101,7 +101,7 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
                 // This keeps the reloaded workstep and category tied to the EMC the current
                 // calculation already uses.
                 data.Match?.Item?.Workstep?.AssignEMC(PrintCostCalculator3d.Models.Singleton.AppData.Calculation?.Item?.Workstep?.EMC);
-                data.Match?.Item?.Workstep?.WorkstepCategory.AssignEMC(PrintCostCalculator3d.Models.Singleton.AppData.Calculation?.Item?.Workstep?.EMC);
+                data.Match?.Item?.Workstep?.WorkstepCategory?.AssignEMC(PrintCostCalculator3d.Models.Singleton.AppData.Calculation?.Item?.Workstep?.EMC);
                 data.Match?.Workstep?.AssignEMC(PrintCostCalculator3d.Models.Singleton.AppData.Calculation?.Workstep?.EMC);
                 data.Match?.Workstep?.WorkstepCategory?.AssignEMC(PrintCostCalculator3d.Models.Singleton.AppData.Calculation?.Workstep?.EMC);
                 // Replacing the collection comes before setting the current entry, so the
