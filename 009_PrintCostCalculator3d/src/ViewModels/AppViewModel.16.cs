@@ -93,9 +93,16 @@ namespace PrintCostCalculator3d.ViewModels
                 }
                 catch (FirebaseAuthHttpException execption)
                 {
-                    // An auth failure is caught here without logging, so a rejected login returns
-                    // null and onFail is not called.
+                    // An auth failure is caught and logged here, so a rejected login returns
+                    // null and onFail is called.
                     var reason = execption.Reason;
+                    EventManager.Instance.LogError(execption);
+                    if (onFail is not null)
+                    {
+                        if (inBackground)
+                            await Task.Run(onFail);
+                        else await onFail();
+                    }
                 }
                 catch (Exception exc)
                 {
