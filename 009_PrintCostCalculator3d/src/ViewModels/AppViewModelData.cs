@@ -433,18 +433,24 @@ namespace PrintCostCalculator3d.ViewModels
                     // that account.
                     if (await LoginWithEmail(email, password) is not null)
                     {
-                        // There is a short pause after sign-in before the remote config request is
-                        // made.
-                        await Task.Delay(250);
-                        FirebaseRemoteConfig config = await FirebaseHandler.Instance.GetRemoteConfigAsync();
-                        await DispatchManager.Instance.DispatchAsync(() =>
+                        try
                         {
-                            // The config is assigned on the UI thread because RemoteConfig is a
-                            // bound property.
-                            RemoteConfig = config;
-                        });
-                        // Logout
-                        FirebaseHandler.Instance.Logout();
+                            // There is a short pause after sign-in before the remote config request is
+                            // made.
+                            await Task.Delay(250);
+                            FirebaseRemoteConfig config = await FirebaseHandler.Instance.GetRemoteConfigAsync();
+                            await DispatchManager.Instance.DispatchAsync(() =>
+                            {
+                                // The config is assigned on the UI thread because RemoteConfig is a
+                                // bound property.
+                                RemoteConfig = config;
+                            });
+                        }
+                        finally
+                        {
+                            // Logout
+                            FirebaseHandler.Instance.Logout();
+                        }
                     }
                     // Without the default account, the config is the one read without a user
                     // (empty default lists), as in the signed-in branch below.
