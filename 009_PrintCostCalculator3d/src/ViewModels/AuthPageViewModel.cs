@@ -214,6 +214,7 @@ namespace PrintCostCalculator3d.ViewModels
                     await Task.Delay(250);
 
                     bool cancelled = false;
+                    bool firebaseDeclined = false;
 
                     // Load local settings + passphrase:
                     Dictionary<string, Tuple<object?, Type>> localSettings = await SettingsApp.ToDictionaryAsync();
@@ -287,7 +288,10 @@ namespace PrintCostCalculator3d.ViewModels
                                         Strings.DialogEnterYourPassphraseContent, Strings.Save, Strings.Cancel);
                                     if (res is not null)
                                     {
-                                        SettingsApp.Firebase_PassPhrase = res;
+                                        plainPassphrase = res;
+                                        SettingsApp.Firebase_PassPhrase = !string.IsNullOrEmpty(SettingsApp.Encryption_Password) ?
+                                            EncryptionManager.EncryptStringToBase64String(res, EncryptionManager.GetSaltFromHexString(SettingsApp.Encryption_Password))
+                                            : res;
                                     }
                                     else
                                     {
@@ -312,7 +316,7 @@ namespace PrintCostCalculator3d.ViewModels
                                     }
                                     // Check again...
                                     if (!cancelled)
-                                        encrypted = await TryFirebaseSettingsDecrytptionAsync(cloudSettings, SettingsApp.Firebase_PassPhrase);
+                                        encrypted = await TryFirebaseSettingsDecrytptionAsync(cloudSettings, plainPassphrase);
                                 }
                             } while (!encrypted && !cancelled);
                             await DispatchManager.Instance.DispatchAsync(() =>
@@ -361,6 +365,7 @@ namespace PrintCostCalculator3d.ViewModels
                                 }
                                 else
                                 {
+                                    firebaseDeclined = true;
                                     await DispatchManager.Instance.DispatchAsync(() =>
                                     {
                                         EnableFirebase = false;
@@ -393,9 +398,10 @@ namespace PrintCostCalculator3d.ViewModels
                                 await DispatchManager.Instance.DispatchAsync(async () =>
                                 {
                                     SettingsApp.Encryption_Password = pwdKey;
-                                    // This runs only when PassPhrase is null. An empty passphrase
-                                    // is kept and then encrypted as it is.
-                                    PassPhrase ??= EncryptionManager.GenerateBase64Key();
+                                    // This runs when PassPhrase is null or empty; a random key
+                                    // is generated before it is encrypted.
+                                    if (string.IsNullOrEmpty(PassPhrase))
+                                        PassPhrase = EncryptionManager.GenerateBase64Key();
                                     PassPhrase = EncryptionManager.EncryptStringToBase64String(PassPhrase, EncryptionManager.GetSaltFromHexString(pwdKey));
 
                                     // Apply settings on first login
@@ -426,7 +432,7 @@ namespace PrintCostCalculator3d.ViewModels
                         SettingsApp.Firebase_Password = string.Empty;
                     }
 
-                    SettingsApp.Firebase_Enable = true;
+                    SettingsApp.Firebase_Enable = !firebaseDeclined;
                     SettingsApp.Firebase_FirstLogin = false;
                     SettingsApp.Firebase_SaveLogin = SaveLogin;
                     SettingsApp.Firebase_AutoLogin = AutoLogin;
