@@ -211,12 +211,17 @@ namespace PrintCostCalculator3d.ViewModels
                 FilterCalculation3d? filter = o as FilterCalculation3d;
                 if (filter is not null)
                 {
+                    bool sameFilter = ReferenceEquals(Filter, filter);
                     Filter = filter;
 
                     // This notification is also raised when the same instance is assigned again.
-                    // Assigning the same instance raises no change on its own, so the reload would
-                    // otherwise not run.
+                    // Assigning the same instance raises no change on its own, so the reload is
+                    // then started directly.
                     OnPropertyChanged(nameof(Filter));
+                    if (sameFilter)
+                    {
+                        FilterListView();
+                    }
                 }
             }
         }
