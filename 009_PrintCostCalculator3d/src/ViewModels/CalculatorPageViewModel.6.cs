@@ -294,10 +294,10 @@ namespace PrintCostCalculator3d.ViewModels
                 CompanyWebsite = SettingsApp.Calculator_Export_CompanyWebsite,
                 LogoWidth = SettingsApp.Calculator_Export_CompanyLogoWidth
             };
-            // The logo is only read when a path is stored. The file is opened synchronously while
-            // loading settings, and File.OpenRead throws if the path does not exist or cannot be
-            // read.
-            if (!string.IsNullOrEmpty(SettingsApp.Calculator_Export_CompanyLogoUriString))
+            // The logo is only read when a stored path points to an existing file. The file is
+            // opened synchronously while loading settings, and File.OpenRead throws if it cannot
+            // be read.
+            if (!string.IsNullOrEmpty(SettingsApp.Calculator_Export_CompanyLogoUriString) && System.IO.File.Exists(SettingsApp.Calculator_Export_CompanyLogoUriString))
             {
                 using FileStream? file = System.IO.File.OpenRead(SettingsApp.Calculator_Export_CompanyLogoUriString);
                 if (file is not null)
