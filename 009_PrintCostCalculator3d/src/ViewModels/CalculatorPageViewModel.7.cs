@@ -471,9 +471,10 @@ namespace PrintCostCalculator3d.ViewModels
                         {
                             using (MemoryStream ms = new())
                             {
-                                // Resetting the position throws on streams that cannot seek. That
-                                // error is caught by the outer handler and only logged.
-                                stream.Position = 0;
+                                // The position is only reset on streams that can seek; others are
+                                // read from where they start.
+                                if (stream.CanSeek)
+                                    stream.Position = 0;
                                 await stream.CopyToAsync(ms);
                                 // The file holds base64 text. It is decoded and then decrypted
                                 // with a salt taken from Hash(), so only files written with the
