@@ -496,14 +496,14 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
                             {
                                 // These processes are started and not awaited; their output is not
                                 // read here and no G-code is collected for them.
-                                Process slicer = new()
+                                using Process slicer = new()
                                 {
                                     StartInfo = new()
                                     {
                                         FileName = SlicerName.InstallationPath,
                                         Arguments = string.IsNullOrEmpty(SlicerCommand) ? $"\"{stl.StlFilePath}\"" : SlicerCommand.Replace(outputFileName, $"\"{stl.StlFilePath}\""),
                                         UseShellExecute = false,
-                                        RedirectStandardOutput = true,
+                                        RedirectStandardOutput = false,
                                         CreateNoWindow = false,
                                         ErrorDialog = true,
                                     }
@@ -552,12 +552,13 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
                             });
                             // Waits at most 60000 ms, i.e. one minute, per model before reading
                             // output and scanning for files.
-                            slicer.WaitForExit(60000);
+                            await Task.Run(() => slicer.WaitForExit(60000));
+                            string output = await slicer.StandardOutput.ReadToEndAsync();
                             _ = await DispatchManager.UpdateUIThreadSaveAsync(() =>
                             {
                                 // Standard output is read only after the wait; a slicer still
-                                // running blocks ReadToEnd until it closes the stream.
-                                Console += $"{slicer.StandardOutput.ReadToEnd()}\n";
+                                // running delays the read until it closes the stream.
+                                Console += $"{output}\n";
                             });
                             // Import file into project
                             if (ImportGcode)
@@ -624,7 +625,7 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
                                 FileName = SlicerName.InstallationPath,
                                 Arguments = $"{SlicerCommand} {sb.ToString()}",
                                 UseShellExecute = false,
-                                RedirectStandardOutput = true,
+                                RedirectStandardOutput = false,
                                 CreateNoWindow = false,
                                 ErrorDialog = true,
                             }
@@ -823,9 +824,8 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
                         // Overwrite/ Delete the selected item
                         _ = await DispatchManager.UpdateUIThreadSaveAsync(() =>
                         {
-                            // Removes the first preset with the selected name; First throws when
-                            // none exists, which ends in the catch block.
-                            Commands.Remove(Commands.First((item) => item.Name == SelectedSlicerCommand.Name));
+                            // Removes the selected preset itself.
+                            Commands.Remove(oldCMD);
                             Commands.Add(new()
                             {
                                 Name = oldCMD.Name,
@@ -837,6 +837,7 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
                             // Assigning a new collection goes through the Commands setter, which
                             // saves the list and rebuilds the view.
                             Commands = new(Commands);
+                            Commands.CollectionChanged += Commands_CollectionChanged;
                             CreateSlicerCommandViewInfos();
                             // The replacement was appended, so it is the last item.
                             SelectedSlicerCommand = Commands[^1];
@@ -864,6 +865,7 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
                                 OutputFilePatternString = this.OutputFileFormat,
                             });
                             Commands = new(Commands);
+                            Commands.CollectionChanged += Commands_CollectionChanged;
                             CreateSlicerCommandViewInfos();
                             SelectedSlicerCommand = Commands.FirstOrDefault((scmd) => scmd.Slicer == slicer && scmd.Command == commandString);
                         });
@@ -901,6 +903,7 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
                                 OutputFilePatternString = this.OutputFileFormat,
                             });
                             Commands = new(Commands);
+                            Commands.CollectionChanged += Commands_CollectionChanged;
                             CreateSlicerCommandViewInfos();
                             SelectedSlicerCommand = Commands.FirstOrDefault((scmd) => scmd.Slicer == slicer && scmd.Command == commandString);
                         });
