@@ -78,21 +78,24 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
 			// thread even when loading runs on a worker.
 			Application.Current.Dispatcher.Invoke(() =>
 			{
-				Canvas canvas = new();
-				Control icon = new PackIconMaterial
-				{
-					Kind = PackIconMaterialKind.Canvas,
-				};
-				canvas.Children.Add(icon);
 				MHRViews = new CollectionViewSource()
 				{
 					Source = HourlyMachineRates
-						.Select((mhr) => new MachineHourRateViewInfo
+						.Select((mhr) =>
 						{
-							Name = mhr.Name,
-							MachineHourRate = mhr,
-							Icon = canvas,
-							Group = MachineHourRateViewManager.Group.MISC,
+							Canvas canvas = new();
+							Control icon = new PackIconMaterial
+							{
+								Kind = PackIconMaterialKind.Canvas,
+							};
+							canvas.Children.Add(icon);
+							return new MachineHourRateViewInfo
+							{
+								Name = mhr.Name,
+								MachineHourRate = mhr,
+								Icon = canvas,
+								Group = MachineHourRateViewManager.Group.MISC,
+							};
 						})
 						.ToList(),
                 }.View;
@@ -187,14 +190,22 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
 				{
 					// The edit dialog is closed before saving, then the list is reloaded so it
 					// shows the stored result.
-					await _dialogCoordinator.HideMetroDialogAsync(this, _dialog);
-					HourlyMachineRate hourlyMachineRate = InstanceConverter.GetMachineHourRateFromInstance(instance);
-					await DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(hourlyMachineRate, true);
-					LogHelper.LogInfoThreadSave(logger, string.Format(Strings.EventEditedItemFormated, selectedHourlyMachineRate?.Name, hourlyMachineRate?.Name));
-					await Task.Run(async () =>
+					try
 					{
-						await LoadHourlyMachineRatesAction();
-					});
+						await _dialogCoordinator.HideMetroDialogAsync(this, _dialog);
+						HourlyMachineRate hourlyMachineRate = InstanceConverter.GetMachineHourRateFromInstance(instance);
+						await DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(hourlyMachineRate, true);
+						LogHelper.LogInfoThreadSave(logger, string.Format(Strings.EventEditedItemFormated, selectedHourlyMachineRate?.Name, hourlyMachineRate?.Name));
+						await Task.Run(async () =>
+						{
+							await LoadHourlyMachineRatesAction();
+						});
+					}
+					catch (Exception exc)
+					{
+						LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
+						EventManager.Instance.LogError(exc);
+					}
 				}, (instance) =>
 				{
 					_ = _dialogCoordinator.HideMetroDialogAsync(this, _dialog);
