@@ -115,9 +115,10 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
 			{
 				await DispatchManager.UpdateUIThreadSaveAsync(() => IsBusyCounter++, false).ConfigureAwait(true);
 				// A second call while a load is running returns here, yet IsBusyCounter is still
-				// decremented after the try, so the counter stays balanced.
+				// decremented before returning, so the counter stays balanced.
 				if (IsLoadingManufacturers)
 				{
+					await DispatchManager.UpdateUIThreadSaveAsync(() => IsBusyCounter--, false).ConfigureAwait(true);
 					return;
 				}
 				await Task.Run(async () =>
@@ -166,6 +167,7 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
 				await DispatchManager.UpdateUIThreadSaveAsync(() => IsBusyCounter++, false).ConfigureAwait(true);
 				if (IsLoadingMaterials)
 				{
+					await DispatchManager.UpdateUIThreadSaveAsync(() => IsBusyCounter--, false).ConfigureAwait(true);
 					return;
 				}
 				await Task.Run(async () =>
