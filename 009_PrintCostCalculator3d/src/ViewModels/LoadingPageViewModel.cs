@@ -407,6 +407,13 @@ namespace PrintCostCalculator3d.ViewModels
                     // not reached either.
                     if (string.IsNullOrEmpty(token))
                     {
+                        await DispatchManager.Instance.DispatchAsync(() =>
+                        {
+                            StatusText = Strings.CustomerSyncDoneDots;
+                            SetBusy(false);
+                            IsSyncing = false;
+                            IsRefreshing = false;
+                        }, false);
                         return;
                     }
                     API.LexOffice.LexOfficeClient.Instance.SetAccessToken("Authorization", new API.REST.AuthenticationHeader() { Target = API.REST.Enums.AuthenticationHeaderTarget.Header, Token = $"Bearer {token}" });
@@ -505,6 +512,13 @@ namespace PrintCostCalculator3d.ViewModels
 
                     if (string.IsNullOrEmpty(token))
                     {
+                        await DispatchManager.Instance.DispatchAsync(() =>
+                        {
+                            StatusText = Strings.CustomerSyncDoneDots;
+                            SetBusy(false);
+                            IsSyncing = false;
+                            IsRefreshing = false;
+                        }, false);
                         return;
                     }
                     API.SevDesk.SevDeskClient.Instance.SetAccessToken(SecureStringHelper.ConvertToSecureString(token));
