@@ -136,7 +136,9 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 {
                     if (action == Strings.SendToCloud)
                         await SyncToCloud();
-                    else if (action != Strings.FetchFromCloud)
+                    else if (action == Strings.FetchFromCloud)
+                        await SyncFromCloud(null);
+                    else
                         EventManager.Instance.LogWarning(new AppWarningEvent
                         {
                             Message = $"Unkown result received: {action}",
