@@ -104,9 +104,9 @@ public partial class AdjustPrivacyModalPageViewModel : BaseViewModel
         {
             await SetBusyAsync(true, Dispatcher);
 
-            // When tracking is off, the device is still asked once more. Its answer replaces
+            // When tracking is on, the device is asked once more. Its answer replaces
             // AllowAppTracking and is saved through the change handler.
-            if (!AllowAppTracking)
+            if (AllowAppTracking)
                 await RequestTrackingAuthorization();
 
             await DispatchManager.Instance.DispatchAsync(() =>
