@@ -19,6 +19,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             if (query.TryGetValue("printingtime", out var param) && param is TimeSpan itemParameter)
             {
                 PrintingTimeSpan = itemParameter;
+                CalculateTimeSpam();
                 // The generated setter stays silent for an unchanged value. This call notifies
                 // regardless.
                 OnPropertyChanged(nameof(PrintingTimeSpan));
