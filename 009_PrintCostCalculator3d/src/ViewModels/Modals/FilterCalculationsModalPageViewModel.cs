@@ -113,11 +113,13 @@ public partial class FilterCalculationsModalPageViewModel : AppViewModel, IQuery
             else Filter.Materials = [];
 
             // A zero minimum or a maximum at HighestPrice counts as the full range, so the bound
-            // is not written and the filter keeps whatever value it already had.
+            // is stored as 0, which is treated as unset.
             if (PriceMin > 0)
                 Filter.PriceMin = PriceMin;
+            else Filter.PriceMin = 0;
             if (PriceMax < HighestPrice)
                 Filter.PriceMax = PriceMax;
+            else Filter.PriceMax = 0;
 
             Filter.IsActive = true;
             // The previous page receives the filter under this key, not under "filter".
