@@ -76,31 +76,32 @@ namespace PrintCostCalculator3d.ViewModels.Modals
 
                 // A missing filter is created inactive and only marked active once all its values
                 // are set.
-                Filter ??= new() { Identifier = FilterIdentifier.MachineHourlyRate, IsActive = false, };
+                var filter = Filter ?? new() { Identifier = FilterIdentifier.MachineHourlyRate, IsActive = false, };
 
-                Filter.SearchText = SearchText;
+                filter.SearchText = SearchText;
                 // Searched fields are stored only with search text. If text is given but no field
                 // is selected, the filter keeps its earlier list.
                 if (!string.IsNullOrEmpty(SearchText))
                 {
                     if (SearchedProperties != null && SearchedProperties.Count > 0)
                     {
-                        Filter.SearchedPropertiesList = SearchedProperties.ToList();
+                        filter.SearchedPropertiesList = SearchedProperties.ToList();
                     }
                 }
                 else
                 {
-                    Filter.SearchedPropertiesList = new List<ListViewFilterProperty>();
+                    filter.SearchedPropertiesList = new List<ListViewFilterProperty>();
                 }
                 if (SelectedPrinters != null && SelectedPrinters.Count > 0)
                 {
-                    Filter.Printers = SelectedPrinters.ToList();
+                    filter.Printers = SelectedPrinters.ToList();
                 }
                 else
                 {
-                    Filter.Printers = new List<TelmeNia.Print3d.SQLite.Printer3d>();
+                    filter.Printers = new List<TelmeNia.Print3d.SQLite.Printer3d>();
                 }
-                Filter.IsActive = true;
+                filter.IsActive = true;
+                Filter = filter;
 
                 // The calling page receives the filter under this key.
                 await ShellNavigator.Instance.GoBackAsync(new()
