@@ -107,8 +107,8 @@ namespace PrintCostCalculator3d.ViewModels.Modals
 
                 // A filter made here starts inactive and is marked active only once all fields are
                 // filled, just before navigating.
-                Filter ??= new FilterMaterial3d() { Identifier = FilterIdentifier.Material, IsActive = false };
-                Filter.SearchText = SearchText;
+                var filter = Filter ?? new FilterMaterial3d() { Identifier = FilterIdentifier.Material, IsActive = false };
+                filter.SearchText = SearchText;
                 // When search text is set but no property is picked, SearchedPropertiesList is
                 // left as it was, which may still hold the list from a filter passed in.
                 if (!string.IsNullOrEmpty(SearchText))
@@ -117,38 +117,39 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     {
                         // The spread copies into a new list, so later edits to the dialog's
                         // collections do not alter the filter that was sent back.
-                        Filter.SearchedPropertiesList = [.. SearchedProperties];
+                        filter.SearchedPropertiesList = [.. SearchedProperties];
                     }
                 }
                 else
                 {
-                    Filter.SearchedPropertiesList = [];
+                    filter.SearchedPropertiesList = [];
                 }
                 if (SelectedManufacturers is not null && SelectedManufacturers.Count > 0)
                 {
-                    Filter.Manufacturers = [.. SelectedManufacturers];
+                    filter.Manufacturers = [.. SelectedManufacturers];
                 }
                 else
                 {
-                    Filter.Manufacturers = [];
+                    filter.Manufacturers = [];
                 }
 
                 if (SearchedColors is not null && SearchedColors.Count > 0)
                 {
-                    Filter.Colors = [.. SearchedColors];
+                    filter.Colors = [.. SearchedColors];
                 }
                 else
                 {
-                    Filter.Colors = [];
+                    filter.Colors = [];
                 }
                 if (SelectedFamilies is not null && SelectedFamilies.Count > 0)
                 {
-                    Filter.Families = [.. SelectedFamilies];
+                    filter.Families = [.. SelectedFamilies];
                 }
                 else
                 {
-                    Filter.Families = [];
+                    filter.Families = [];
                 }
+                Filter = filter;
                 Filter.IsActive = true;
                 // The filter goes back under the key "filter-materials", not the "filter" key read
                 // in ApplyQueryAttributes, so the previous page must read this key.
