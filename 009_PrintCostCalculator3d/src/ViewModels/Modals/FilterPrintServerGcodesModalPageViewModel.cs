@@ -184,7 +184,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             IsLoading = true;
 
             LastPrinterSlug = SettingsApp.RepetierServerPro_LastUsedPrinter;
-            LastServerId = SettingsApp.RepetierServerPro_LastUsedServer.ToObject(System.Guid.Empty);
+            LastServerId = SettingsApp.PrintServer_LastUsedServer.ToObject(System.Guid.Empty);
             Servers = SettingsApp.Print3dClients.ToObject<ObservableCollection<IPrint3dServerClient>>(
                 new ObservableCollection<IPrint3dServerClient>(), 
                 jsonContext: AppSourceGenerationContext.Default
@@ -311,6 +311,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             {
                 SearchedProperties.Clear();
                 SelectedModelGroups.Clear();
+                SearchedFileLocations.Clear();
                 if (Filter != null)
                 {
                     SearchText = Filter.SearchText;
@@ -328,6 +329,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     // anything once Refresh has filled ModelGroups; names the server no longer
                     // reports are dropped.
                     ModelGroups.Where(group => Filter.Groups.Contains(group.Name)).ForEach(SelectedModelGroups.Add);
+                    FileLocations.Where(Filter.FileLocationPropertiesList.Contains).ForEach(SearchedFileLocations.Add);
                     FilterCurrentPath = !Filter.IgnorePath;
                 }
                 else
