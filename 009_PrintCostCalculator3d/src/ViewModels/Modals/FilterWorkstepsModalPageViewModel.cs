@@ -63,34 +63,34 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 await SetBusyAsync();
                 // A filter created here starts inactive and becomes active only once saving
                 // reaches the end.
-                Filter ??= new FilterWorkstep()
+                FilterWorkstep workstepFilter = Filter ?? new FilterWorkstep()
                 {
                     Identifier = FilterIdentifier.Workstep,
                     IsActive = false
                 };
-                Filter.SearchText = SearchText;
+                workstepFilter.SearchText = SearchText;
                 // With search text set but no property selected, the filter keeps its earlier
                 // property list; clearing the search text always empties it.
                 if (!string.IsNullOrEmpty(SearchText))
                 {
                     if (SearchedProperties != null && SearchedProperties.Count > 0)
-                        Filter.SearchedPropertiesList = [.. SearchedProperties];
+                        workstepFilter.SearchedPropertiesList = [.. SearchedProperties];
                 }
                 else
-                    Filter.SearchedPropertiesList = [];
+                    workstepFilter.SearchedPropertiesList = [];
 
                 // Copied into a new list so the filter does not share the dialog's live
                 // collection.
                 if (SelectedWorkstepCategories != null && SelectedWorkstepCategories.Count > 0)
-                    Filter.Categories = [.. SelectedWorkstepCategories];
+                    workstepFilter.Categories = [.. SelectedWorkstepCategories];
                 else
-                    Filter.Categories = [];
+                    workstepFilter.Categories = [];
 
-                Filter.IsActive = true;
+                workstepFilter.IsActive = true;
 
                 // The result goes back under "filter-worksteps", while the incoming filter is read
                 // from "filter"; the calling page must use both keys.
-                await ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>() { { "filter-worksteps", Filter } });
+                await ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>() { { "filter-worksteps", workstepFilter } });
             }
             catch (Exception exc)
             {
