@@ -155,14 +155,15 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     // what is stored.
                     if (userData is not null)
                     {
+                        var newPassPhrase = EncryptionManager.GenerateBase64Key();
+                        // The same data is written back encrypted with the new phrase; if this
+                        // throws, PassPhrase keeps the old value.
+                        await FirebaseHandler.Instance.AddOrUpdateUserDataAsync(userData, null, false, newPassPhrase);
                         await DispatchManager.Instance.DispatchAsync(() =>
                         {
                             // Assigned on the UI thread because PassPhrase is bound.
-                            PassPhrase = EncryptionManager.GenerateBase64Key();
+                            PassPhrase = newPassPhrase;
                         });
-                        // The same data is written back encrypted with the new phrase; if this
-                        // throws, PassPhrase already holds the new value.
-                        await FirebaseHandler.Instance.AddOrUpdateUserDataAsync(userData, null, false, PassPhrase);
                         await ShellNavigator.Instance.DisplayAlertAsync(
                             Strings.DialogPassPhraseChangedSucceededHeadline,
                             Strings.DialogPassPhraseChangedSucceededContent,
