@@ -252,16 +252,15 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                                 EmailAddress = Email,
                             }
                         ];
-                        // A contact person object is always written, even when AddContactPerson is
-                        // off, so on the next edit AddContactPerson comes back as on.
-                        Customer.ContactPerson = new()
+                        // A contact person object is written only when AddContactPerson is on.
+                        Customer.ContactPerson = AddContactPerson ? new()
                         {
                             Salutation = ContactPersonSalutation,
                             FirstName = ContactPersonName,
                             LastName = ContactPersonLastName,
                             Email = ContactPersonEmail,
                             PhoneNumber = ContactPersonPhoneNumber,
-                        };
+                        } : null;
                         Customer.Addresses = [
                             new Address()
                             {
@@ -297,14 +296,14 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                                     EmailAddress = Email,
                                 }
                             ],
-                            ContactPerson = new()
+                            ContactPerson = AddContactPerson ? new()
                             {
                                 Salutation = ContactPersonSalutation,
                                 FirstName = ContactPersonName,
                                 LastName = ContactPersonLastName,
                                 Email = ContactPersonEmail,
                                 PhoneNumber = ContactPersonPhoneNumber,
-                            },
+                            } : null,
                             Addresses = [
                                 new Address()
                                 {
@@ -359,6 +358,10 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     AddPhoneNumber = Customer.PhoneNumbers.Count > 0;
                     if (AddPhoneNumber)
                         PhoneNumber = Customer.PhoneNumbers[0].Phone;
+
+                    AddEmail = Customer.EmailAddresses.Count > 0;
+                    if (AddEmail)
+                        Email = Customer.EmailAddresses[0].EmailAddress;
 
                     AddContactPerson = Customer.ContactPerson is not null;
                     if (AddContactPerson && Customer.ContactPerson is not null)
