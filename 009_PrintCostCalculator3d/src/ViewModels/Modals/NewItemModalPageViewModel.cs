@@ -155,7 +155,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             {
                 // Without an item the form keeps its current values.
                 if (Item is null) return;
-                Id = Item.Id;
+                if (!Preset) Id = Item.Id;
                 Name = Item.Name;
                 SKU = Item.SKU;
                 Manufacturer = Item.Manufacturer;
@@ -366,8 +366,8 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             get => item;
         }
         /// <summary>
-        /// A new item gets a fresh Guid here; LoadItemForEdit overwrites it with the stored item's
-        /// Id.
+        /// A new item gets a fresh Guid here; when editing, LoadItemForEdit overwrites it with the
+        /// stored item's Id.
         /// </summary>
         Guid id = Guid.NewGuid();
         public Guid Id
