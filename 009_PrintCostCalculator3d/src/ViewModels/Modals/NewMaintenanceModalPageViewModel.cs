@@ -192,14 +192,15 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         {
             try
             {
-                // Date is not copied here, so in edit mode the date field keeps its current value
-                // rather than the stored one.
+                // Date is copied as well, so in edit mode the date field shows the stored value
+                // rather than the current time.
                 if (Maintenance is not null)
                 {
                     Id = Maintenance.Id;
                     Description = Maintenance.Description;
                     Duration = Maintenance.Duration;
                     Costs = Maintenance.Costs;
+                    Date = Maintenance.Date;
                 }
             }
             catch (Exception exc)
