@@ -289,11 +289,13 @@ public partial class NewPrintFileInfoModalPageViewModel : AppViewModel, IQueryAt
 
     partial void OnFileChanged(File3d? value)
     {
+        if (FileUsage != null && FileUsage.File == value)
+            return;
         if (value != null)
         {
-            // Choosing a file replaces FileUsage with a fresh usage, which triggers
-            // OnFileUsageChanged and LoadItemForEdit, so Quantity resets to 1 and Id takes the new
-            // usage's Id on every file change.
+            // Choosing a file other than the current usage's file replaces FileUsage with a fresh
+            // usage, which triggers OnFileUsageChanged and LoadItemForEdit, so Quantity resets to 1
+            // and Id takes the new usage's Id on such a file change.
             FileUsage = new()
             {
                 File = value,
