@@ -6,6 +6,7 @@ using PrintCostCalculator3d.Models.EventLogger;
 using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Models.Singleton;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Diagnostics.CodeAnalysis;
 
 namespace PrintCostCalculator3d.ViewModels.Modals;
@@ -65,7 +66,7 @@ public partial class NewPrintFileModalPageViewModel : AppViewModel, IQueryAttrib
     {
         // Switching to filament mode (index 1) refreshes Volume from the current length, because
         // Volume may still hold a value typed in volume mode.
-        if (value is 1 && float.TryParse(Diameter, out float diameter))
+        if (value is 1 && TryParseDiameter(Diameter, out float diameter))
         {
             Volume = CalculateVolumeFromLength((float)Length, diameter);
         }
@@ -83,7 +84,7 @@ public partial class NewPrintFileModalPageViewModel : AppViewModel, IQueryAttrib
     {
         // A diameter that does not parse leaves Volume at its previous value instead of zeroing
         // it.
-        if (float.TryParse(Diameter, out float diameter))
+        if (TryParseDiameter(Diameter, out float diameter))
         {
             Volume = CalculateVolumeFromLength((float)value, diameter);
         }
@@ -93,7 +94,7 @@ public partial class NewPrintFileModalPageViewModel : AppViewModel, IQueryAttrib
     string diameter = "1.75";
     partial void OnDiameterChanged(string value)
     {
-        if (float.TryParse(value, out float diameter))
+        if (TryParseDiameter(value, out float diameter))
         {
             Volume = CalculateVolumeFromLength((float)Length, diameter);
         }
@@ -213,7 +214,7 @@ public partial class NewPrintFileModalPageViewModel : AppViewModel, IQueryAttrib
                 // Filament mode recomputes the volume here rather than trusting Volume, so a
                 // diameter that does not parse leaves volume null and the file is stored with
                 // volume 0 and no weight.
-                case 1 when float.TryParse(Diameter, out float diameter):
+                case 1 when TryParseDiameter(Diameter, out float diameter):
                     volume = CalculateVolumeFromLength((float)Length, diameter);
                     break;
             }
@@ -310,6 +311,10 @@ public partial class NewPrintFileModalPageViewModel : AppViewModel, IQueryAttrib
     /// </summary>
     float CalculateVolumeFromLength(float length, float diameter)
         => MathF.Round((length * 100) * (MathF.Pow((diameter / 10f) / 2f, 2) * MathF.PI), 2);
+
+    private static bool TryParseDiameter(string text, out float diameter)
+        => float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out diameter)
+        || float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out diameter);
 
     #endregion
 
