@@ -194,8 +194,8 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     }
                     else
                     {
-                        // Uses the page's Id, which is a fresh Guid unless LoadItemForEdit copied
-                        // it from a preset. The same Id is then used for this new record.
+                        // Uses the page's Id, which is a fresh Guid for a new printer, also when
+                        // the form was filled from a preset. The same Id is then used for this new record.
                         this.Printer = new()
                         {
                             Id = Id,
@@ -319,7 +319,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 if (Printer is not null)
                 {
                     // Remapping for edit
-                    Id = Printer.Id;
+                    Id = Preset ? Guid.NewGuid() : Printer.Id;
                     Type = Printer.Type;
                     MaterialFamily = Printer.MaterialType;
                     Model = Printer.Model;
