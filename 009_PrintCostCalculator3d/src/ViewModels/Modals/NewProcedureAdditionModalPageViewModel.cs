@@ -280,7 +280,8 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             {
                 if (ProcedureAddition != null)
                 {
-                    Id = ProcedureAddition.Id;
+                    if (!Preset)
+                        Id = ProcedureAddition.Id;
                     Name = ProcedureAddition.Name;
                     Description = ProcedureAddition.Description;
                     ToolTip = ProcedureAddition.ToolTip;
