@@ -220,7 +220,8 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 {
                     // Id is copied as well, so an edit saves over the existing record and does not
                     // create a new one.
-                    Id = CalculationParameter.Id;
+                    if (!Preset)
+                        Id = CalculationParameter.Id;
                     Name = CalculationParameter.Name;
                     Description = CalculationParameter.Description;
                     Type = CalculationParameter.Type;
