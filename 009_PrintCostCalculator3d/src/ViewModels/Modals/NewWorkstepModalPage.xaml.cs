@@ -97,10 +97,10 @@ public partial class NewWorkstepModalPageViewModel : AppViewModel, IQueryAttribu
         {
             await SetBusyAsync(true, Dispatcher);
             await LoadWorkstepCategoriesFromDatabase();
-            // Falls back to the first loaded category when none matches Category's Id, so Save can
-            // run without a prior choice; if the list is empty or null the selection stays null
-            // and Save stays disabled.
-            await DispatchManager.Instance.DispatchAsync(() => { SelectedWorkstepCategory = WorkstepCategories?.FirstOrDefault(m => m?.Id == Category?.Id) ?? WorkstepCategories?.FirstOrDefault(); }, false);
+            // Falls back to the first loaded category when none matches Category's Id (or, without
+            // Category, the current selection's Id), so Save can run without a prior choice; if the
+            // list is empty or null the selection stays null and Save stays disabled.
+            await DispatchManager.Instance.DispatchAsync(() => { SelectedWorkstepCategory = WorkstepCategories?.FirstOrDefault(m => m?.Id == (Category?.Id ?? SelectedWorkstepCategory?.Id)) ?? WorkstepCategories?.FirstOrDefault(); }, false);
         }
         catch (Exception exc)
         {
