@@ -227,6 +227,7 @@ public partial class ProcessPrintFilesModalPageViewModel : AppViewModel, IQueryA
         DispatchManager.Instance.Dispatch(() =>
         {
             IsRefreshing = false;
+            IsProcessing = false;
         });
     }
     void IncrementFilesDone()
