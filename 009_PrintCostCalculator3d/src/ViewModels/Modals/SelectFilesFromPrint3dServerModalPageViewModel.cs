@@ -597,16 +597,18 @@ public partial class SelectFilesFromPrint3dServerModalPageViewModel : AppViewMod
         }
         DispatchManager.Instance.Dispatch(async () =>
         {
+            PrintServerPrinters = [];
+            SelectedPrinterSlug = string.Empty;
             await Refresh().ConfigureAwait(false);
         });
     }
     partial void OnSelectedPrinterSlugChanged(string value)
     {
-        // The slug is written into the same setting that LoadSettings reads as the last used
-        // server id.
-        if (!IsLoading)
+        // Selecting a printer saves the id of its server as the last used server, which
+        // LoadSettings reads back.
+        if (!IsLoading && SelectedServer is not null)
         {
-            SettingsApp.PrintServer_LastUsedServer = value;
+            SettingsApp.PrintServer_LastUsedServer = SelectedServer.Id.ToString();
             TelmeNia.Maui.MauiSettingsGeneric<SettingsApp>.SaveSetting(setting => SettingsApp.PrintServer_LastUsedServer);
         }
     }
