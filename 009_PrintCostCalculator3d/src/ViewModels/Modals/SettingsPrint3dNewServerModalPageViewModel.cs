@@ -388,6 +388,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     ServerAddress = Client.ApiTargetPath;
                     ServerName = Client.ServerName;
                     AccessToken = Client.ApiKey;
+                    RefreshInterval = Client.RefreshInterval;
                 }
             }
             catch (Exception exc)
