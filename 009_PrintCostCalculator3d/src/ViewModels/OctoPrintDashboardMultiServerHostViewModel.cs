@@ -57,10 +57,9 @@ namespace PrintCostCalculator3d.ViewModels
 
                 IsLicenseValid = LicenseManager.LicensesIsValid;
                 LicenseManager.OnLicenseStateChanged += LicenseManager_OnLicenseStateChanged;
-                // The handler is attached to the collection that exists now. A load later swaps
-                // Servers for a new instance, and Add or Remove on that new instance does not
-                // reach this handler; only the replacement itself is saved, through
-                // OnServersChanged.
+                // The handler is attached to the collection that exists now. When a load later
+                // swaps Servers for a new instance, the handler moves to that instance in
+                // OnServersChanging and OnServersChanged.
                 Servers.CollectionChanged += OctoPrintServers_CollectionChanged;
 
                 InterTabClient = new DragablzInterTabClient("OctoPrintMultiServerDashboard");
@@ -219,8 +218,15 @@ namespace PrintCostCalculator3d.ViewModels
 
         [ObservableProperty]
         ObservableCollection<OctoPrintClient> servers = new();
+        partial void OnServersChanging(ObservableCollection<OctoPrintClient> value)
+        {
+            if (Servers is not null)
+                Servers.CollectionChanged -= OctoPrintServers_CollectionChanged;
+        }
         partial void OnServersChanged(ObservableCollection<OctoPrintClient> value)
         {
+            if (value is not null)
+                value.CollectionChanged += OctoPrintServers_CollectionChanged;
             if (!IsLoading)
             {
                 _ = DatabaseHandler.Instance.SetSettings(ApplicationSettingsKey.OctoPrint_Servers, value);
