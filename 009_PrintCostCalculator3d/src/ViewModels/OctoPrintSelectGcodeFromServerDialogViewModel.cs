@@ -156,12 +156,6 @@ namespace PrintCostCalculator3d.ViewModels
 
         private void CreateModelViewInfos()
         {
-            Canvas file = new Canvas();
-            file.Children.Add(new PackIconMaterial() { Kind = PackIconMaterialKind.File });
-
-            Canvas folder = new Canvas();
-            folder.Children.Add(new PackIconMaterial() { Kind = PackIconMaterialKind.Folder });
-
             ModelViews = new CollectionViewSource()
             {
                 Source = Models.Select(m => new OctoPrintModelViewInfo()
@@ -169,7 +163,7 @@ namespace PrintCostCalculator3d.ViewModels
                     Name = m.Name,
                     Model = m,
                     Type = m.Type,
-                    Icon = m.Type == "folder" ? folder : file,
+                    Icon = CreateIconCanvas(m.Type == "folder" ? PackIconMaterialKind.Folder : PackIconMaterialKind.File),
                     GroupName = m.Location
                 })
                 .ToList()
@@ -179,6 +173,13 @@ namespace PrintCostCalculator3d.ViewModels
             ModelViews.SortDescriptions.Add(new SortDescription("Type", ListSortDirection.Ascending));
             ModelViews.GroupDescriptions.Add(new PropertyGroupDescription("GroupName"));
             FilterModelView();
+        }
+
+        private static Canvas CreateIconCanvas(PackIconMaterialKind kind)
+        {
+            Canvas canvas = new Canvas();
+            canvas.Children.Add(new PackIconMaterial() { Kind = kind });
+            return canvas;
         }
 
         void FilterModelView()
