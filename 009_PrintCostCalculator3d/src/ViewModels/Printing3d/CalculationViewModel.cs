@@ -210,6 +210,7 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
             }
             await DispatchManager.UpdateUIThreadSaveAsync(() =>
             {
+                IsLoadingCalculations = false;
                 IsBusyCounter--;
             });
         }
@@ -399,9 +400,9 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
                             await _dialogCoordinator.HideMetroDialogAsync(this, _dialog);
 
                             bool result = false;
-                            foreach (ExporterTemplate template in instance.Templates)
+                            foreach (ExporterTemplate template in instance.SelectedTemplates)
                             {
-                                ExcelHandler.WriteCalculationsToExporterTemplate(calculations, instance.ExportPath, template, CultureInfo.CurrentCulture, instance.ExportAsPdf);
+                                result = ExcelHandler.WriteCalculationsToExporterTemplate(calculations, instance.ExportPath, template, CultureInfo.CurrentCulture, instance.ExportAsPdf);
 								if (result is false) break;
 							}
                             if (result)
