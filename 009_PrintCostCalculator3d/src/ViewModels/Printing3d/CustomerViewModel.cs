@@ -262,7 +262,7 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
                     });
                 if (result == MessageDialogResult.Affirmative)
                 {
-                    string? path = FileManager.SaveFile(StaticStrings.FilterExcelFile);
+                    string? path = FileManager.SaveFile(asPdf ? "PDF (*.pdf)|*.pdf" : StaticStrings.FilterExcelFile);
                     // An empty or null path means the save-file dialog was cancelled, so nothing
                     // is exported.
                     if (!string.IsNullOrEmpty(path))
