@@ -147,9 +147,16 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
                 {
                     IsBusyCounter++;
                 }).ConfigureAwait(true);
-                // This early return still runs the decrement at the end of the method, so the busy
+                // This early return runs its own decrement, so the busy
                 // counter stays balanced.
-                if (IsLoadingPrinters) return;
+                if (IsLoadingPrinters)
+                {
+                    await DispatchManager.UpdateUIThreadSaveAsync(() =>
+                    {
+                        IsBusyCounter--;
+                    }).ConfigureAwait(true);
+                    return;
+                }
                 await Task.Run(async () =>
                 {
                     await DispatchManager.UpdateUIThreadSaveAsync(() =>
@@ -171,14 +178,17 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
                         // view.
                         CreateViewInfos();
 
-                        // Cleared only on success; if the load throws, the flag stays true and
-                        // later loads return early.
+                        // Cleared here on success; if the load throws, the catch below clears it.
                         IsLoadingPrinters = false;
                     }).ConfigureAwait(true);
                 }).ConfigureAwait(true);
             }
             catch (Exception exc)
             {
+                await DispatchManager.UpdateUIThreadSaveAsync(() =>
+                {
+                    IsLoadingPrinters = false;
+                }).ConfigureAwait(true);
                 LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
                 EventManager.Instance.LogError(exc);
                 await _dialogCoordinator.ShowMessageAsync(this,
