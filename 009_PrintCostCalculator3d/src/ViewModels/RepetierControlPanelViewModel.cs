@@ -1247,16 +1247,13 @@ namespace PrintCostCalculator3d.ViewModels
                     // Only dropped files whose lower-cased extension is in the allowed G-code list
                     // are handed to the upload dialog.
                     List<string> validFiles = files.Where(file => GlobalStaticConfiguration.Gcode_ValidFileTypes.Contains(Path.GetExtension(file).ToLower())).ToList();
-                    if (files.Count() > 0)
+                    if (validFiles.Count > 0)
                     {
-                        foreach (var file in files)
+                        try { await OpenAndSendGcodeFileAction(validFiles); }
+                        catch (Exception ex)
                         {
-                            try { await OpenAndSendGcodeFileAction(validFiles); }
-                            catch (Exception ex)
-                            {
-                                LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, ex.TargetSite, ex.Message));
-                                EventManager.Instance.LogError(ex);
-                            }
+                            LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, ex.TargetSite, ex.Message));
+                            EventManager.Instance.LogError(ex);
                         }
                     }
 
@@ -1340,7 +1337,7 @@ namespace PrintCostCalculator3d.ViewModels
                     }
                     else if (index == 1)
                     {
-                        if (SetExtruderTemp2 == SelectedExtruder.TempSet)
+                        if (Extruders.Count > 1 && SetExtruderTemp2 == Extruders[1].TempSet)
                             return;
                         await Server.SetExtruderTemperatureAsync(index, Convert.ToInt32(SetExtruderTemp2));
                     }
@@ -1454,7 +1451,7 @@ namespace PrintCostCalculator3d.ViewModels
         public ICommand PrintModelCommand => new RelayCommand(async (p) => { await PrintModelAction(); });
         private async Task PrintModelAction()
         {
-            var model = SelectedModelView.Model;
+            var model = SelectedModelView?.Model;
             if (model == null)
                 return;
 
@@ -1731,6 +1728,7 @@ namespace PrintCostCalculator3d.ViewModels
                 {
                     _dispatcherTimer.Stop();
                     DatabaseHandler.Instance.SetSettings(ApplicationSettingsKey.RepetierServerPro_LastPrinterSlug, pInfo.Printer.Slug);
+                    Printer = pInfo.Printer.Slug;
                     await OnViewVisibleAsync();
                 }
             }
