@@ -149,14 +149,21 @@ namespace PrintCostCalculator3d.ViewModels
                 // no events or timer are wired.
                 if (Servers?.FirstOrDefault(s => s.ServerName == Server) is RepetierClient server)
                 {
+                    if (this.Instance is not null)
+                    {
+                        this.Instance.Error -= Server_Error;
+                        this.Instance.WebSocketDataReceived -= Server_WebSocketDataReceived;
+                    }
                     this.Instance = server;
-                    // Handlers are added with += and never removed. Each call to InitServer for
-                    // the same client adds them again, and OnViewVisibleAsync calls it on every
-                    // show.
+                    // Handlers are removed from the previous client before being added, so
+                    // repeated calls from OnViewVisibleAsync do not stack them.
+                    this.Instance.Error -= Server_Error;
+                    this.Instance.WebSocketDataReceived -= Server_WebSocketDataReceived;
                     this.Instance.Error += Server_Error;
                     this.Instance.WebSocketDataReceived += Server_WebSocketDataReceived;
                     LastUsedServerId = Instance.Id;
                     // Watch dog
+                    _dispatcherTimer.Tick -= DispatcherTimer_Tick;
                     _dispatcherTimer.Tick += DispatcherTimer_Tick;
                     // WebSocketInterval is read in whole seconds. With the default of 0 the
                     // interval is TimeSpan.Zero. OnWebSocketIntervalChanged keeps the interval in
@@ -185,9 +192,8 @@ namespace PrintCostCalculator3d.ViewModels
             WeakReferenceMessenger.Default.Register<RepetierDashboardHostViewModel, object, string>(this, Messages.OnTimerStopped.ToString(), (r, m) => r.OnTimerStopped(m));
             WeakReferenceMessenger.Default.Register<RepetierDashboardHostViewModel, RepetierClient, string>(this, Messages.OnCheckServerConnection.ToString(), async (r, m) => await r.OnCheckServerConnection(m));
 
-            // This handler forwards a Tuple, but the OnRefreshData registration below expects a
-            // RepetierDashboardHostViewModel. The messenger routes by exact type, so the two do
-            // not reach each other.
+            // This handler forwards this view model, matching the RepetierDashboardHostViewModel
+            // type of the OnRefreshData registration below. The messenger routes by exact type.
             WeakReferenceMessenger.Default.Register<RepetierDashboardHostViewModel, Tuple<RepetierClient, string>, string>(this, Messages.OnServerSettingsChanged.ToString(), (r, m) => r.OnServerSettingsChanged(m));
             WeakReferenceMessenger.Default.Register<RepetierDashboardHostViewModel, object, string>(this, Messages.OnRefreshSettings.ToString(), (r, m) => r.OnRefreshSettings(m));
             WeakReferenceMessenger.Default.Register<RepetierDashboardHostViewModel, RepetierDashboardHostViewModel, string>(this, Messages.OnRefreshData.ToString(), async (r, m) => await r.OnRefreshData(m));
@@ -360,7 +366,7 @@ namespace PrintCostCalculator3d.ViewModels
         {
             try
             {
-                WeakReferenceMessenger.Default.Send(instance, Messages.OnRefreshData.ToString());
+                WeakReferenceMessenger.Default.Send(this, Messages.OnRefreshData.ToString());
             }
             catch (Exception) { }
         }
