@@ -126,8 +126,8 @@ namespace PrintCostCalculator3d.ViewModels
             {
                 IsLicenseValid = LicenseManager.LicensesIsValid;
                 LicenseManager.OnLicenseStateChanged += LicenseManager_OnLicenseStateChanged;
-                // Subscribes to the collection instance created by the field initializer; any
-                // later assignment to Servers leaves this handler attached to the old instance.
+                // Subscribes to the collection instance created by the field initializer; the
+                // settings load moves this handler to the loaded instance.
                 Servers.CollectionChanged += Servers_CollectionChanged;
 
                 _dialogCoordinator = dialogCoordinator;
@@ -277,11 +277,12 @@ namespace PrintCostCalculator3d.ViewModels
                             // hooks skip SetSettings; without it, loading would write every value
                             // just read straight back to the database.
                             IsLoading = true;
-                            // Replacing the collection does not move the CollectionChanged
-                            // subscription made in the constructor; that handler stays on the
-                            // initial empty collection, so adds and removes on the loaded list
-                            // save nothing through it.
+                            // Replacing the collection moves the CollectionChanged subscription
+                            // from the previous collection to the loaded one, so adds and removes
+                            // on the loaded list are saved through it.
+                            if (Servers is not null) Servers.CollectionChanged -= Servers_CollectionChanged;
                             Servers = DatabaseHandler.GetSettingsObject(settings, ApplicationSettingsKey.RepetierServerPro_Servers, new ObservableCollection<RepetierClient>());
+                            if (Servers is not null) Servers.CollectionChanged += Servers_CollectionChanged;
                             HasServers = Servers?.Count > 0;
 
                             LastUsedServerId = DatabaseHandler.GetSettingsObject(settings, ApplicationSettingsKey.RepetierServerPro_LastUsedServerId, Guid.Empty);
