@@ -225,7 +225,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                     string fileName = $"{Strings.Backup}_{DateTime.Now:yyyy_MM_dd_HH_mm_ss}.json";
                     string fileDir = Path.Combine("Backups", fileName);
 
-                    using MemoryStream ms = new(Encoding.ASCII.GetBytes(jsonString));
+                    using MemoryStream ms = new(Encoding.UTF8.GetBytes(jsonString));
                     // The file saver may let the user choose a location. "Backups" is passed as
                     // the folder hint.
                     FileSaverResult fileInfo = await FileHelper.SaveFileAsync(
@@ -233,6 +233,8 @@ namespace PrintCostCalculator3d.ViewModels.Settings
                                 fileName,
                                 ms,
                                 "Backups");
+                    if (!fileInfo.IsSuccessful)
+                        return;
 
                     await DispatchManager.Instance.DispatchAsync(() =>
                     {
