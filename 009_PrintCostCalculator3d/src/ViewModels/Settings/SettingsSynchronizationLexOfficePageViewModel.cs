@@ -90,10 +90,10 @@ public partial class SettingsSynchronizationLexOfficePageViewModel : AppViewMode
     }
 
     /// <summary>
-    /// Only the customer command is notified. The sync-all and vendor commands also depend on this
-    /// flag, but they do not re-check CanExecute when it changes.
+    /// The customer, vendor and sync-all commands depend on this flag and re-check CanExecute
+    /// when it changes.
     /// </summary>
-    [ObservableProperty, NotifyCanExecuteChangedFor(nameof(SynchronizeCustomersCommand))]
+    [ObservableProperty, NotifyCanExecuteChangedFor(nameof(SynchronizeCustomersCommand)), NotifyCanExecuteChangedFor(nameof(SyncAllActiveCommand)), NotifyCanExecuteChangedFor(nameof(SynchronizeVendorsCommand))]
     bool accessTokenValid = false;
 
     [ObservableProperty, NotifyCanExecuteChangedFor(nameof(SynchronizeCustomersCommand))]
@@ -200,8 +200,8 @@ public partial class SettingsSynchronizationLexOfficePageViewModel : AppViewMode
         {
             await SetBusyAsync(true, Dispatcher);
 
-            // Each import is called with a null parameter, so after this dialog it asks for its
-            // own confirmation as well.
+            // Each import is called with a true parameter, so after this dialog it does not ask
+            // for its own confirmation.
             if (await ShellNavigator.Instance.DisplayAlertAsync(Strings.DialogSyncAllActiveElementsHeadline, Strings.DialogSyncAllActiveElementsContent, Strings.Sync, Strings.Close))
             {
                 await DispatchManager.Instance.DispatchAsync(() =>
@@ -213,18 +213,18 @@ public partial class SettingsSynchronizationLexOfficePageViewModel : AppViewMode
                 var client = new LexOfficeClient(AccessToken);
                 if (SyncCustomers && SyncVendors)
                 {
-                    // Both imports run at the same time. Each one turns busy and IsSyncing on and
-                    // off by itself, so the first one to finish clears them while the other is
-                    // still running.
-                    await Task.WhenAll([SynchronizeCustomers(null), SynchronizeVendors(null)]);
+                    // Both imports run one after the other. Each one turns busy and IsSyncing on
+                    // and off by itself.
+                    await SynchronizeCustomers(true);
+                    await SynchronizeVendors(true);
                 }
                 else if (SyncCustomers)
                 {
-                    await SynchronizeCustomers(null);
+                    await SynchronizeCustomers(true);
                 }
                 else if (SyncVendors)
                 {
-                    await SynchronizeVendors(null);
+                    await SynchronizeVendors(true);
                 }
             }
         }
