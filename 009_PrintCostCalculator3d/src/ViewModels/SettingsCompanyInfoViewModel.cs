@@ -112,6 +112,7 @@ public partial class SettingsCompanyInfoViewModel : ViewModelBase
                 Dictionary<ApplicationSettingsKey, object> settings =
                     await DatabaseHandler.Instance.GetSettingsDictionaryAsync([
                         ApplicationSettingsKey.Exporter_AddCompanyInfo,
+                        ApplicationSettingsKey.LexOffice_EnableLexOfficeSync,
                         ApplicationSettingsKey.Company_Name,
                         ApplicationSettingsKey.Company_Address,
                         ApplicationSettingsKey.Company_City,
@@ -142,6 +143,10 @@ public partial class SettingsCompanyInfoViewModel : ViewModelBase
                         AddCompanyInfoToExport =
                             GetSettingsObject<bool>(settings,
                                 ApplicationSettingsKey.Exporter_AddCompanyInfo);
+
+                        EnableLexOfficeSync =
+                            GetSettingsObject<bool>(settings,
+                                ApplicationSettingsKey.LexOffice_EnableLexOfficeSync);
 
                         CompanyName = GetSettingsObject<string>(settings,
                             ApplicationSettingsKey.Company_Name);
