@@ -73,7 +73,7 @@ namespace PrintCostCalculator3d.ViewModels
         {
             if (!IsLoading)
             {
-                DatabaseHandler.Instance.SetSettings(ApplicationSettingsKey.SevDesk_EnableSync, value, false);
+                DatabaseHandler.Instance.SetSettings(ApplicationSettingsKey.SevDesk_AccessToken, value, false);
             }
         }
 
@@ -125,9 +125,8 @@ namespace PrintCostCalculator3d.ViewModels
                         ApplicationSettingsKey.LexOffice_EnableSyncOnStartup,
                         ApplicationSettingsKey.LexOffice_AccessToken,
 
-                        ApplicationSettingsKey.LexOffice_EnableSync,
-                        ApplicationSettingsKey.LexOffice_EnableSyncOnStartup,
-                        ApplicationSettingsKey.LexOffice_AccessToken,
+                        ApplicationSettingsKey.SevDesk_EnableSync,
+                        ApplicationSettingsKey.SevDesk_AccessToken,
                     });
                     await DispatchManager.UpdateUIThreadSaveAsync(() =>
                     {
@@ -141,8 +140,8 @@ namespace PrintCostCalculator3d.ViewModels
                             EnableLexOfficeSync = DatabaseHandler.GetSettingsObject(settings, ApplicationSettingsKey.LexOffice_EnableSync, false);
                             LexOfficeToken = DatabaseHandler.GetSettingsObject<string>(settings, ApplicationSettingsKey.LexOffice_AccessToken, null);
 
-                            EnableSevDeskSync = DatabaseHandler.GetSettingsObject(settings, ApplicationSettingsKey.LexOffice_EnableSync, false);
-                            SevDeskToken = DatabaseHandler.GetSettingsObject<string>(settings, ApplicationSettingsKey.LexOffice_AccessToken, null);
+                            EnableSevDeskSync = DatabaseHandler.GetSettingsObject(settings, ApplicationSettingsKey.SevDesk_EnableSync, false);
+                            SevDeskToken = DatabaseHandler.GetSettingsObject<string>(settings, ApplicationSettingsKey.SevDesk_AccessToken, null);
 
                             IsLoading = false;
                             LogHelper.LogInfoFormatThreadSave(logger, Strings.EventPageRefreshedFormated, nameof(SettingsCustomersViewModel));
