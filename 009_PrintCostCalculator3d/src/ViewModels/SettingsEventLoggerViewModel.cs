@@ -85,6 +85,7 @@ namespace PrintCostCalculator3d.ViewModels
                         }
                         catch (Exception ex)
                         {
+                            IsLoading = false;
                             // Errors while applying values are only logged; the dialog appears
                             // only for failures caught by the outer handler.
                             LogHelper.LogErrorThreadSave(logger,
