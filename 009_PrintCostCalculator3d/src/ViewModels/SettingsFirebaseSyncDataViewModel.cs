@@ -205,6 +205,8 @@ namespace PrintCostCalculator3d.ViewModels
                     await DispatchManager.UpdateUIThreadSaveAsync(() =>
                     {
                         IsLoggedIn = LoggedIn = false;
+                        Username = string.Empty;
+                        Password = string.Empty;
                     });
                 }
             }
