@@ -320,23 +320,22 @@ namespace PrintCostCalculator3d.ViewModels
                 });
                 await Task.Run(async () =>
                 {
-                    // The sync runs first, and the clear is decided afterwards by reading
-                    // ClearPresetsBeforeSyncing at that moment, off the UI thread.
-                    await DatabasePresetsHandler.Instance.SyncWithFirebaseAsync();
+                    // The clear is decided first by reading ClearPresetsBeforeSyncing at that
+                    // moment, off the UI thread, and the sync runs afterwards.
                     if (ClearPresetsBeforeSyncing)
                     {
                         // Table mappings are fetched before clearing all tables.
                         DatabasePresetsHandler.Instance.GetTableMappings();
                         await DatabasePresetsHandler.Instance.TryClearAllTableAsync();
                     }
+                    await DatabasePresetsHandler.Instance.SyncWithFirebaseAsync();
                     // Reloads all four lists and both options so the page shows the state after
                     // sync and clear.
                     await LoadDatabaseSettingsAction();
                     await DispatchManager.UpdateUIThreadSaveAsync(() =>
                     {
-                        // IsSyncing is reset only on the success path; if an exception is thrown
-                        // inside the task, it stays true and the early return above blocks further
-                        // syncs.
+                        // IsSyncing is reset here on the success path, and again after the catch
+                        // below so an exception inside the task does not block further syncs.
                         IsSyncing = false;
                     });
                 });
@@ -349,6 +348,7 @@ namespace PrintCostCalculator3d.ViewModels
             }
             await DispatchManager.UpdateUIThreadSaveAsync(() =>
             {
+                IsSyncing = false;
                 IsBusyCounter--;
             });
         }
