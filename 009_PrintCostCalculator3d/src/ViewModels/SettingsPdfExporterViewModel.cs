@@ -167,6 +167,7 @@ namespace PrintCostCalculator3d.ViewModels
                         }
                         catch (Exception ex)
                         {
+                            IsLoading = false;
                             LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, ex.TargetSite, ex.Message));
                             EventManager.Instance.LogError(ex);
                         }
