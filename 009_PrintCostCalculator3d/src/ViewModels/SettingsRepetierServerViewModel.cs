@@ -266,8 +266,8 @@ namespace PrintCostCalculator3d.ViewModels
             if (string.IsNullOrEmpty(Testfile))
             {
                 _ = await _dialogCoordinator.ShowMessageAsync(this,
-                    Strings.DialogGcodeFileSentSuccessfullyHeadline,
-                        string.Format(Strings.DialogGcodeFileSentSuccessfullyFormatedContent, Testfile)
+                    Strings.DialogGcodeFileSentFailedHeadline,
+                        string.Format(Strings.DialogGcodeFileSentFailedFormatedContent, Testfile)
                     );
                 return;
             }
