@@ -17,7 +17,8 @@ public partial class CalculationsPage : ContentPage
 
     ~CalculationsPage()
     {
-        this.Loaded -= ((CalculationsPageViewModel)BindingContext).Pages_Loaded;
+        if (BindingContext is CalculationsPageViewModel viewModel)
+            this.Loaded -= viewModel.Pages_Loaded;
     }
 
     protected override void OnAppearing()
