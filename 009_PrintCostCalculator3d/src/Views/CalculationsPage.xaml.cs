@@ -53,11 +53,16 @@ public partial class CalculationsPage : ContentPage
 
     void OnCalculationSelected(object sender, EventArgs e)
     {
-        // The event args object itself is passed as the Calculation query parameter for the detail
+        // The selected calculation is passed as the Calculation query parameter for the detail
         // page.
+        var calculation = e is SelectionChangedEventArgs args
+            ? args.CurrentSelection?.FirstOrDefault()
+            : (sender as BindableObject)?.BindingContext;
+        if (calculation is null)
+            return;
         Shell.Current.GoToAsync(nameof(Views.CalculationDetailPage), true, new Dictionary<string, object>
         {
-            {nameof(CalculationDetailViewModel.Calculation), e}
+            {nameof(CalculationDetailViewModel.Calculation), calculation}
         });
     }
 
