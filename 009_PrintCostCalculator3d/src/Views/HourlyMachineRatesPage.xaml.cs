@@ -35,11 +35,17 @@ public partial class HourlyMachineRatesPage : ContentPage
 
     void OnMachineHourlyRatesSelected(object sender, EventArgs e)
     {
-        // The event args object is handed over as the MachineHourlyRates query parameter of the
+        // The selected item is handed over as the MachineHourlyRates query parameter of the
         // detail page.
+        object selected = e switch
+        {
+            SelectionChangedEventArgs s => s.CurrentSelection?.Count > 0 ? s.CurrentSelection[0] : null,
+            ItemTappedEventArgs t => t.Item,
+            _ => (sender as BindableObject)?.BindingContext,
+        };
         Shell.Current.GoToAsync(nameof(Views.HourlyMachineRatesDetailPage), true, new Dictionary<string, object>
         {
-            {nameof(MachineHourlyRatesDetailViewModel.MachineHourlyRates), e}
+            {nameof(MachineHourlyRatesDetailViewModel.MachineHourlyRates), selected}
         });
     }
     #endregion
