@@ -55,7 +55,7 @@ public partial class FilterMaterialsModalPage : ContentPage
 
     private async void ListViewColors_ItemTapped(object? sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
-        if(sender is not null && (sender as SfListView)?.SelectedItem is ListViewColorEntry tappedColor)
+        if(sender is not null && e.DataItem is ListViewColorEntry tappedColor)
         {
             DisplayModal displayModal = new()
             {
