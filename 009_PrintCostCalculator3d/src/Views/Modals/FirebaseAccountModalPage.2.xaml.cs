@@ -196,7 +196,7 @@ public partial class FirebaseAccountModalPage : ContentPage
             Binding = new Binding(nameof(FirebaseAccountModalPageViewModel.BiometricAuthed)),
             Value = true,
         };
-        authedTrigger.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = true });
+        authedTrigger.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = false });
         biometricAuthStyle.Triggers.Add(authedTrigger);
         biometricAuthStyle.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = true });
         biometricAuthView.Style = biometricAuthStyle;
