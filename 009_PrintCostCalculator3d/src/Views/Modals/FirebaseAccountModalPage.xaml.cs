@@ -15,7 +15,6 @@ public partial class FirebaseAccountModalPage : ContentPage
 
     ~FirebaseAccountModalPage()
     {
-        InitializeComponent();
     }
 
     protected override void OnAppearing()
