@@ -4,10 +4,13 @@ namespace PrintCostCalculator3d.Views.Modals;
 
 public partial class InitialSetupModalPage : ContentPage
 {
+    private readonly InitialSetupModalPageViewModel _viewModel;
+
     public InitialSetupModalPage(InitialSetupModalPageViewModel viewModel)
     {
         InitializeComponent();
         BindingContext = viewModel;
+        _viewModel = viewModel;
         // The handler is read from BindingContext, so this line must follow the assignment above;
         // the cast assumes the binding context is still an InitialSetupModalPageViewModel.
         this.Loaded += ((InitialSetupModalPageViewModel)BindingContext).Pages_Loaded;
@@ -15,7 +18,8 @@ public partial class InitialSetupModalPage : ContentPage
 
     ~InitialSetupModalPage()
     {
-        this.Loaded -= ((InitialSetupModalPageViewModel)BindingContext).Pages_Loaded;
+        if (_viewModel != null)
+            this.Loaded -= _viewModel.Pages_Loaded;
     }
     
     protected override void OnAppearing()
