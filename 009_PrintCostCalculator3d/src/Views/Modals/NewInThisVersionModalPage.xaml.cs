@@ -9,7 +9,9 @@ public partial class NewInThisVersionModalPage : ContentPage
         BindingContext = viewModel;
     }
 
-    ~NewInThisVersionModalPage() => InitializeComponent();
+    ~NewInThisVersionModalPage()
+    {
+    }
 
     protected override void OnAppearing()
     {
