@@ -20,8 +20,8 @@ public partial class ScanBarcodeModalPage : ContentPage
 
     ~ScanBarcodeModalPage()
     {
-        InitializeComponent();
-        Loaded -= ((ScanBarcodeModalPageViewModel)BindingContext).Pages_Loaded;
+        if (BindingContext is ScanBarcodeModalPageViewModel viewModel)
+            Loaded -= viewModel.Pages_Loaded;
     }
     #endregion
 
