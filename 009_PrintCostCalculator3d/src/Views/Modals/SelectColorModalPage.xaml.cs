@@ -39,7 +39,7 @@ public partial class SelectColorModalPage : ContentPage
 
     ~SelectColorModalPage()
     {
-        InitializeComponent();
-        Loaded -= ((SelectColorModalPageViewModel)BindingContext).Pages_Loaded;
+        try { Loaded -= ((SelectColorModalPageViewModel)BindingContext).Pages_Loaded; }
+        catch (Exception) { }
     }
 }
