@@ -123,4 +123,19 @@ public class TreeMapTests
         ((ITreeMapItemInfo)treeMap).UpdateTreeMapLayout();
         Assert.Equal(396 * 256, Items(treeMap).Sum(group => Area(group.ViewPortBounds)), 1);
     }
+    [Fact]
+    public void Turning_the_legend_off_with_drill_down_removes_it_and_keeps_one_header()
+    {
+        var treeMap = LaidOut(treeMap =>
+        {
+            treeMap.EnableDrillDown = true;
+            treeMap.LegendSettings = new TreeMapLegendSettings { ShowLegend = true };
+            treeMap.Levels.Add(new TreeMapLevel { GroupPath = nameof(Sale.Region) });
+        });
+
+        treeMap.LegendSettings.ShowLegend = false;
+
+        Assert.Empty(treeMap.GetVisualTreeDescendants().OfType<LegendLayout>());
+        Assert.Single(treeMap.GetVisualTreeDescendants().OfType<DrillDownHeaderLayout>());
+    }
 }
