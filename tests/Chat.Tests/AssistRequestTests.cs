@@ -45,4 +45,13 @@ public class AssistRequestTests
         Assert.Equal(["Draft"], requests);
         Assert.Empty(assist.AssistItems);
     });
+
+    [Fact]
+    public Task ARequestIsAddedWhenASourceHasNoConverter() => Ui.Run(() =>
+    {
+        var assist = new SfAIAssistView { ItemsSource = new List<object>() };
+        SendRequest(assist, "Cost of 40 g PLA?");
+
+        Assert.Equal(["Cost of 40 g PLA?"], assist.AssistItems.Select(i => i.Text));
+    });
 }
