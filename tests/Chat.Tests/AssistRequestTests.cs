@@ -54,4 +54,26 @@ public class AssistRequestTests
 
         Assert.Equal(["Cost of 40 g PLA?"], assist.AssistItems.Select(i => i.Text));
     });
+
+    sealed class ByText(DataTemplate first, DataTemplate other) : DataTemplateSelector
+    {
+        protected override DataTemplate OnSelectTemplate(object item, BindableObject container) => ((IAssistItem)item).Text == "first" ? first : other;
+    }
+
+    [Fact]
+    public async Task AResponseTemplateSelectorIsAskedForEachItem()
+    {
+        SfAIAssistView assist = null!;
+        await Ui.Run(() =>
+        {
+            assist = new SfAIAssistView { ResponseItemTemplate = new ByText(new DataTemplate(() => new Label()), new DataTemplate(() => new Button())) };
+            assist.AssistItems.Add(new AssistItem { Text = "first" });
+            assist.AssistItems.Add(new AssistItem { Text = "second" });
+        });
+        await Ui.Run(() =>
+        {
+            var rows = assist.GetVisualTreeDescendants().OfType<SfListView>().Single().VisualContainer.Children.OfType<ListViewItem>().Where(r => r.ItemType == ItemType.Item).ToList();
+            Assert.Equal([typeof(Label), typeof(Button)], rows.Select(r => r.Content!.GetType()));
+        });
+    }
 }
