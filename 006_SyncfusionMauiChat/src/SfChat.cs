@@ -921,8 +921,8 @@ namespace Syncfusion.Maui.Chat
                         control.ChatListView.IsLazyLoading = false;
                         // The Auto branch relies on the list's built-in load-more row at the start
                         // and drops any header.
-                        control.ChatListView.LoadMoreTemplate = control.ChatListView.LoadMoreTemplate != null
-                           ? control.ChatListView.LoadMoreTemplate
+                        control.ChatListView.LoadMoreTemplate = control.LoadMoreTemplate != null
+                           ? control.LoadMoreTemplate
                            : control.ChatListView.CreateLoadMoreTemplate(false);
                         control.ChatListView.LoadMorePosition = LoadMorePosition.Start;
                         control.ChatListView.LoadMoreOption = (LoadMoreOption)newValue;
