@@ -62,6 +62,16 @@ public class SendMessageTests
     });
 
     [Fact]
+    public Task ShiftWithAnotherKeyReachesTheSingleLineEditor() => Ui.Run(() =>
+    {
+        var chat = new SfChat { CurrentUser = Me, AllowMultilineInput = false };
+        var shiftLeft = new KeyEventArgs(KeyboardKey.Left, isShiftKeyPressed: true);
+        chat.GetVisualTreeDescendants().OfType<ChatFooterView>().Single().RaiseKey(shiftLeft);
+
+        Assert.False(shiftLeft.Handled);
+    });
+
+    [Fact]
     public Task AHandledSendLeavesMessagesAndEditorToTheHandler() => Ui.Run(() =>
     {
         var chat = NewChat();
