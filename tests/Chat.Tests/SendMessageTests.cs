@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Windows.Input;
 using Syncfusion.Maui.Chat;
 using Syncfusion.Maui.Chat.Internals;
@@ -142,6 +143,26 @@ public class SendMessageTests
 
         var rows = chat.GetVisualTreeDescendants().OfType<SfListView>().Single().VisualContainer.Children.OfType<ListViewItem>().Where(r => r.ItemType == ItemType.Item);
         Assert.Equal([typeof(DateTimeMessageTemplate), typeof(IncomingDateTimeInputMessageTemplate)], rows.Select(r => r.Content!.GetType()));
+    });
+
+    [Fact]
+    public Task PickingACalendarDateRepliesInACultureWithoutSlashes() => Ui.Run(() =>
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var chat = NewChat();
+            chat.Messages.Add(new CalendarMessage { Author = new Author { Name = "Shop" }, Text = "Pick-up date?" });
+            var calendar = chat.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Calendar.SfCalendar>().Single();
+            calendar.GetVisualTreeDescendants().OfType<DatePicker>().Single().Date = new DateTime(2024, 3, 15);
+
+            Assert.Equal("15.03.2024", Assert.IsAssignableFrom<ITextMessage>(chat.Messages[1]).Text);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     });
 
     record Note(string From, string Text);
