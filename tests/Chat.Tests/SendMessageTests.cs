@@ -165,6 +165,15 @@ public class SendMessageTests
         }
     });
 
+    [Fact]
+    public Task TappingALinkWithoutASchemeDoesNotThrow() => Ui.Run(() =>
+    {
+        var chat = NewChat();
+        chat.Messages.Add(new HyperlinkMessage { Author = new Author { Name = "Shop" }, Text = "Our shop", Url = "www.example.org" });
+
+        chat.GetVisualTreeDescendants().OfType<IncomingHyperlinkUrlLabelView>().Single().RaiseTap(new TapEventArgs(Point.Zero));
+    });
+
     record Note(string From, string Text);
 
     sealed class NoteConverter : IChatMessageConverter
