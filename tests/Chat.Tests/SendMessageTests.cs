@@ -174,6 +174,18 @@ public class SendMessageTests
         chat.GetVisualTreeDescendants().OfType<IncomingHyperlinkUrlLabelView>().Single().RaiseTap(new TapEventArgs(Point.Zero));
     });
 
+    [Fact]
+    public Task TheLoadMoreTemplateIsKeptWhenTheBehaviorChanges() => Ui.Run(() =>
+    {
+        var chat = NewChat();
+        chat.LoadMoreTemplate = new DataTemplate(() => new Label { Text = "Older messages" });
+        chat.LoadMoreBehavior = LoadMoreOption.Manual;
+        Assert.Equal("Older messages", Assert.IsType<Label>(chat.GetVisualTreeDescendants().OfType<ListViewHeaderItem>().Single().Content).Text);
+
+        chat.LoadMoreBehavior = LoadMoreOption.Auto;
+        Assert.Contains(chat.GetVisualTreeDescendants().OfType<Label>(), label => label.Text == "Older messages");
+    });
+
     record Note(string From, string Text);
 
     sealed class NoteConverter : IChatMessageConverter
