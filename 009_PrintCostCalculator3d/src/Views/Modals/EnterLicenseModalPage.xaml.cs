@@ -16,7 +16,6 @@ public partial class EnterLicenseModalPage : ContentPage
     }
     ~EnterLicenseModalPage()
     {
-        InitializeComponent();
         Loaded -= ((EnterLicenseModalPageViewModel)BindingContext).Pages_Loaded;
     }
 
