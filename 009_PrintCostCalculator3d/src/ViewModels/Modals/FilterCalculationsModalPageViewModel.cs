@@ -90,42 +90,42 @@ public partial class FilterCalculationsModalPageViewModel : AppViewModel, IQuery
             await SetBusyAsync(true, Dispatcher);
             // A new filter starts inactive and is only switched on once all fields have been
             // copied into it.
-            Filter ??= new FilterCalculation3d()
+            var filter = Filter ?? new FilterCalculation3d()
             {
                 Identifier = PrintCostCalculator3d.Enums.FilterIdentifier.Calculation,
                 IsActive = false,
             };
-            Filter.SearchText = SearchText;
+            filter.SearchText = SearchText;
             // Fields are only kept with search text. Empty text clears them, but text with no
             // fields chosen leaves the previous list in place.
             if (!string.IsNullOrEmpty(SearchText))
             {
                 if (SearchedProperties is not null && SearchedProperties.Count > 0)
-                    Filter.SearchedPropertiesList = [.. SearchedProperties];
+                    filter.SearchedPropertiesList = [.. SearchedProperties];
             }
-            else Filter.SearchedPropertiesList = [];
+            else filter.SearchedPropertiesList = [];
             if (SelectedPrinters is not null && SelectedPrinters.Count > 0)
-                Filter.Printers = [.. SelectedPrinters];
-            else Filter.Printers = [];
+                filter.Printers = [.. SelectedPrinters];
+            else filter.Printers = [];
 
             if (SelectedMaterials is not null && SelectedMaterials.Count > 0)
-                Filter.Materials = [.. SelectedMaterials];
-            else Filter.Materials = [];
+                filter.Materials = [.. SelectedMaterials];
+            else filter.Materials = [];
 
             // A zero minimum or a maximum at HighestPrice counts as the full range, so the bound
             // is stored as 0, which is treated as unset.
             if (PriceMin > 0)
-                Filter.PriceMin = PriceMin;
-            else Filter.PriceMin = 0;
+                filter.PriceMin = PriceMin;
+            else filter.PriceMin = 0;
             if (PriceMax < HighestPrice)
-                Filter.PriceMax = PriceMax;
-            else Filter.PriceMax = 0;
+                filter.PriceMax = PriceMax;
+            else filter.PriceMax = 0;
 
-            Filter.IsActive = true;
+            filter.IsActive = true;
             // The previous page receives the filter under this key, not under "filter".
             await TelmeNia.Shared.Core.NavigationManager.ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>()
             {
-                { "filter-calculations", Filter },
+                { "filter-calculations", filter },
             });
         }
         catch (Exception exc)
