@@ -211,54 +211,54 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 await SetBusyAsync();
                 // A new filter starts inactive and is only marked active once all fields below are
                 // set.
-                Filter ??= new()
+                var filter = Filter ?? new()
                 {
                     Identifier = FilterIdentifier.PrintServerFiles,
                     IsActive = false
                 };
-                Filter.SearchText = SearchText;
+                filter.SearchText = SearchText;
                 // A non-empty search text with no selected properties keeps the list from an
                 // earlier filter; only an empty search text clears it.
                 if (!string.IsNullOrEmpty(SearchText))
                 {
                     if (SearchedProperties != null && SearchedProperties.Count > 0)
                     {
-                        Filter.SearchedPropertiesList = [.. SearchedProperties];
+                        filter.SearchedPropertiesList = [.. SearchedProperties];
                     }
                 }
                 else
                 {
-                    Filter.SearchedPropertiesList = [];
+                    filter.SearchedPropertiesList = [];
                 }
                 if (SearchedFileLocations != null && SearchedFileLocations.Count > 0)
                 {
-                    Filter.FileLocationPropertiesList = [.. SearchedFileLocations];
+                    filter.FileLocationPropertiesList = [.. SearchedFileLocations];
                 }
                 else
                 {
-                    Filter.FileLocationPropertiesList = [];
+                    filter.FileLocationPropertiesList = [];
                 }
                 if (SelectedModelGroups != null && SelectedModelGroups.Count > 0)
                 {
                     // Groups are stored by name rather than by instance, so they can be matched
                     // again after ModelGroups is reloaded.
-                    Filter.Groups = [.. SelectedModelGroups.Select(gg => gg.Name)];
+                    filter.Groups = [.. SelectedModelGroups.Select(gg => gg.Name)];
                 }
                 else
                 {
-                    Filter.Groups = [];
+                    filter.Groups = [];
                 }
                 // FilterCurrentPath is the inverse of IgnorePath; its default of true means the
                 // current path is filtered.
-                Filter.IgnorePath = !FilterCurrentPath;
-                Filter.TimeStamp = DateTime.Now;
-                Filter.IsActive = true;
+                filter.IgnorePath = !FilterCurrentPath;
+                filter.TimeStamp = DateTime.Now;
+                filter.IsActive = true;
 
                 // The previous page has to read the filter from the "filter-gcodes" key, which
                 // differs from the "filter" key read in ApplyQueryAttributes.
                 await ShellNavigator.Instance.GoBackAsync(new()
                 {
-                    { "filter-gcodes", Filter }
+                    { "filter-gcodes", filter }
                 });
             }
             catch (Exception ex)
