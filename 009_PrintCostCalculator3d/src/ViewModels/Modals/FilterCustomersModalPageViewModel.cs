@@ -135,39 +135,39 @@ public partial class FilterCustomersModalPageViewModel : AppViewModel, IQueryAtt
         {
             await SetBusyAsync(true, Dispatcher);
             // If no filter came in, a new customer filter is created and starts inactive.
-            Filter ??= new()
+            var filter = Filter ?? new()
             {
                 Identifier = FilterIdentifier.Customer,
                 IsActive = false,
             };
-            Filter.SearchText = SearchText;
+            filter.SearchText = SearchText;
             // With search text set but no field ticked, the list already on the filter is left
             // unchanged. With empty text the list is cleared, and LoadFilterItem reads empty text
             // as "search all fields".
             if (!string.IsNullOrEmpty(SearchText))
             {
                 if (SearchedProperties != null && SearchedProperties.Count > 0)
-                    Filter.SearchedPropertiesList = SearchedProperties.ToList();
+                    filter.SearchedPropertiesList = SearchedProperties.ToList();
             }
             else
-                Filter.SearchedPropertiesList = [];
+                filter.SearchedPropertiesList = [];
             if (SearchedCustomerTypes != null && SearchedCustomerTypes.Count > 0)
-                Filter.CustomerTypePropertiesList = SearchedCustomerTypes.ToList();
+                filter.CustomerTypePropertiesList = SearchedCustomerTypes.ToList();
             else
-                Filter.CustomerTypePropertiesList = [];
+                filter.CustomerTypePropertiesList = [];
             if (SearchedHandlers != null && SearchedHandlers.Count > 0)
-                Filter.HandlerPropertiesList = SearchedHandlers.ToList();
+                filter.HandlerPropertiesList = SearchedHandlers.ToList();
             else
-                Filter.HandlerPropertiesList = [];
+                filter.HandlerPropertiesList = [];
 
             // The filter is marked active only after its lists are filled, right before it is
             // handed back.
-            Filter.IsActive = true;
+            filter.IsActive = true;
             // The result goes back under "filter-customers", while ApplyQueryAttributes reads the
             // incoming filter from "filter".
             await TelmeNia.Shared.Core.NavigationManager.ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>()
                 {
-                    { "filter-customers", Filter },
+                    { "filter-customers", filter },
                 });
         }
         catch (Exception exc)
