@@ -79,32 +79,32 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             try
             {
                 await SetBusyAsync(true, Dispatcher);
-                Filter ??= new Models.Filtering.Custom.FilterEvent()
+                var filter = Filter ?? new Models.Filtering.Custom.FilterEvent()
                 {
                     Identifier = Enums.FilterIdentifier.Events,
                     IsActive = false
                 };
-                Filter.SearchText = SearchText;
+                filter.SearchText = SearchText;
                 // Empty search text clears the searched fields. Text with no fields ticked keeps
                 // whatever list the filter already had.
                 if (!string.IsNullOrEmpty(SearchText))
                 {
                     if (SearchedProperties != null && SearchedProperties.Count > 0)
                     {
-                        Filter.SearchedPropertiesList = SearchedProperties.ToList();
+                        filter.SearchedPropertiesList = SearchedProperties.ToList();
                     }
                 }
                 else
                 {
-                    Filter.SearchedPropertiesList = [];
+                    filter.SearchedPropertiesList = [];
                 }
-                Filter.IsActive = true;
+                filter.IsActive = true;
                 // The result goes back under "filter-events", while ApplyQueryAttributes reads the
                 // incoming filter from "filter", a different key.
                 await Shared.Core.NavigationManager.ShellNavigator.Instance.GoBackAsync(
                     new Dictionary<string, object>
                     {
-                        { "filter-events", Filter }
+                        { "filter-events", filter }
                     });
             }
             catch (Exception ex)
