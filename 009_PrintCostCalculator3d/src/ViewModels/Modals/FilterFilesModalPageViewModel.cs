@@ -122,33 +122,33 @@ public partial class FilterFilesModalPageViewModel : AppViewModel, IQueryAttribu
         try
         {
             await SetBusyAsync(true, Dispatcher);
-            Filter ??= new FilterFile3d
+            var filter = Filter ?? new FilterFile3d
             {
                 Identifier = FilterIdentifier.Files,
                 IsActive = false
             };
-            Filter.SearchText = SearchText;
+            filter.SearchText = SearchText;
             // If there is text but no field is selected, the previous SearchedPropertiesList is
             // kept. Empty text clears the list.
             if (!string.IsNullOrEmpty(SearchText))
             {
                 if (this.SearchedProperties != null && this.SearchedProperties.Count > 0)
                 {
-                    Filter.SearchedPropertiesList = [.. this.SearchedProperties];
+                    filter.SearchedPropertiesList = [.. this.SearchedProperties];
                 }
             }
             else
             {
-                Filter.SearchedPropertiesList = [];
+                filter.SearchedPropertiesList = [];
             }
 
             // A new filter starts inactive and only becomes active once its fields are filled in.
-            Filter.IsActive = true;
+            filter.IsActive = true;
             // The calling page receives the filter under "filter-files", not under the "filter"
             // key read in ApplyQueryAttributes.
             await ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>
             {
-                { "filter-files", Filter },
+                { "filter-files", filter },
             });
         }
         catch (Exception exc)
