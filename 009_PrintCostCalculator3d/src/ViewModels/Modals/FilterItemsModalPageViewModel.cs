@@ -76,31 +76,31 @@ public partial class FilterItemsModalPageViewModel : AppViewModel, IQueryAttribu
     private async Task Save() {
         try {
             await SetBusyAsync(true, Dispatcher);
-            Filter ??= new() {
+            var filter = Filter ?? new() {
                 Identifier = Enums.FilterIdentifier.Item,
                 IsActive = false,
             };
-            Filter.SearchText = SearchText;
+            filter.SearchText = SearchText;
             // A non-empty search with nothing ticked keeps the properties already stored on the
             // filter. An empty search clears them.
             if (!string.IsNullOrEmpty(SearchText)) {
                 if (SearchedProperties != null && SearchedProperties.Count > 0)
-                    Filter.SearchedPropertiesList = SearchedProperties.ToList();
+                    filter.SearchedPropertiesList = SearchedProperties.ToList();
             }
             else {
-                Filter.SearchedPropertiesList = [];
+                filter.SearchedPropertiesList = [];
             }
 
             if (SelectedManufacturers != null && SelectedManufacturers.Count > 0)
-                Filter.Manufacturers = SelectedManufacturers.ToList();
+                filter.Manufacturers = SelectedManufacturers.ToList();
             else
-                Filter.Manufacturers = [];
+                filter.Manufacturers = [];
 
             // A new filter starts inactive and only becomes active once saved.
-            Filter.IsActive = true;
+            filter.IsActive = true;
             // The filter is returned under "filter-items", while it arrives under "filter".
             await TelmeNia.Shared.Core.NavigationManager.ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object> {
-                {  "filter-items", Filter },
+                {  "filter-items", filter },
             });
         }
         catch (Exception exc) {
