@@ -142,40 +142,40 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 await SetBusyAsync(true, Dispatcher);
                 // With no incoming filter, a new one is made here so that saving always hands one
                 // back.
-                Filter ??= new FilterPrintServer()
+                var filter = Filter ?? new FilterPrintServer()
                 {
                     Identifier = Enums.FilterIdentifier.PrintServers,
                     IsActive = false
                 };
-                Filter.SearchText = SearchText;
+                filter.SearchText = SearchText;
                 if (!string.IsNullOrEmpty(SearchText))
                 {
                     if (SearchedProperties != null && SearchedProperties.Count > 0)
                     {
-                        Filter.SearchedPropertiesList = [.. SearchedProperties];
+                        filter.SearchedPropertiesList = [.. SearchedProperties];
                     }
                 }
                 else
                 {
                     // Without search text, no property restriction is stored.
-                    Filter.SearchedPropertiesList = [];
+                    filter.SearchedPropertiesList = [];
                 }
                 if (SearchedTargets != null && SearchedTargets.Count > 0)
                 {
-                    Filter.Targets = [.. SearchedTargets];
+                    filter.Targets = [.. SearchedTargets];
                 }
                 else
                 {
                     // An empty target selection is saved as an empty list, never as null.
-                    Filter.Targets = [];
+                    filter.Targets = [];
                 }
                 // Set last, so the filter is only marked active once search text, properties and
                 // targets are filled in.
-                Filter.IsActive = true;
+                filter.IsActive = true;
                 // The previous page gets the filter under "filter-printservers", not under the
                 // "filter" key this page reads on arrival.
                 await ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>() {
-                    { "filter-printservers", Filter },
+                    { "filter-printservers", filter },
                 });
             }
             catch (Exception exc)
