@@ -108,41 +108,41 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             {
                 await SetBusyAsync(true, Dispatcher);
                 // A new filter stays inactive until every field below is copied.
-                Filter ??= new()
+                var filter = Filter ?? new()
                 {
                     Identifier = FilterIdentifier.Printer,
                     IsActive = false
                 };
-                Filter.SearchText = SearchText;
+                filter.SearchText = SearchText;
                 // Searched fields are kept only with search text. If there is text but no field is
                 // checked, the previous field list is left unchanged.
                 if (!string.IsNullOrEmpty(SearchText))
                 {
                     if (SearchedProperties is not null && SearchedProperties.Count > 0)
-                        Filter.SearchedPropertiesList = [.. SearchedProperties];
+                        filter.SearchedPropertiesList = [.. SearchedProperties];
                 }
-                else Filter.SearchedPropertiesList = new();
+                else filter.SearchedPropertiesList = new();
 
                 // The spread copies into new lists, so later edits to the selections do not change
                 // the returned filter.
                 if (SelectedManufacturers is not null && SelectedManufacturers.Count > 0)
-                    Filter.Manufacturers = [.. SelectedManufacturers];
-                else Filter.Manufacturers = [];
+                    filter.Manufacturers = [.. SelectedManufacturers];
+                else filter.Manufacturers = [];
 
                 if (SelectedFamilies is not null && SelectedFamilies.Count > 0)
-                    Filter.Families = [.. SelectedFamilies];
-                else Filter.Families = [];
+                    filter.Families = [.. SelectedFamilies];
+                else filter.Families = [];
 
                 if (SelectedTypes is not null && SelectedTypes.Count > 0)
-                    Filter.Types = [.. SelectedTypes];
-                else Filter.Types = [];
+                    filter.Types = [.. SelectedTypes];
+                else filter.Types = [];
 
                 // The filter is marked active only after all fields are copied; if the copying
                 // throws, IsActive is not set here.
-                Filter.IsActive = true;
+                filter.IsActive = true;
 
                 await ShellNavigator.Instance.GoBackAsync(new Dictionary<string, object>() { {
-                            "filter-printers", Filter
+                            "filter-printers", filter
                         } }).ConfigureAwait(false);
             }
             catch (Exception exc)
