@@ -308,7 +308,8 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             {
                 if (Material is not null)
                 {
-                    Id = Material.Id;
+                    if (!Preset)
+                        Id = Material.Id;
                     Name = Material.Name;
                     SKU = Material.SKU;
                     MaterialFamily = Material.MaterialFamily;
