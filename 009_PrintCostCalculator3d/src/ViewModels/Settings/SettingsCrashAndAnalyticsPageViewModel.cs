@@ -104,9 +104,9 @@ namespace PrintCostCalculator3d.ViewModels.Settings
             {
                 await SetBusyAsync(true, Dispatcher);
 
-                // When tracking is off, the permission request runs before navigating back. A
+                // When tracking is on, the permission request runs before navigating back. A
                 // granted or denied result is stored through OnAllowAppTrackingChanged.
-                if (!AllowAppTracking)
+                if (AllowAppTracking)
                 {
                     await RequestTrackingAuthorization();
                 }
@@ -184,7 +184,7 @@ namespace PrintCostCalculator3d.ViewModels.Settings
         {
             try
             {
-                if (!AllowAppTracking)
+                if (AllowAppTracking)
                 {
                     await RequestTrackingAuthorization();
                 }
