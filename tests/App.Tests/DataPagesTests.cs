@@ -1,3 +1,4 @@
+using System.Globalization;
 using MauiHost;
 using Microsoft.Extensions.DependencyInjection;
 using PrintCostCalculator3d;
@@ -167,6 +168,44 @@ public class DataPagesTests
         Assert.Equal(("Mr", "Jonas", "Weber"), (kept.Salutation, kept.Name, kept.LastName));
         HourlyMachineRate keptRate = Assert.Single(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
         Assert.Equal(("Workshop", 1000, 80), (keptRate.Name, keptRate.ReplacementCosts, keptRate.MachineHours));
+    }
+
+    /// <summary>NewCustomerModalPage: a customer edited and saved keeps its e-mail address, and without a contact person
+    /// none is stored.</summary>
+    [Fact]
+    public async Task ACustomersEmailIsKeptOverAnEdit()
+    {
+        string folder = NewFolder();
+        await OpenAppAsync(folder);
+        await DatabaseHandler.Instance.SetCustomerAsync(new() { Name = "Jonas", EmailAddresses = [new() { EmailAddress = "jonas@example.com" }] });
+        MauiApp app = await Start(folder);
+        NewCustomerModalPageViewModel customer = await Resolve<NewCustomerModalPageViewModel>(app);
+        Customer3d stored = Assert.Single(await DatabaseHandler.Instance.GetCustomersWithChildrenAsync());
+        await Ui(() => { customer.ApplyQueryAttributes(new Dictionary<string, object> { ["customer"] = stored }); return true; });
+        await customer.SaveCommand.ExecuteAsync(null);
+
+        await OpenAppAsync(folder);
+        Customer3d kept = Assert.Single(await DatabaseHandler.Instance.GetCustomersWithChildrenAsync());
+        Assert.Equal("jonas@example.com", Assert.Single(kept.EmailAddresses).EmailAddress);
+        Assert.Null(kept.ContactPerson);
+    }
+
+    /// <summary>NewPrintFileModalPage in filament mode with a comma culture: the preset diameter "1.75" gives 1 m of
+    /// filament its volume in cm³.</summary>
+    [Fact]
+    public async Task AFilamentFilesVolumeIsRightWithACommaCulture()
+    {
+        MauiApp app = await Start(NewFolder());
+        NewPrintFileModalPageViewModel file = await Resolve<NewPrintFileModalPageViewModel>(app);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new("de-DE");
+        try
+        {
+            await Ui(() => { file.Name = "Benchy"; file.SelectedIndex = 1; file.Length = 1; file.Duration = 2; return true; });
+            await file.SaveCommand.ExecuteAsync(null);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(2.41, file.File!.Volume, 2);
     }
 
     /// <summary>DeleteItem of an item's and an hourly rate's row: after the user confirms, both are gone.</summary>
