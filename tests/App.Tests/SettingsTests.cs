@@ -6,6 +6,7 @@ using PrintCostCalculator3d.Models.Settings;
 using PrintCostCalculator3d.Models.Singleton;
 using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels;
+using PrintCostCalculator3d.ViewModels.Modals;
 using PrintCostCalculator3d.ViewModels.Settings;
 using PrintCostCalculator3d.Views;
 using TelmeNia.Print3d.SQLite;
@@ -202,6 +203,24 @@ public class SettingsTests
         for (int i = 0; i < 100 && !Went(); i++) await Task.Delay(50);
         Assert.True(Went(), string.Join(" ", visited));
         Assert.False(SettingsApp.DemoMode_Enabled);
+    }
+
+    /// <summary>App tracking switched off on the privacy dialog and on the crash-and-analytics page stays off after saving,
+    /// although the device (stand-in) grants tracking when asked.</summary>
+    [Fact]
+    public async Task TrackingSwitchedOffStaysOffAfterSaving()
+    {
+        MauiApp app = await Start(NewFolder());
+        AdjustPrivacyModalPageViewModel dialog = await Resolve<AdjustPrivacyModalPageViewModel>(app);
+        await Ui(() => dialog.AllowAppTracking = false);
+        await dialog.SaveCommand.ExecuteAsync(null);
+        SettingsCrashAndAnalyticsPageViewModel page = await Resolve<SettingsCrashAndAnalyticsPageViewModel>(app);
+        await Ui(() => page.AllowAppTracking = false);
+        await page.SaveCommand.ExecuteAsync(null);
+        await Task.Delay(200);
+
+        Assert.False(await Ui(() => dialog.AllowAppTracking || page.AllowAppTracking));
+        Assert.False(SettingsApp.Privacy_AllowAppTracking);
     }
 
     /// <summary>An action that fails (a file that is no backup) logs its error; the event manager page shows it, and
