@@ -51,6 +51,8 @@ public partial class SettingsSynchronizationSevDeskPageViewModel : AppViewModel,
 
     [ObservableProperty]
     [NotifyCanExecuteChangedFor(nameof(SynchronizeCustomersCommand))]
+    [NotifyCanExecuteChangedFor(nameof(SyncAllActiveCommand))]
+    [NotifyCanExecuteChangedFor(nameof(SynchronizeVendorsCommand))]
     bool accessTokenValid = false;
 
     [ObservableProperty]
@@ -162,22 +164,17 @@ public partial class SettingsSynchronizationSevDeskPageViewModel : AppViewModel,
                     this.IsSyncing = true;
                 });
                 LexOfficeClient client = new(this.AccessToken);
-                // When both kinds are enabled, customer and vendor sync run concurrently, and this
-                // waits until both finish.
+                // When both kinds are enabled, customer and vendor sync run one after the other.
+                // The user confirmed above, so neither asks again.
                 if (this.SyncCustomers && this.SyncVendors)
                 {
-                    List<Task> syncs =
-                        new() {
-                            this.SynchronizeCustomers(),
-                            this.SynchronizeVendors(),
-                        };
-                    // Wait for all synchronizations to finish
-                    await Task.WhenAll(syncs);
+                    await SynchronizeCustomers(true);
+                    await SynchronizeVendors(true);
                 }
                 else if (this.SyncCustomers)
-                    await SynchronizeCustomers();
+                    await SynchronizeCustomers(true);
                 else if (this.SyncVendors)
-                    await SynchronizeVendors();
+                    await SynchronizeVendors(true);
             }
         }
         catch (Exception exc)
@@ -385,8 +382,8 @@ public partial class SettingsSynchronizationSevDeskPageViewModel : AppViewModel,
 
     partial void OnAccessTokenChanged(string value)
     {
-        // A token counts as valid whenever it is non-empty. This flag gates the customer sync
-        // command through NotifyCanExecuteChangedFor.
+        // A token counts as valid whenever it is non-empty. This flag gates the sync commands
+        // through NotifyCanExecuteChangedFor.
         AccessTokenValid = !string.IsNullOrEmpty(value);
         // An empty token is never persisted, so clearing the field keeps the previously stored
         // token.
