@@ -127,6 +127,16 @@ namespace PrintCostCalculator3d.ViewModels
                     }
                 }
             }
+            catch (FirebaseAuthHttpException ex)
+            {
+                // A refused registration (e.g. the email exists already) is a failed one.
+                EventManager.Instance.LogError(ex);
+                if (onFail is not null)
+                {
+                    if (inBackground) await Task.Run(onFail);
+                    else await onFail();
+                }
+            }
             catch (Exception ex)
             {
                 EventManager.Instance.LogError(ex);
