@@ -145,6 +145,23 @@ public class SettingsTests
         Assert.Equal("Filamentwerk Kiel", (await Resolve<SettingsCalculatorExportCompanyInfoPageViewModel>(app)).CompanyName);
     }
 
+    /// <summary>A backup without a password keeps accented text as it is; a save dialog that is cancelled records no backup.</summary>
+    [Fact]
+    public async Task ABackupKeepsAccentedTextAndACancelledSaveRecordsNone()
+    {
+        MauiApp app = await Start(NewFolder());
+        SettingsCalculatorExportCompanyInfoPageViewModel company = await Resolve<SettingsCalculatorExportCompanyInfoPageViewModel>(app);
+        await Ui(() => company.CompanyName = "Müller Drucktechnik");
+        SettingsBackupPageViewModel backup = await Resolve<SettingsBackupPageViewModel>(app);
+        DateTime last = backup.LastBackup;
+        await Answering(ask => null, () => backup.BackupCommand.ExecuteAsync(null));
+        Assert.Equal(last, backup.LastBackup);
+
+        await Answering(ask => ask.Kind == "save" ? string.Empty : null, () => backup.BackupCommand.ExecuteAsync(null));
+        string file = Assert.Single(Directory.GetFiles(Path.Combine(MauiPlatform.DataFolder, "Documents", "Backups"), "*.json"));
+        Assert.Contains("Müller Drucktechnik", await File.ReadAllTextAsync(file));
+    }
+
     /// <summary>The debugger page's log level decides what the log file gets at the next start: "include all" (3) and
     /// "include events" (2) write the loading page's information events and the events LogEvent files to
     /// <c>&lt;data&gt;/Logs</c>, "critical errors" (0) keeps them out.</summary>
