@@ -118,6 +118,26 @@ public class LicenceAndCloudTests
         Assert.Contains(AppData.Printers, p => p.Id == printer.Id && p.Model == "Round trip");
     }
 
+    /// <summary>A sign-up with an email that is taken and a sign-in with a wrong password are refused by the sign-in
+    /// stand-in; each ends at the app's own message and nobody is signed in.</summary>
+    [Fact]
+    public async Task ARefusedSignUpOrSignInGetsTheFailedMessage()
+    {
+        MauiApp app = Start();
+        const string email = "refused@local.example", password = "secret-pass-1";
+        AuthPageViewModel auth = await Resolve<AuthPageViewModel>(app);
+        await Ui(() => { auth.Index = 1; auth.DisplayName = "Maker"; auth.EmailAddress = email; auth.Password = password; auth.PasswordRepeat = password; return true; });
+        await auth.RegisterCommand.ExecuteAsync("email");
+        await (await Resolve<FirebaseAccountModalPageViewModel>(app)).LogoutCommand.ExecuteAsync(null);
+
+        await auth.RegisterCommand.ExecuteAsync("email");
+        Shown(Strings.DialogRegisterFailedHeadline);
+        await Ui(() => { auth.Index = 0; auth.Password = "wrong-pass-1"; return true; });
+        await auth.LoginCommand.ExecuteAsync(null);
+        Shown(Strings.DialogLoginFailedHeadline);
+        Assert.False(auth.IsLoggedIn);
+    }
+
     static async Task SignInAsync(MauiApp app, string email, string password)
     {
         AuthPageViewModel signIn = await Resolve<AuthPageViewModel>(app);
