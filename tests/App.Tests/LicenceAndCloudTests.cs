@@ -173,6 +173,31 @@ public class LicenceAndCloudTests
         finally { server.Kill(); }
     }
 
+    /// <summary>The LexOffice page's "sync all" with customer and vendor sync on asks once, then imports without asking
+    /// again.</summary>
+    [Fact]
+    public async Task TheLexOfficeSyncAllAsksOnce()
+    {
+        int port = FreePort();
+        using Process server = await StartApiServerAsync(port);
+        try
+        {
+            LexOfficeClient.BaseUri = $"http://127.0.0.1:{port}/lexoffice/v1";
+            MauiApp app = Start();
+            for (int i = 0; i < 100 && AppData.Customers is null; i++) await Task.Delay(100);
+            SettingsSynchronizationLexOfficePageViewModel lex = await Resolve<SettingsSynchronizationLexOfficePageViewModel>(app);
+            await Ui(() => { lex.AccessToken = "lex-token"; lex.SyncCustomers = true; lex.SyncVendors = true; return true; });
+            int asked = 0;
+            MauiPlatform.Answer = ask => { Interlocked.Increment(ref asked); return Task.FromResult<string?>(Strings.Sync); };
+            try { await lex.SyncAllActiveCommand.ExecuteAsync(null); }
+            finally { MauiPlatform.Answer = null; }
+
+            Assert.Equal(1, asked);
+            Assert.Equal(3, (await DatabaseHandler.Instance.GetCustomersWithChildrenAsync()).Count(c => c.Handler == LexOfficeClient.HandlerName));
+        }
+        finally { server.Kill(); }
+    }
+
     /// <summary>The SevDesk import behind the Pro gate (the settings page's own command) takes only the service's
     /// customers, keeps the service's id beside the app's own and stores a person under first and last name; a second
     /// import updates the stored customers instead of adding them again.</summary>
