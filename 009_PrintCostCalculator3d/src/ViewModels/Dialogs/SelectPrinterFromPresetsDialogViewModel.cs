@@ -133,7 +133,11 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
                 });
                 // A load already in progress makes this call return, so one trigger cannot start a
                 // second parallel fetch.
-                if (IsLoadingManufacturers) return;
+                if (IsLoadingManufacturers)
+                {
+                    await DispatchManager.UpdateUIThreadSaveAsync(() => IsBusyCounter--);
+                    return;
+                }
                 await Task.Run(async () =>
                 {
                     // Set the flag
@@ -165,6 +169,7 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
             }
             catch (Exception exc)
             {
+                await DispatchManager.UpdateUIThreadSaveAsync(() => IsLoadingManufacturers = false);
                 LogHelper.LogErrorThreadSave(ViewModelBase.logger, String.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
                 EventManager.Instance.LogError(exc);
                 _ = await _dialogCoordinator.ShowMessageAsync(this, Strings.DialogExceptionHeadline, String.Format(Strings.DialogExceptionFormatedContent, exc.Message));
@@ -194,7 +199,11 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
                     IsBusyCounter++;
                 });
                 // Same single-flight guard as for manufacturers, keyed on IsLoadingPrinters.
-                if (IsLoadingPrinters) return;
+                if (IsLoadingPrinters)
+                {
+                    await DispatchManager.UpdateUIThreadSaveAsync(() => IsBusyCounter--);
+                    return;
+                }
                 await Task.Run(async () =>
                 {
                     // Set the flag
@@ -220,6 +229,7 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
             }
             catch (Exception exc)
             {
+                await DispatchManager.UpdateUIThreadSaveAsync(() => IsLoadingPrinters = false);
                 LogHelper.LogErrorThreadSave(ViewModelBase.logger, String.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
                 EventManager.Instance.LogError(exc);
                 _ = await _dialogCoordinator.ShowMessageAsync(this, Strings.DialogExceptionHeadline, String.Format(Strings.DialogExceptionFormatedContent, exc.Message));
