@@ -289,7 +289,7 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
                         NegativeButtonText = Strings.Cancel
                     }) == MessageDialogResult.Affirmative)
                 {
-                    path = FileManager.SaveFile(StaticStrings.FilterExcelFile, Strings.Calculations);
+                    path = FileManager.SaveFile(asPdf ? "PDF (*.pdf)|*.pdf" : StaticStrings.FilterExcelFile, Strings.Calculations);
                     // An empty path means the save dialog was cancelled, and nothing is written.
                     if (!string.IsNullOrEmpty(path))
                     {
