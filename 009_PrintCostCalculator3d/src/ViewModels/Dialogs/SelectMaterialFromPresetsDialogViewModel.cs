@@ -145,6 +145,7 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
 			}
 			catch (Exception exc)
 			{
+				await DispatchManager.UpdateUIThreadSaveAsync(() => IsLoadingManufacturers = false, false).ConfigureAwait(true);
 				LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
 				EventManager.Instance.LogError(exc);
 				await dialogCoordinator.ShowMessageAsync(this, Strings.DialogExceptionHeadline, string.Format(Strings.DialogExceptionFormatedContent, exc.Message)).ConfigureAwait(true);
@@ -185,6 +186,7 @@ namespace PrintCostCalculator3d.ViewModels.Dialogs
 			}
 			catch (Exception exc)
 			{
+				await DispatchManager.UpdateUIThreadSaveAsync(() => IsLoadingMaterials = false, false).ConfigureAwait(true);
 				LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
 				EventManager.Instance.LogError(exc);
 				await dialogCoordinator.ShowMessageAsync(this, Strings.DialogExceptionHeadline, string.Format(Strings.DialogExceptionFormatedContent, exc.Message)).ConfigureAwait(true);
