@@ -810,16 +810,13 @@ namespace PrintCostCalculator3d.ViewModels
             // collection view.
             Application.Current.Dispatcher.Invoke(() =>
             {
-                // One icon canvas is shared by every entry in the list.
-                Canvas icon = new();
-                icon.Children.Add(new PackIconMaterial() { Kind = PackIconMaterialKind.File });
                 // The view is built over a copied list, so later changes to Files only show up
                 // after this method runs again.
                 ModelViews = new CollectionViewSource() { Source = Files.Select((m) => new RepetierModelViewInfo()
                 {
                     Name = m.Name,
                     Model = m,
-                    Icon = icon,
+                    Icon = new Canvas() { Children = { new PackIconMaterial() { Kind = PackIconMaterialKind.File } } },
                     GroupName = m.Group,
                 }).ToList() }.View;
 
@@ -837,13 +834,11 @@ namespace PrintCostCalculator3d.ViewModels
             // Runs on the UI thread because it creates WPF controls and replaces a bound view.
             Application.Current.Dispatcher.Invoke(() =>
             {      
-                Canvas icon = new();
-                icon.Children.Add(new PackIconMaterial() { Kind = PackIconMaterialKind.Printer3d });
                 PrinterViews = new CollectionViewSource() { Source = Printers.Select((p) => new RepetierPrinterViewInfo()
                 {
                     Name = p.Name,
                     Printer = p,
-                    Icon = icon,
+                    Icon = new Canvas() { Children = { new PackIconMaterial() { Kind = PackIconMaterialKind.Printer3d } } },
                     Group = RepetierPrinterViewManager.Group.Misc,
                 }).ToList() }.View;
 
