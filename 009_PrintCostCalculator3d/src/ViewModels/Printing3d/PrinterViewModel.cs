@@ -607,12 +607,10 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
 
         #region Methods
         /// <summary>
-        /// Every item shares one icon Canvas instance.
+        /// Every item gets its own icon Canvas instance.
         /// </summary>
         private void CreateViewInfos() => DispatchManager.UpdateUIThreadSave(() =>
         {
-            Canvas printerIconCanvas = new();
-            printerIconCanvas.Children.Add(new PackIconMaterial() { Kind = PackIconMaterialKind.PrinterOutline });
             PrinterViews = new CollectionViewSource
             {
                 Source = (from Printer3d p in Printers
@@ -620,7 +618,7 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
                           {
                               Name = p.Name,
                               Printer = p,
-                              Icon = printerIconCanvas,
+                              Icon = new Canvas() { Children = { new PackIconMaterial() { Kind = PackIconMaterialKind.PrinterOutline } } },
                               Group = (Printer3dType)Enum.Parse(typeof(Printer3dType), p.Type.ToString()) // Create group by type
                           }).ToList(),
             }.View;
