@@ -473,12 +473,6 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
         {
             DispatchManager.UpdateUIThreadSave(() =>
             {
-                #region Icons
-
-                // A single icon canvas is shared by every FileViewInfo that this rebuild creates.
-                Canvas iconFile = new();
-                iconFile.Children.Add(new PackIconModern() { Kind = PackIconModernKind.CabinetFiles });
-                #endregion
                 // A new view is built on every reload, so the sort order, the grouping and any
                 // search filter on the old view are lost. A search stays unapplied until
                 // SearchFiles changes again.
@@ -489,7 +483,7 @@ namespace PrintCostCalculator3d.ViewModels.Printing3d
                               {
                                   Name = p.Name,
                                   File = p,
-                                  Icon = iconFile,
+                                  Icon = new Canvas() { Children = { new PackIconModern() { Kind = PackIconModernKind.CabinetFiles } } },
                                   Group = p.CalculationId.ToString(),
                               }).ToList()
                 }.View;
