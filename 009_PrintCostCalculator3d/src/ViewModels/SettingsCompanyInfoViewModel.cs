@@ -194,8 +194,8 @@ public partial class SettingsCompanyInfoViewModel : ViewModelBase
                         MaxLogoWidth = GetSettingsObject<int>(settings,
                             ApplicationSettingsKey.Company_LogoWidth, 250);
 
-                        // If an assignment above throws, this line is skipped and IsLoading stays
-                        // true. Later edits are then not persisted until a load completes.
+                        // If an assignment above throws, this line is skipped and the catch
+                        // below clears IsLoading.
                         IsLoading = false;
 
                         LogHelper.LogInfoFormatThreadSave(logger,
@@ -203,6 +203,7 @@ public partial class SettingsCompanyInfoViewModel : ViewModelBase
                     }
                     catch (Exception ex)
                     {
+                        IsLoading = false;
                         LogHelper.LogErrorThreadSave(logger, string.Format(
                             Strings.EventExceptionOccurredFormated, ex.TargetSite, ex.Message));
                         EventManager.Instance.LogError(ex);
