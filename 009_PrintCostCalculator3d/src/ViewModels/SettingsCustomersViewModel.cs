@@ -134,8 +134,8 @@ namespace PrintCostCalculator3d.ViewModels
                         {
                             // IsLoading stays true while the properties are assigned, so the
                             // changed handlers do not write loaded values back to the database. It
-                            // is reset only if no assignment throws. After an exception it stays
-                            // true, and later edits are then not persisted.
+                            // is reset after the last assignment, or in the catch below when one
+                            // throws.
                             IsLoading = true;
                             EnableLexOfficeSync = DatabaseHandler.GetSettingsObject(settings, ApplicationSettingsKey.LexOffice_EnableSync, false);
                             LexOfficeToken = DatabaseHandler.GetSettingsObject<string>(settings, ApplicationSettingsKey.LexOffice_AccessToken, null);
@@ -148,6 +148,7 @@ namespace PrintCostCalculator3d.ViewModels
                         }
                         catch (Exception exc)
                         {
+                            IsLoading = false;
                             LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
                             EventManager.Instance.LogError(exc);
                         }
