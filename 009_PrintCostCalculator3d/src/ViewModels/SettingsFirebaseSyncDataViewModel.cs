@@ -119,6 +119,7 @@ namespace PrintCostCalculator3d.ViewModels
                         }
                         catch (Exception exc)
                         {
+                            IsLoading = false;
                             LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
                             Models.EventLogger.EventManager.Instance.LogError(exc);
                         }
