@@ -236,8 +236,7 @@ namespace PrintCostCalculator3d.ViewModels
                             // IsLoading stays true while the stored values are assigned, so the
                             // OnXxxChanged handlers do not write each value straight back to the
                             // settings store. It must be set before the first assignment and
-                            // cleared after the last one. An exception in between leaves it true,
-                            // and later edits are then not saved until the next successful load.
+                            // cleared after the last one, or in the catch below when one throws.
                             IsLoading = true;                            
                             // Assigning a new collection replaces the instance the page is bound
                             // to. When nothing is stored, the default is a new empty collection,
@@ -267,6 +266,7 @@ namespace PrintCostCalculator3d.ViewModels
                         }
                         catch (Exception ex)
                         {
+                            IsLoading = false;
                             // This inner catch swallows errors from the assignments, so the outer
                             // catch and its dialog only see failures from reading the settings.
                             LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, ex.TargetSite, ex.Message));
