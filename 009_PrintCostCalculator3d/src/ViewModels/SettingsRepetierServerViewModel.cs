@@ -192,8 +192,7 @@ namespace PrintCostCalculator3d.ViewModels
                         {
                             // IsLoading stays true while every persisted property is assigned so
                             // the On...Changed hooks skip writing back the values just read. If
-                            // any assignment throws, the catch leaves IsLoading true, and later
-                            // edits on this page are then not saved until a later load clears it.
+                            // any assignment throws, the catch clears IsLoading.
                             IsLoading = true;
                             // Replacing the collection fires OnServersChanged, but IsLoading is
                             // already true so nothing is written. A missing key yields a new empty
@@ -223,6 +222,7 @@ namespace PrintCostCalculator3d.ViewModels
                         }
                         catch (Exception exc)
                         {
+                            IsLoading = false;
                             LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
                             _ = EventManager.Instance.LogError(exc);
                         }
