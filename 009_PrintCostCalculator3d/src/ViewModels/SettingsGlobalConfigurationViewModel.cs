@@ -115,6 +115,7 @@ namespace PrintCostCalculator3d.ViewModels
                         }
                         catch (Exception exc)
                         {
+                            IsLoading = false;
                             LogHelper.LogErrorThreadSave(logger, string.Format(Strings.EventExceptionOccurredFormated, exc.TargetSite, exc.Message));
                             EventManager.Instance.LogError(exc);
                         }
@@ -149,7 +150,7 @@ namespace PrintCostCalculator3d.ViewModels
                     IsBusyCounter++;
                 });
                 // The flag is set and cleared off the UI dispatcher here, unlike materials and
-                // printers; it is cleared only when the load completes without an exception.
+                // printers; it is cleared when the load completes, and again after the catch.
                 IsLoadingManufacturers = true;
                 await Task.Run(async () =>
                 {
@@ -172,6 +173,7 @@ namespace PrintCostCalculator3d.ViewModels
             }
             await DispatchManager.UpdateUIThreadSaveAsync(() =>
             {
+                IsLoadingManufacturers = false;
                 IsBusyCounter--;
             });
         }
@@ -188,8 +190,8 @@ namespace PrintCostCalculator3d.ViewModels
                     IsBusyCounter++;
                 });
 
-                // Set outside the dispatcher and cleared inside the worker task; an exception
-                // leaves it true and later loads return at the guard.
+                // Set outside the dispatcher and cleared inside the worker task, and again after
+                // the catch.
                 IsLoadingMaterialTypes = true;
                 await Task.Run(async () =>
                 {
@@ -210,6 +212,7 @@ namespace PrintCostCalculator3d.ViewModels
             }
             await DispatchManager.UpdateUIThreadSaveAsync(() =>
             {
+                IsLoadingMaterialTypes = false;
                 IsBusyCounter--;
             });
         }
@@ -251,6 +254,7 @@ namespace PrintCostCalculator3d.ViewModels
             }
             await DispatchManager.UpdateUIThreadSaveAsync(() =>
             {
+                IsLoadingMaterials = false;
                 IsBusyCounter--;
             });
         }
@@ -291,6 +295,7 @@ namespace PrintCostCalculator3d.ViewModels
             }
             await DispatchManager.UpdateUIThreadSaveAsync(() =>
             {
+                IsLoadingPrinters = false;
                 IsBusyCounter--;
             });
         }
