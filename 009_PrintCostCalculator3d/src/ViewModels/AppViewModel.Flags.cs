@@ -15,7 +15,7 @@ namespace PrintCostCalculator3d.ViewModels
         #region Visibility
         /// <summary>
         /// Read-only flags for the views: a list counts as shown once it has entries. The collections'
-        /// [NotifyPropertyChangedFor] attributes (AppViewModel.14) raise the change for each flag.
+        /// [NotifyPropertyChangedFor] attributes (AppViewModel.Properties.cs) raise the change for each flag.
         /// </summary>
         public bool ShowCalculations => Calculations?.Count > 0;
         public bool ShowCustomers => Customers?.Count > 0;
