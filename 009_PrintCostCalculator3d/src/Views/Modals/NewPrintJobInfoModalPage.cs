@@ -10,7 +10,7 @@ public partial class NewPrintJobInfoModalPage : ContentPage
     /// </summary>
     public NewPrintJobInfoModalPage(NewPrintJobInfoModalPageViewModel viewModel)
     {
-        // The item list's delete-swipe template (body in NewPrintJobInfoModalPage.2); no dictionary defines this key.
+        // The item list's delete-swipe template (body in NewPrintJobInfoModalPage.DeleteItemTemplate.cs); no dictionary defines this key.
         Resources["DataTemplate.Custom.SfListView.Item3dUsage.Delete"] = CreateDeleteItemTemplate();
         InitializeComponent();
 
