@@ -4,7 +4,7 @@ using Syncfusion.Maui.TabView;
 namespace PrintCostCalculator3d.Views.Modals;
 
 /// <summary>
-/// WelcomeModalPage.xaml is absent; its only description is the sections layout in WelcomeModalPage.3. This lays its
+/// WelcomeModalPage.xaml is absent; its only description is the sections layout in WelcomeModalPage.Sections.cs. This lays its
 /// sections out as the steps of the tab view the view model walks (<c>tabView</c>, handed over in the constructor; its
 /// selected index follows <c>Index</c>), with the final section's buttons under it.
 /// </summary>
