@@ -5,7 +5,7 @@ namespace Syncfusion.Maui.Kanban.Internals
     using Syncfusion.Maui.Core;
 
     /// <summary>
-    /// The named elements of the default card (DefaultCardTemplate.2.xaml.cs creates them, DefaultCardTemplate.xaml.cs
+    /// The named elements of the default card (DefaultCardTemplate.Layout.cs creates them, DefaultCardTemplate.xaml.cs
     /// styles them; no DefaultCardTemplate.xaml declares them) and the loader of its tag template.
     /// </summary>
     public partial class DefaultCardTemplate
