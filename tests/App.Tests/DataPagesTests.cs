@@ -19,7 +19,7 @@ using static App.Tests.TestApp;
 
 namespace App.Tests;
 
-/// <summary>The data pages (issue 16): list pages and their New* dialogs, saving through the domain's DatabaseHandler.</summary>
+/// <summary>The data pages: list pages and their New* dialogs, saving through the domain's DatabaseHandler.</summary>
 [Collection("App")]
 public class DataPagesTests
 {
@@ -102,7 +102,7 @@ public class DataPagesTests
         Assert.Equal((28, "Orbit Labs"), (kept.UnitPrice, kept.Manufacturer?.Name));
     }
 
-    /// <summary>Items (issue 24; behind the Pro overlay in Lite): the dialog's manufacturer box gives Save its pick, and an
+    /// <summary>Items (behind the Pro overlay in Lite): the dialog's manufacturer box gives Save its pick, and an
     /// edit of the stored item (handed over under "item", as EditItem does) is kept over a restart.</summary>
     [Fact]
     public async Task ItemKeepsItsManufacturerAndAnEditAfterARestart()

@@ -11,7 +11,7 @@ using TelmeNia.Print3d.SQLite;
 
 namespace App.Tests;
 
-/// <summary>The calculator job (issue 15): the calculator page's view model and its dialogs, driven by their own commands on the started app.</summary>
+/// <summary>The calculator job: the calculator page's view model and its dialogs, driven by their own commands on the started app.</summary>
 [Collection("App")]
 public class CalculatorTests
 {

@@ -5,7 +5,7 @@ using TelmeNia.Print3d.SQLite;
 
 namespace Host.Tests;
 
-/// <summary>The calculator's calculation tab (issue 15), typed through the start program's session.</summary>
+/// <summary>The calculator's calculation tab, typed through the start program's session.</summary>
 public class CalculatorTabTests
 {
     /// <summary>

@@ -3,7 +3,7 @@ using PrintCostCalculator3d.Host;
 
 namespace Host.Tests;
 
-/// <summary>The data pages from the start program (issue 24): the Pro overlay covers, a row's swipe items are chosen by name.</summary>
+/// <summary>The data pages from the start program: the Pro overlay covers, a row's swipe items are chosen by name.</summary>
 public class DataPagesTests
 {
     static async Task<(Session session, StringWriter output)> Start()
