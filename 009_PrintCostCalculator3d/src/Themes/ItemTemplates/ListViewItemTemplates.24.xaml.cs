@@ -9,7 +9,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
 	public partial class ListViewItemTemplates
 	{
-		private sealed partial class ahc
+		private sealed partial class MaterialRowTemplate
 		{
 			/// <summary>
 			/// Builds a new row tree on every call. Every style and converter comes from

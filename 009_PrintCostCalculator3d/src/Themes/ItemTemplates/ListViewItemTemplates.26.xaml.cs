@@ -3,7 +3,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
     public partial class ListViewItemTemplates
         : global::Microsoft.Maui.Controls.ResourceDictionary
     {
-        private sealed partial class ahd
+        private sealed partial class MaterialSelectionRowTemplate
         {
             /// <summary>
             /// Builds one row for the list: a 24x24 colour swatch, then "Name (Manufacturer)" in

@@ -9,7 +9,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
 	public partial class ListViewItemTemplates : ResourceDictionary
 	{
-		private sealed partial class ahf
+		private sealed partial class ManufacturerSelectionRowTemplate
 		{
 			internal object LoadDataTemplate()
 			{

@@ -11,7 +11,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
 	public partial class ListViewItemTemplates : ResourceDictionary
 	{
-		private sealed partial class ahl
+		private sealed partial class ProcedureCalculationParameterRowTemplate
 		{
 			internal object LoadDataTemplate()
 			{

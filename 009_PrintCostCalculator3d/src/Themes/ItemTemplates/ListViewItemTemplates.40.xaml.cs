@@ -9,7 +9,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
     public partial class ListViewItemTemplates : ResourceDictionary
     {
-        private sealed partial class ahm
+        private sealed partial class CustomerRowTemplate
         {
             /// <summary>
             /// Each call builds a fresh visual tree, so every list item gets its own controls and
