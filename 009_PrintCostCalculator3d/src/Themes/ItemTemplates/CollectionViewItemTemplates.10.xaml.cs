@@ -9,7 +9,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
     public partial class CollectionViewItemTemplates : ResourceDictionary
     {
-        private sealed partial class afu
+        private sealed partial class WorkstepUsageCalculationRowTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -8,7 +8,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates {
 
 	public partial class CollectionViewItemTemplates : ResourceDictionary {
 
-		private sealed partial class aft {
+		private sealed partial class Print3dInfoCalculationRowTemplate {
 
 			internal object LoadDataTemplate () {
 				var swipeView = new SwipeView();

@@ -2,7 +2,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
     public partial class CollectionViewItemTemplates : global::Microsoft.Maui.Controls.ResourceDictionary
     {
-        private sealed partial class agd
+        private sealed partial class Item3dRowTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -9,7 +9,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates;
 
 public partial class CollectionViewItemTemplates
 {
-	private sealed partial class age
+	private sealed partial class WorkstepRowTemplate
 	{
 		/// <summary>
 		/// Builds one work-step row: a SwipeView whose content is a Grid holding the name, the

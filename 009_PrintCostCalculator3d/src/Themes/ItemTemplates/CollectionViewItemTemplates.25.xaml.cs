@@ -9,7 +9,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
     public partial class CollectionViewItemTemplates : ResourceDictionary
     {
-        private sealed partial class agg
+        private sealed partial class File3dRowTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -13,8 +13,8 @@ public partial class CollectionViewItemTemplates
     object LoadVersionInfoTemplate() => CreateVersionInfoTemplate().CreateContent();
     object LoadLibraryInfoTemplate() => new LibraryInfoTemplate(this).LoadDataTemplate();
     object LoadResourceInfoTemplate() => CreateResourceInfoTemplate().CreateContent();
-    object LoadPrint3dInfoCalculationTemplate() => new aft(this).LoadDataTemplate();
-    object LoadWorkstepUsageCalculationTemplate() => new afu(this).LoadDataTemplate();
+    object LoadPrint3dInfoCalculationTemplate() => new Print3dInfoCalculationRowTemplate(this).LoadDataTemplate();
+    object LoadWorkstepUsageCalculationTemplate() => new WorkstepUsageCalculationRowTemplate(this).LoadDataTemplate();
     object LoadItem3dUsageCalculationTemplate() => CreateItem3dUsageView();
     object LoadMaterial3dUsageSetupTemplate() => LoadMaterialUsageItemTemplate();
     // The key map names a plain and a .Setup variant; one body exists (CollectionViewItemTemplates.12), used for both.
@@ -22,11 +22,11 @@ public partial class CollectionViewItemTemplates
     object LoadProcedureAdditionTemplate() => new ProcedureAdditionItemTemplate(this).LoadDataTemplate();
     object LoadCalculation3dEnhancedTemplate() => new CalculationItemTemplateLoader(this).LoadDataTemplate();
     object LoadCustomer3dTemplate() => LoadCustomerItemTemplate();
-    object LoadPrinter3dTemplate() => new agb(this).LoadDataTemplate();
+    object LoadPrinter3dTemplate() => new PrinterRowTemplate(this).LoadDataTemplate();
     object LoadMaterial3dTemplate() => new MaterialItemTemplate(this).LoadDataTemplate();
-    object LoadItem3dTemplate() => new agd(this).LoadDataTemplate();
-    object LoadWorkstepTemplate() => new age(this).LoadDataTemplate();
-    object LoadFile3dTemplate() => new agg(this).LoadDataTemplate();
+    object LoadItem3dTemplate() => new Item3dRowTemplate(this).LoadDataTemplate();
+    object LoadWorkstepTemplate() => new WorkstepRowTemplate(this).LoadDataTemplate();
+    object LoadFile3dTemplate() => new File3dRowTemplate(this).LoadDataTemplate();
 
     /// <summary>
     /// The hourly-machine-rate row with its Edit and Delete (key "MaterialRateListviewCell" of CollectionViewItemTemplates.3.xaml).
@@ -41,18 +41,18 @@ public partial class CollectionViewItemTemplates
     private sealed partial class AppEventItemTemplate { readonly CollectionViewItemTemplates root; internal AppEventItemTemplate(CollectionViewItemTemplates root) => this.root = root; }
     private sealed partial class ChangeInfoItemTemplate { readonly CollectionViewItemTemplates root; internal ChangeInfoItemTemplate(CollectionViewItemTemplates root) => this.root = root; }
     private sealed partial class LibraryInfoTemplate { readonly CollectionViewItemTemplates root; internal LibraryInfoTemplate(CollectionViewItemTemplates root) => this.root = root; }
-    private sealed partial class aft { readonly CollectionViewItemTemplates root; internal aft(CollectionViewItemTemplates root) => this.root = root; }
-    private sealed partial class afu { readonly CollectionViewItemTemplates root; internal afu(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class Print3dInfoCalculationRowTemplate { readonly CollectionViewItemTemplates root; internal Print3dInfoCalculationRowTemplate(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class WorkstepUsageCalculationRowTemplate { readonly CollectionViewItemTemplates root; internal WorkstepUsageCalculationRowTemplate(CollectionViewItemTemplates root) => this.root = root; }
     private sealed partial class ProcedureAdditionItemTemplate { readonly CollectionViewItemTemplates root; internal ProcedureAdditionItemTemplate(CollectionViewItemTemplates root) => this.root = root; }
     private sealed partial class CalculationItemTemplateLoader { readonly CollectionViewItemTemplates root; internal CalculationItemTemplateLoader(CollectionViewItemTemplates root) => this.root = root; }
-    private sealed partial class agb { readonly CollectionViewItemTemplates root; internal agb(CollectionViewItemTemplates root) => this.root = root; }
-    private sealed partial class agd { readonly CollectionViewItemTemplates root; internal agd(CollectionViewItemTemplates root) => this.root = root; }
-    private sealed partial class age
+    private sealed partial class PrinterRowTemplate { readonly CollectionViewItemTemplates root; internal PrinterRowTemplate(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class Item3dRowTemplate { readonly CollectionViewItemTemplates root; internal Item3dRowTemplate(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class WorkstepRowTemplate
     {
         readonly CollectionViewItemTemplates root;
         /// <summary>Enclosing dictionaries searched before root (none when built from the key map).</summary>
         readonly object[] parentValues = [];
-        internal age(CollectionViewItemTemplates root) => this.root = root;
+        internal WorkstepRowTemplate(CollectionViewItemTemplates root) => this.root = root;
     }
-    private sealed partial class agg { readonly CollectionViewItemTemplates root; internal agg(CollectionViewItemTemplates root) => this.root = root; }
+    private sealed partial class File3dRowTemplate { readonly CollectionViewItemTemplates root; internal File3dRowTemplate(CollectionViewItemTemplates root) => this.root = root; }
 }

@@ -10,7 +10,7 @@ namespace PrintCostCalculator3d.Themes.ItemTemplates
 {
     public partial class CollectionViewItemTemplates : ResourceDictionary
     {
-        private sealed partial class agb
+        private sealed partial class PrinterRowTemplate
         {
             internal object LoadDataTemplate()
             {
