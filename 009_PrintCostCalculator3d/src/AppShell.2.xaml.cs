@@ -61,7 +61,7 @@ public partial class AppShell : Shell
         Items.Add(CreateFlyoutItem(Strings.Settings, "FontIcons", SyncfusionIcons.Setting, largeIconSize, typeof(SettingsPage), "SettingsPage"));
 
         FlyoutHeader = LoadFlyoutContent();
-        FlyoutFooterTemplate = new DataTemplate(new bw(this).LoadDataTemplate);
+        FlyoutFooterTemplate = new DataTemplate(new FlyoutFooterTemplateLoader(this).LoadDataTemplate);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ namespace PrintCostCalculator3d
 {
     public partial class AppShell : Shell
     {
-        private sealed partial class bw
+        private sealed partial class FlyoutFooterTemplateLoader
         {
             /// <summary>
             /// Builds the menu footer in code. Every binding here has no Source, so it resolves

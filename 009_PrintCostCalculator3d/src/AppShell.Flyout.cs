@@ -2,14 +2,14 @@ namespace PrintCostCalculator3d
 {
     public partial class AppShell
     {
-        private sealed partial class bw
+        private sealed partial class FlyoutFooterTemplateLoader
         {
             /// <summary>
             /// The shell whose resources the flyout footer looks up first (see GetStaticResource in AppShell.4).
             /// </summary>
             readonly AppShell root;
 
-            internal bw(AppShell root) => this.root = root;
+            internal FlyoutFooterTemplateLoader(AppShell root) => this.root = root;
         }
     }
 }
