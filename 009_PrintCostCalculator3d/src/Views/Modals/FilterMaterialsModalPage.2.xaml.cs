@@ -206,7 +206,7 @@ public partial class FilterMaterialsModalPage : ContentPage
         colorsChipGroup.VerticalOptions = LayoutOptions.Center;
         colorsChipGroup.ChipType = SfChipsType.Choice;
         colorsChipGroup.Style = (Style)FindResource("Style.Syncfusion.SfChipGroup.Default");
-        colorsChipGroup.ItemTemplate = new DataTemplate(new cg().LoadDataTemplate);
+        colorsChipGroup.ItemTemplate = new DataTemplate(new ColorChipTemplate().LoadDataTemplate);
         colorsChipGroup.ChipLayout = CreateChipLayout();
         contentLayout.Children.Add(colorsChipGroup);
 

@@ -4,7 +4,7 @@ namespace PrintCostCalculator3d.Views.Modals {
     /// Den Partial-Teil (Code-Behind) der XAML-Seite <see cref="FilterMaterialsModalPage"/>.
     /// </summary>
     public partial class FilterMaterialsModalPage : global::Microsoft.Maui.Controls.ContentPage {
-        private sealed partial class cg
+        private sealed partial class ColorChipTemplate
         {
             /// <summary>
             /// Builds a new chip on each call, so no two items share a chip instance.

@@ -2,7 +2,7 @@ namespace PrintCostCalculator3d.Views.Modals;
 
 public partial class FilterMaterialsModalPage
 {
-    private sealed partial class cg
+    private sealed partial class ColorChipTemplate
     {
         /// <summary>
         /// Elements whose resources the colour-chip template searches first; none when it is built from
