@@ -229,7 +229,7 @@ public partial class NewStorageModalPage : ContentPage
             HeaderTemplate = (DataTemplate)Resource("DataTemplate.Syncfusion.Header.SortOnly"),
             GroupHeaderTemplate = (DataTemplate)Resource("DataTemplate.Syncfusion.Header.Group"),
             Style = (Style)Resource("Style.Syncfusion.SearchableListView.DeleteEditSwipe"),
-            StartSwipeTemplate = new DataTemplate(new cl().LoadDataTemplate),
+            StartSwipeTemplate = new DataTemplate(new DeleteSwipeTemplate().LoadDataTemplate),
             EmptyView = new Label
             {
                 Text = Strings.NoItemsAvailableDots,

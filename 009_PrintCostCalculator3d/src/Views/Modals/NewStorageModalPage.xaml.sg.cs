@@ -8,7 +8,7 @@ namespace PrintCostCalculator3d.Views.Modals
 {
     public partial class NewStorageModalPage : ContentPage
     {
-        private sealed partial class cl
+        private sealed partial class DeleteSwipeTemplate
         {
             /// <summary>
             /// Builds a new delete label for each call.
