@@ -9,31 +9,31 @@ public partial class ListViewItemTemplates
 {
     private void InitializeComponent()
     {
-        Add("DataTemplate.Custom.Calculation3d.Selection", new DataTemplate(() => new CalculationItemTemplate(this).LoadDataTemplate()));       // .46
-        Add("DataTemplate.Custom.Calculation3dEnhanced.Default", new DataTemplate(() => new CalculationListItemTemplate().LoadDataTemplate())); // .48
-        Add("DataTemplate.Custom.Customer3d.Default", new DataTemplate(() => new CustomerRowTemplate().LoadDataTemplate()));                                     // .40
-        Add("DataTemplate.Custom.File3d.Enhanced", new DataTemplate(() => new File3dItemTemplate(this).LoadDataTemplate()));                    // .8
-        Add("DataTemplate.Custom.HourlyMachineRate.Default", new DataTemplate(LoadHourlyMachineRateTemplate));                                  // .19
-        Add("DataTemplate.Custom.IGcode.Default", new DataTemplate(LoadGcodeFileTemplate));                                                     // .75
-        Add("DataTemplate.Custom.IPrint3dServerClient.Default", CreatePrint3dServerClientTemplate());                                           // .69
-        Add("DataTemplate.Custom.Item3d.Default", new DataTemplate(() => new Item3dTemplate(this).LoadDataTemplate()));                         // .31
-        AddItem3dSelectionTemplate();                                                                                                          // .32
+        Add("DataTemplate.Custom.Calculation3d.Selection", new DataTemplate(() => new CalculationItemTemplate(this).LoadDataTemplate()));       // .Calculation3dSelection
+        Add("DataTemplate.Custom.Calculation3dEnhanced.Default", new DataTemplate(() => new CalculationListItemTemplate().LoadDataTemplate())); // .Calculation3dEnhanced
+        Add("DataTemplate.Custom.Customer3d.Default", new DataTemplate(() => new CustomerRowTemplate().LoadDataTemplate()));                                     // .Customer3d
+        Add("DataTemplate.Custom.File3d.Enhanced", new DataTemplate(() => new File3dItemTemplate(this).LoadDataTemplate()));                    // .File3dEnhanced
+        Add("DataTemplate.Custom.HourlyMachineRate.Default", new DataTemplate(LoadHourlyMachineRateTemplate));                                  // .HourlyMachineRate
+        Add("DataTemplate.Custom.IGcode.Default", new DataTemplate(LoadGcodeFileTemplate));                                                     // .Gcode
+        Add("DataTemplate.Custom.IPrint3dServerClient.Default", CreatePrint3dServerClientTemplate());                                           // .Print3dServerClient
+        Add("DataTemplate.Custom.Item3d.Default", new DataTemplate(() => new Item3dTemplate(this).LoadDataTemplate()));                         // .Item3d
+        AddItem3dSelectionTemplate();                                                                                                          // .Item3dSelection
         Add("DataTemplate.Custom.Item3d.Selection", this["Item3dSelectionTemplate"]);
-        Add("DataTemplate.Custom.Item3dUsage.Default", new DataTemplate(() => new Item3dUsageTemplate(this).LoadDataTemplate()));               // .35
-        Add("DataTemplate.Custom.Item3dUsage.ReadOnly", new DataTemplate(LoadItem3dUsageTemplate));                                             // .36
-        Add("DataTemplate.Custom.Material3dUsage.ReadOnly", CreateMaterialUsageItemTemplate());                                                 // .53
+        Add("DataTemplate.Custom.Item3dUsage.Default", new DataTemplate(() => new Item3dUsageTemplate(this).LoadDataTemplate()));               // .Item3dUsage
+        Add("DataTemplate.Custom.Item3dUsage.ReadOnly", new DataTemplate(LoadItem3dUsageTemplate));                                             // .Item3dUsageReadOnly
+        Add("DataTemplate.Custom.Material3dUsage.ReadOnly", CreateMaterialUsageItemTemplate());                                                 // .Material3dUsageReadOnly
         Add("DataTemplate.Custom.Maintenance3d.Default", new DataTemplate(() => new MaintenanceItemTemplateLoader(this).LoadDataTemplate()));   // .xsg
-        Add("DataTemplate.Custom.Manufacturer.Selection", new DataTemplate(() => new ManufacturerSelectionRowTemplate(this).LoadDataTemplate()));                            // .30
-        Add("DataTemplate.Custom.Material3d.Default", new DataTemplate(() => new MaterialRowTemplate(this).LoadDataTemplate()));                                // .24
-        Add("DataTemplate.Custom.Material3d.Selection", new DataTemplate(() => new MaterialSelectionRowTemplate(this).LoadDataTemplate()));                              // .26
-        Add("DataTemplate.Custom.Material3dType.Default", Material3dTypeTemplate);                                                              // .52
-        Add("DataTemplate.Custom.PrintFileProcessingInfo.Default", PrintFileProcessingInfoTemplate);                                            // .17
-        Add("DataTemplate.Custom.Printer3d.Default", new DataTemplate(LoadPrinterItemTemplate));                                                // .23
-        Add("DataTemplate.Custom.Printer3d.Selection", new DataTemplate(CreatePrinter3dListItem));                                              // .22
-        Add("DataTemplate.Custom.ProcedureCalculationParameter.Default", new DataTemplate(() => new ProcedureCalculationParameterRowTemplate(this).LoadDataTemplate()));             // .38
-        Add("DataTemplate.Custom.Storage3dItem.Selection", StorageItemTemplate);                                                                // .78
-        Add("DataTemplate.Custom.Storage3dLocation.Default", new DataTemplate(LoadDataTemplate));                                               // .81
-        Add("DataTemplate.Custom.Workstep.Default", CreateWorkstepSelectionTemplate());                                                         // .43
+        Add("DataTemplate.Custom.Manufacturer.Selection", new DataTemplate(() => new ManufacturerSelectionRowTemplate(this).LoadDataTemplate()));                            // .ManufacturerSelection
+        Add("DataTemplate.Custom.Material3d.Default", new DataTemplate(() => new MaterialRowTemplate(this).LoadDataTemplate()));                                // .Material3d
+        Add("DataTemplate.Custom.Material3d.Selection", new DataTemplate(() => new MaterialSelectionRowTemplate(this).LoadDataTemplate()));                              // .Material3dSelection
+        Add("DataTemplate.Custom.Material3dType.Default", Material3dTypeTemplate);                                                              // .Material3dType
+        Add("DataTemplate.Custom.PrintFileProcessingInfo.Default", PrintFileProcessingInfoTemplate);                                            // .PrintFileProcessingInfo
+        Add("DataTemplate.Custom.Printer3d.Default", new DataTemplate(LoadPrinterItemTemplate));                                                // .Printer3d
+        Add("DataTemplate.Custom.Printer3d.Selection", new DataTemplate(CreatePrinter3dListItem));                                              // .Printer3dSelection
+        Add("DataTemplate.Custom.ProcedureCalculationParameter.Default", new DataTemplate(() => new ProcedureCalculationParameterRowTemplate(this).LoadDataTemplate()));             // .ProcedureCalculationParameter
+        Add("DataTemplate.Custom.Storage3dItem.Selection", StorageItemTemplate);                                                                // .Storage3dItemSelection
+        Add("DataTemplate.Custom.Storage3dLocation.Default", new DataTemplate(LoadDataTemplate));                                               // .Storage3dLocation
+        Add("DataTemplate.Custom.Workstep.Default", CreateWorkstepSelectionTemplate());                                                         // .Workstep
     }
 
     private sealed partial class CalculationItemTemplate { readonly ListViewItemTemplates root; internal CalculationItemTemplate(ListViewItemTemplates root) => this.root = root; }
