@@ -1,7 +1,7 @@
 namespace PrintCostCalculator3d.Themes.ItemTemplates;
 
 /// <summary>
-/// The Load*Template methods that the key map in CollectionViewItemTemplates.2.xaml.cs names. Each builds one row from
+/// The Load*Template methods that the key map in CollectionViewItemTemplates.Keys.cs names. Each builds one row from
 /// the template body kept in the numbered parts (their nested loaders look resources up in <c>root</c> first).
 /// </summary>
 public partial class CollectionViewItemTemplates
@@ -17,7 +17,7 @@ public partial class CollectionViewItemTemplates
     object LoadWorkstepUsageCalculationTemplate() => new WorkstepUsageCalculationRowTemplate(this).LoadDataTemplate();
     object LoadItem3dUsageCalculationTemplate() => CreateItem3dUsageView();
     object LoadMaterial3dUsageSetupTemplate() => LoadMaterialUsageItemTemplate();
-    // The key map names a plain and a .Setup variant; one body exists (CollectionViewItemTemplates.12), used for both.
+    // The key map names a plain and a .Setup variant; one body exists (CollectionViewItemTemplates.Material3dUsage), used for both.
     object LoadMaterial3dUsageTemplate() => LoadMaterialUsageItemTemplate();
     object LoadProcedureAdditionTemplate() => new ProcedureAdditionItemTemplate(this).LoadDataTemplate();
     object LoadCalculation3dEnhancedTemplate() => new CalculationItemTemplateLoader(this).LoadDataTemplate();
