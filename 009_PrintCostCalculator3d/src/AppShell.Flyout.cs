@@ -5,7 +5,7 @@ namespace PrintCostCalculator3d
         private sealed partial class FlyoutFooterTemplateLoader
         {
             /// <summary>
-            /// The shell whose resources the flyout footer looks up first (see GetStaticResource in AppShell.4).
+            /// The shell whose resources the flyout footer looks up first (see GetStaticResource in AppShell.FlyoutFooter.cs).
             /// </summary>
             readonly AppShell root;
 
