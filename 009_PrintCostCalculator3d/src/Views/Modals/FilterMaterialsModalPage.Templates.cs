@@ -6,7 +6,7 @@ public partial class FilterMaterialsModalPage
     {
         /// <summary>
         /// Elements whose resources the colour-chip template searches first; none when it is built from
-        /// InitializeComponent (FilterMaterialsModalPage.2), so lookups go to the application resources.
+        /// InitializeComponent (FilterMaterialsModalPage.Layout.cs), so lookups go to the application resources.
         /// </summary>
         readonly object[]? parentValues = null;
     }
