@@ -95,7 +95,6 @@ namespace PrintCostCalculator3d.ViewModels
                 {
                     // An auth failure is caught and logged here, so a rejected login returns
                     // null and onFail is called.
-                    var reason = execption.Reason;
                     EventManager.Instance.LogError(execption);
                     if (onFail is not null)
                     {
