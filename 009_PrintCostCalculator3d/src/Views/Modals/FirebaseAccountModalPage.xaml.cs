@@ -13,10 +13,6 @@ public partial class FirebaseAccountModalPage : ContentPage
 		BindingContext = viewModel;
 	}
 
-    ~FirebaseAccountModalPage()
-    {
-    }
-
     protected override void OnAppearing()
     {
         base.OnAppearing();

@@ -9,10 +9,6 @@ public partial class NewInThisVersionModalPage : ContentPage
         BindingContext = viewModel;
     }
 
-    ~NewInThisVersionModalPage()
-    {
-    }
-
     protected override void OnAppearing()
     {
         base.OnAppearing();
