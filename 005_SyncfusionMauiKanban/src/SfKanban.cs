@@ -197,8 +197,9 @@ namespace Syncfusion.Maui.Kanban
 
         /// <summary>
         /// Rebuilds everything for the new key. The columns and their views are cleared before the
-        /// records are rebuilt, so no column keeps cards grouped under the old key. Nothing happens
-        /// until the data manager exists.
+        /// records are rebuilt, so no column keeps cards grouped under the old key. The columns are
+        /// then generated from the data, or taken from Columns. Nothing happens until the data
+        /// manager exists.
         /// </summary>
         private static void OnColumnMappingPathPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
@@ -213,7 +214,10 @@ namespace Syncfusion.Maui.Kanban
             kanban.KanbanColumnLayout?.ClearKanbanColumnViews();
             kanban.dataManager.ColumnKey = columnKey;
             kanban.dataManager.CreateRecords();
-            kanban.GenerateAutoColumns();
+            if (kanban.AutoGenerateColumns)
+                kanban.GenerateAutoColumns();
+            else
+                kanban.GenerateCustomColumn();
         }
 
         /// <summary>
