@@ -1734,8 +1734,8 @@ namespace Syncfusion.Maui.Kanban
             // value, which is why the other path searches the other keys.
             var currentCardKeyValue = dataManager.GetValueFromItem(data, ColumnMappingPath);
 
-            var records = dataManager.Records.First();
-            if (records.ColumnRecords == null)
+            var records = dataManager.Records.FirstOrDefault();
+            if (records?.ColumnRecords == null)
                 return;
 
             if (isCategoryChanged)

@@ -82,6 +82,41 @@ public class KanbanTests
     }
 
     [Fact]
+    public void CustomColumnsStayWhenTheMappingPathChanges()
+    {
+        var kanban = new SfKanban { AutoGenerateColumns = false };
+        kanban.Columns!.Add(new KanbanColumn { Title = "To do", Categories = ["Open"] });
+        kanban.Columns.Add(new KanbanColumn { Title = "Doing or done", Categories = ["In Progress", "Done"] });
+        kanban.ItemsSource = cards;
+
+        kanban.ColumnMappingPath = nameof(WorkItem.Title);
+        Assert.Equal(["To do", "Doing or done"], kanban.ActualColumns.Select(column => column.Title));
+
+        kanban.ColumnMappingPath = nameof(WorkItem.Category);
+        Assert.Equal(["Spec", "Bug"], Board(kanban)["To do"]);
+        Assert.Equal(["Pricing", "Release"], Board(kanban)["Doing or done"]);
+    }
+
+    [Fact]
+    public void ACardNoColumnTakesCanBeRemovedOrMovedIntoAColumn()
+    {
+        var items = new ObservableCollection<WorkItem>();
+        var kanban = new SfKanban { AutoGenerateColumns = false };
+        kanban.Columns!.Add(new KanbanColumn { Title = "To do", Categories = ["Open"] });
+        kanban.ItemsSource = items;
+
+        var orphan = new WorkItem("Orphan", "Blocked");
+        items.Add(orphan);
+        items.Remove(orphan);
+        Assert.Empty(Board(kanban)["To do"]);
+
+        var outage = new WorkItem("Outage", "Blocked");
+        items.Add(outage);
+        outage.Category = "Open";
+        Assert.Equal(["Outage"], Board(kanban)["To do"]);
+    }
+
+    [Fact]
     public void DragMovesTheCardToAColumnItsWorkflowAllows()
     {
         var kanban = CreateBoard();
