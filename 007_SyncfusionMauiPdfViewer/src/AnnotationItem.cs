@@ -350,10 +350,9 @@ namespace Syncfusion.Maui.PdfViewer
 
         private void UpdateCommentFromFreeText(FreeTextAnnotation freeText)
         {
-            // Blank or whitespace text leaves both the label and the date unchanged. Any non-blank
-            // text, even the same text again, resets ModifiedDate to now. Each property change or
-            // detected poll difference therefore moves the shown time forward.
-            if (!string.IsNullOrWhiteSpace(freeText.Text))
+            // Blank or whitespace text, or the text the label already shows, leaves both the label
+            // and the date unchanged. Only new non-blank text resets ModifiedDate to now.
+            if (!string.IsNullOrWhiteSpace(freeText.Text) && freeText.Text != commentLabel.Text)
             {
                 commentLabel.Text = freeText.Text;
                 Annotation.ModifiedDate = DateTime.Now;
@@ -378,12 +377,12 @@ namespace Syncfusion.Maui.PdfViewer
 
         /// <summary>
         /// Mirrors the FreeText update path for <see cref="StickyNoteAnnotation"/>:
-        /// copies the latest content into the comment label and refreshes the
+        /// copies changed content into the comment label and refreshes the
         /// edited timestamp so the panel reflects content changes immediately.
         /// </summary>
         private void UpdateCommentFromSticky(StickyNoteAnnotation sticky)
         {
-            if (!string.IsNullOrWhiteSpace(sticky.Text))
+            if (!string.IsNullOrWhiteSpace(sticky.Text) && sticky.Text != commentLabel.Text)
             {
                 commentLabel.Text = sticky.Text;
                 Annotation.ModifiedDate = DateTime.Now;

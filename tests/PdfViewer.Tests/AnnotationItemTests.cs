@@ -1,5 +1,6 @@
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
+using Microsoft.Maui.Dispatching;
 using Syncfusion.Maui.ListView;
 using Syncfusion.Maui.PdfViewer;
 
@@ -7,6 +8,8 @@ namespace PdfViewer.Tests;
 
 public class AnnotationItemTests
 {
+    static AnnotationItemTests() => DispatcherProvider.SetCurrent(new InlineDispatcher());
+
     static T Find<T>(Element root, Func<T, bool> match) where T : Element =>
         root.GetVisualTreeDescendants().OfType<T>().First(match);
 
@@ -47,6 +50,22 @@ public class AnnotationItemTests
     }
 
     [Fact]
+    public void Showing_or_tapping_a_free_text_or_sticky_note_row_keeps_its_modified_date()
+    {
+        var modified = new DateTime(2024, 3, 5, 15, 7, 0);
+        foreach (Annotation annotation in new Annotation[] { new FreeTextAnnotation { Text = "note", ModifiedDate = modified }, new StickyNoteAnnotation { Text = "sticky", ModifiedDate = modified } })
+        {
+            var (_, item) = Row(annotation);
+            var tap = item.GetVisualTreeDescendants().OfType<Grid>().SelectMany(grid => grid.GestureRecognizers.OfType<TapGestureRecognizer>().Select(gesture => (grid, gesture))).First();
+            typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!
+                .Invoke(tap.gesture, [tap.grid, null]);
+
+            Assert.Equal(modified, annotation.ModifiedDate);
+            Assert.Contains(item.GetVisualTreeDescendants().OfType<Label>(), label => label.Text == "Mar 05, 3:07 PM");
+        }
+    }
+
+    [Fact]
     public void Editing_from_the_menu_saves_the_trimmed_text_and_selecting_a_row_deselects_the_others()
     {
         var annotation = new CircleAnnotation { Text = "old" };
@@ -68,5 +87,25 @@ public class AnnotationItemTests
 
         Assert.Equal("new text", annotation.Text);
         Assert.Contains(item.GetVisualTreeDescendants().OfType<Label>(), label => label.Text == "new text");
+    }
+
+    /// <summary>The UI thread of the tests: work runs at once; the rows' text polls never tick.</summary>
+    class InlineDispatcher : IDispatcher, IDispatcherProvider
+    {
+        public bool IsDispatchRequired => false;
+        public bool Dispatch(Action action) { action(); return true; }
+        public bool DispatchDelayed(TimeSpan delay, Action action) { action(); return true; }
+        public IDispatcherTimer CreateTimer() => new IdleTimer();
+        public IDispatcher GetForCurrentThread() => this;
+    }
+
+    class IdleTimer : IDispatcherTimer
+    {
+        public TimeSpan Interval { get; set; }
+        public bool IsRepeating { get; set; }
+        public bool IsRunning { get; private set; }
+        public event EventHandler? Tick { add { } remove { } }
+        public void Start() => IsRunning = true;
+        public void Stop() => IsRunning = false;
     }
 }
