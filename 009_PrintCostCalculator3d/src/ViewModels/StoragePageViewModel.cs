@@ -171,7 +171,7 @@ namespace PrintCostCalculator3d.ViewModels
                             }
                             await TelmeNia.Shared.Core.Dispatch.DispatchManager.Instance.DispatchAsync(() =>
                             {
-                                SelectedPrinterList.Clear();
+                                SelectedItemList.Clear();
                                 OnPropertyChanged(nameof(SelectedItemList));
                                 ObservableCollection<Item3d> tmp = [];
                                 foreach (var t in tempList)
