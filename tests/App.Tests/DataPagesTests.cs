@@ -248,6 +248,50 @@ public class DataPagesTests
         await page.DeleteSelectionCommand.ExecuteAsync(null);
         Assert.Equal(["Cem"], page.Customers!.Select(c => c.Name));
     }
+
+    public static TheoryData<string> SelectionPages => ["Files", "Items", "Storage", "Printers", "Worksteps"];
+
+    /// <summary>The list pages' selection delete (DeleteSelection, as CustomerPage's toolbar runs it): two of three picked
+    /// entries, once the user confirms, are gone from the page and, flagged deleted as a row's Delete does, from the
+    /// database, so the page's load after a restart lists only the third.</summary>
+    [Theory, MemberData(nameof(SelectionPages))]
+    public async Task ASelectionDeleteIsStoredSoTheEntriesStayGoneAfterARestart(string kind)
+    {
+        DatabaseHandler db() => DatabaseHandler.Instance;
+        Task<List<string>> run = kind switch
+        {
+            "Files" => DeleteTwoOfThree<FilesPageViewModel, File3d>(n => new() { Name = n }, f => db().SetFileAsync(f), p => p.RefreshCommand.ExecuteAsync(null), p => p.Files, (p, l) => p.SelectedFileList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), f => f.Name),
+            "Items" => DeleteTwoOfThree<ItemsPageViewModel, Item3d>(n => new() { Name = n }, i => db().SetItemWithChildrenAsync(i), p => p.RefreshCommand.ExecuteAsync(null), p => p.Items, (p, l) => p.SelectedItemList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), i => i.Name),
+            "Storage" => DeleteTwoOfThree<StoragePageViewModel, Item3d>(n => new() { Name = n }, i => db().SetItemWithChildrenAsync(i), p => p.LoadItemsFromDatabaseCommand.ExecuteAsync(null), p => p.Items, (p, l) => p.SelectedItemList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), i => i.Name),
+            "Printers" => DeleteTwoOfThree<PrinterPageViewModel, Printer3d>(n => new() { Model = n }, r => db().SetPrinterWithChildrenAsync(r), p => p.RefreshCommand.ExecuteAsync(null), p => p.Printers, (p, l) => p.SelectedPrinterList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), r => r.Model),
+            "Worksteps" => DeleteTwoOfThree<WorkstepPageViewModel, Workstep>(n => new() { Name = n }, w => db().SetWorkstepAsync(w), p => p.RefreshCommand.ExecuteAsync(null), p => p.Worksteps, (p, l) => p.SelectedWorkstepList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), w => w.Name),
+            _ => throw new ArgumentException(kind),
+        };
+        Assert.Equal(["Cem"], await run);
+    }
+
+    /// <summary>Stores Anna, Ben and Cem, loads them on the page, picks Anna and Ben, runs the page's DeleteSelection (answering
+    /// Delete) and checks the page shows only Cem; then gives the names the page lists after a restart.</summary>
+    static async Task<List<string>> DeleteTwoOfThree<TPage, T>(Func<string, T> make, Func<T, Task<int>> store, Func<TPage, Task> load,
+        Func<TPage, IEnumerable<T>?> shown, Action<TPage, System.Collections.IList> select, Func<TPage, Task> delete, Func<T, string> name) where TPage : notnull
+    {
+        string folder = NewFolder();
+        MauiApp app = await OpenAppAsync(folder);
+        MauiPlatform.Start(app);
+        foreach (string n in new[] { "Anna", "Ben", "Cem" })
+            await store(make(n));
+        TPage page = await Resolve<TPage>(app);
+        await load(page);
+        await Ui(() => { select(page, new System.Collections.ObjectModel.ObservableCollection<object>(shown(page)!.Where(e => name(e) != "Cem").Cast<object>())); return true; });
+        MauiPlatform.Answers.Enqueue(Strings.Delete);
+        await delete(page);
+        Assert.Equal(["Cem"], await Ui(() => shown(page)!.Select(name).ToList()));
+
+        app = await OpenAppAsync(folder);
+        page = await Resolve<TPage>(app);
+        await load(page);
+        return await Ui(() => shown(page)!.Select(name).ToList());
+    }
 }
 
 /// <summary>The rules the data pages rest on.</summary>

@@ -107,8 +107,8 @@ Strings.DialogDeleteItemsHeadline,
                     Strings.Delete,
                     Strings.Close))
                 {
-                    // Only the in-memory list is rebuilt here; the removed entries are dropped
-                    // from Files and nothing in this method touches the database.
+                    // Each removed entry is flagged deleted and saved, as DeleteItem does, so a
+                    // reload no longer lists it; the in-memory list is rebuilt without it.
                     List<SQLite.File3d> files = [.. Files];
                     // The selection is copied first because SelectedFileList is cleared later
                     // inside the dispatched block, so the removal loop must not read the live
@@ -119,6 +119,8 @@ Strings.DialogDeleteItemsHeadline,
                         if (items[i] is SQLite.File3d file)
                         {
                             files.Remove(file);
+                            file.IsDeleted = true;
+                            await SQLite.DatabaseHandler.Instance.SetFileAsync(file);
                         }
                     }
                     // Files is replaced with a new collection rather than edited in place, so

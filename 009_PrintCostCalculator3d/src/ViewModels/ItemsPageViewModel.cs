@@ -124,10 +124,13 @@ namespace PrintCostCalculator3d.ViewModels
                         for (int i = 0; i < list.Count; i++)
                         {
                             // Entries that are not Item3d are skipped; Remove drops only the first
-                            // equal entry and ignores items that are not in the list.
+                            // equal entry and ignores items that are not in the list. Each removed
+                            // item is flagged deleted and saved, as DeleteItem does.
                             if (list[i] is Item3d s)
                             {
                                 _ = tempList.Remove(s);
+                                s.IsDeleted = true;
+                                await DatabaseHandler.Instance.SetItemWithChildrenAsync(s);
                             }
                         }
 

@@ -142,6 +142,9 @@ public partial class PrinterPageViewModel : AppViewModel, IQueryAttributable
                         if (selList[i] is Printer3d entry)
                         {
                             checkedList.Remove(entry);
+                            // Flagged deleted and saved, as DeleteItem does, so a reload skips it.
+                            entry.IsDeleted = true;
+                            await DatabaseHandler.Instance.SetPrinterAsync(entry);
                         }
                     }
                     // The clear and the collection swap run together on the dispatcher, so bound
@@ -155,8 +158,6 @@ public partial class PrinterPageViewModel : AppViewModel, IQueryAttributable
                         {
                             itemsList.Add(f);
                         }
-                        // Only the in-memory collection is replaced here. Nothing in this method
-                        // writes to the database.
                         Printers = itemsList;
                     });
                 }

@@ -161,12 +161,15 @@ namespace PrintCostCalculator3d.ViewModels
                             List<Item3d> tempList = Items.ToList();
                             IList selected = new ArrayList(this.SelectedItemList);
                             // Iterate over a snapshot of the selection; only Item3d entries are
-                            // removed, and any other object in the selection is skipped.
+                            // removed, each flagged deleted and saved as DeleteItem does, and any
+                            // other object in the selection is skipped.
                             for (int i = 0; i < selected.Count; i++)
                             {
                                 if (selected[i] is Item3d itemToDelete)
                                 {
                                     tempList.Remove(itemToDelete);
+                                    itemToDelete.IsDeleted = true;
+                                    await DatabaseHandler.Instance.SetItemWithChildrenAsync(itemToDelete);
                                 }
                             }
                             await TelmeNia.Shared.Core.Dispatch.DispatchManager.Instance.DispatchAsync(() =>

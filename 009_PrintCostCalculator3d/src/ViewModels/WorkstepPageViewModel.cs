@@ -98,13 +98,16 @@ namespace PrintCostCalculator3d.ViewModels
 						// single removals.
 						List<Workstep> worksteps = [.. Worksteps];
 						// The selection is copied first because it is cleared afterwards; only
-						// entries that are Workstep instances are removed.
+						// entries that are Workstep instances are removed, each flagged deleted
+						// and saved, as DeleteItem does.
 						var itemsToDelete = new System.Collections.ArrayList(SelectedWorkstepList);
 						for (int i = 0; i < itemsToDelete.Count; i++)
 						{
 							if (itemsToDelete[i] is Workstep workstep)
 							{
 								worksteps.Remove(workstep);
+								workstep.IsDeleted = true;
+								await DatabaseHandler.Instance.SetWorkstepAsync(workstep);
 							}
 						}
 						await DispatchManager.Instance.DispatchAsync(() =>
