@@ -226,8 +226,8 @@ public class DataPagesTests
         Assert.Empty(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
     }
 
-    /// <summary>CustomerPage's toolbar delete takes the customers picked in the page's list and removes them from it, two at
-    /// once (the page's own DeleteSelection, which leaves the database as it is).</summary>
+    /// <summary>CustomerPage's toolbar delete takes the customers picked in the page's list and removes them, two at once,
+    /// from the list and (flagged deleted, as a row's Delete does) from the database, so a reload lists only the third.</summary>
     [Fact]
     public async Task TwoCustomersAreDeletedAtOnceFromTheToolbar()
     {
@@ -247,9 +247,11 @@ public class DataPagesTests
         MauiPlatform.Answers.Enqueue(Strings.Delete);
         await page.DeleteSelectionCommand.ExecuteAsync(null);
         Assert.Equal(["Cem"], page.Customers!.Select(c => c.Name));
+        await page.RefreshCommand.ExecuteAsync(null);
+        Assert.Equal(["Cem"], page.Customers!.Select(c => c.Name));
     }
 
-    public static TheoryData<string> SelectionPages => ["Files", "Items", "Storage", "Printers", "Worksteps"];
+    public static TheoryData<string> SelectionPages => ["Files", "Items", "Storage", "Printers", "Worksteps", "Materials", "Calculations", "HourlyRates"];
 
     /// <summary>The list pages' selection delete (DeleteSelection, as CustomerPage's toolbar runs it): two of three picked
     /// entries, once the user confirms, are gone from the page and, flagged deleted as a row's Delete does, from the
@@ -265,6 +267,9 @@ public class DataPagesTests
             "Storage" => DeleteTwoOfThree<StoragePageViewModel, Item3d>(n => new() { Name = n }, i => db().SetItemWithChildrenAsync(i), p => p.LoadItemsFromDatabaseCommand.ExecuteAsync(null), p => p.Items, (p, l) => p.SelectedItemList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), i => i.Name),
             "Printers" => DeleteTwoOfThree<PrinterPageViewModel, Printer3d>(n => new() { Model = n }, r => db().SetPrinterWithChildrenAsync(r), p => p.RefreshCommand.ExecuteAsync(null), p => p.Printers, (p, l) => p.SelectedPrinterList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), r => r.Model),
             "Worksteps" => DeleteTwoOfThree<WorkstepPageViewModel, Workstep>(n => new() { Name = n }, w => db().SetWorkstepAsync(w), p => p.RefreshCommand.ExecuteAsync(null), p => p.Worksteps, (p, l) => p.SelectedWorkstepList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), w => w.Name),
+            "Materials" => DeleteTwoOfThree<MaterialsPageViewModel, Material3d>(n => new() { Name = n }, m => db().SetMaterialAsync(m), p => p.RefreshCommand.ExecuteAsync(null), p => p.Materials, (p, l) => p.SelectedMaterialList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), m => m.Name),
+            "Calculations" => DeleteTwoOfThree<CalculationsPageViewModel, Calculation3dEnhanced>(n => new() { Name = n }, c => db().SetCalculationAsync(c), p => p.RefreshCommand.ExecuteAsync(null), p => p.Calculations, (p, l) => p.SelectedCalculations = [.. l.Cast<object>()], p => p.DeleteSelectionCommand.ExecuteAsync(null), c => c.Name),
+            "HourlyRates" => DeleteTwoOfThree<MachineHourRatesPageViewModel, HourlyMachineRate>(n => new() { Name = n }, r => db().SetHourlyMachineRateWithChildrenAsync(r), p => p.RefreshCommand.ExecuteAsync(null), p => p.HourlyMachineRates, (p, l) => p.SelectedMachineHourRateList = l, p => p.DeleteSelectionCommand.ExecuteAsync(null), r => r.Name),
             _ => throw new ArgumentException(kind),
         };
         Assert.Equal(["Cem"], await run);

@@ -121,10 +121,12 @@ namespace PrintCostCalculator3d.ViewModels
                         {
                             // Selected entries that are not Calculation3dEnhanced are skipped.
                             // This keeps the selection length and the removed count from having to
-                            // match.
+                            // match. Each removed one is flagged deleted and saved, as DeleteItem does.
                             if (SelectedCalculations[i] is Calculation3dEnhanced calc)
                             {
                                 _ = items.Remove(calc);
+                                calc.IsDeleted = true;
+                                await DatabaseHandler.Instance.SetCalculationAsync(calc);
                             }
                         }
                         await DispatchManager.Instance.DispatchAsync(() =>

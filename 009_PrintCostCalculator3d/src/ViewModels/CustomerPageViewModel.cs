@@ -181,10 +181,15 @@ public partial class CustomerPageViewModel : AppViewModel, IQueryAttributable
                     // The selection is copied first because SelectedCustomerList is cleared
                     // further down and the view can change it while this loop runs.
                     IList items = new ArrayList(SelectedCustomerList);
+                    // Each removed customer is flagged deleted and saved, as DeleteItem does.
                     for (int i = 0; i < items.Count; i++)
                     {
                         if (items[i] is Customer3d customer)
+                        {
                             customers.Remove(customer);
+                            customer.IsDeleted = true;
+                            await DatabaseHandler.Instance.SetCustomerAsync(customer);
+                        }
                     }
                     // Clearing the selection and swapping the collection happen on the dispatcher,
                     // since both are bound to the view.

@@ -106,7 +106,12 @@ namespace PrintCostCalculator3d.ViewModels
                         for (int i = 0; i < new System.Collections.ArrayList(SelectedMachineHourRateList).Count; i++)
                         {
                             if (new System.Collections.ArrayList(SelectedMachineHourRateList)[i] is TelmeNia.Print3d.SQLite.HourlyMachineRate machine)
+                            {
                                 remainingObjects.Remove(machine);
+                                // Flagged deleted and saved, as DeleteItem does, so a reload skips it.
+                                machine.IsDeleted = true;
+                                await TelmeNia.Print3d.SQLite.DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(machine);
+                            }
                         }
                         await DispatchManager.Instance.DispatchAsync(() =>
                         {

@@ -145,6 +145,9 @@ namespace PrintCostCalculator3d.ViewModels
                             if (localCollection[i] is Material3d entry)
                             {
                                 _ = tempCollection.Remove(entry);
+                                // Flagged deleted and saved, as DeleteItem does, so a reload skips it.
+                                entry.IsDeleted = true;
+                                await DatabaseHandler.Instance.SetMaterialAsync(entry);
                             }
                         }
                         await DispatchManager.Instance.DispatchAsync(() =>
