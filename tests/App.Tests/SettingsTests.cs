@@ -162,6 +162,17 @@ public class SettingsTests
         Assert.Contains("Müller Drucktechnik", await File.ReadAllTextAsync(file));
     }
 
+    /// <summary>The extended report page switched off in the export dialog is off when the dialog opens again.</summary>
+    [Fact]
+    public async Task TheExportDialogKeepsTheExtendedReportPageSwitchedOff()
+    {
+        MauiApp app = await Start(NewFolder());
+        ExportCalculationsModalPageViewModel export = await Resolve<ExportCalculationsModalPageViewModel>(app);
+        await Ui(() => export.AddExtendedCalcReportPage = false);
+
+        Assert.False((await Resolve<ExportCalculationsModalPageViewModel>(app)).AddExtendedCalcReportPage);
+    }
+
     /// <summary>The debugger page's log level decides what the log file gets at the next start: "include all" (3) and
     /// "include events" (2) write the loading page's information events and the events LogEvent files to
     /// <c>&lt;data&gt;/Logs</c>, "critical errors" (0) keeps them out.</summary>

@@ -590,8 +590,8 @@ public partial class ExportCalculationsModalPageViewModel : AppViewModel, IQuery
 	{
 		if (!IsLoading)
 		{
-			Models.Settings.SettingsApp.Calculator_Export_AddExtendedCalcPage = value;
-			MauiSettingsGeneric<Models.Settings.SettingsApp>.SaveSetting(setting => Models.Settings.SettingsApp.Calculator_Export_AddExtendedCalcPage);
+			Models.Settings.SettingsApp.Calculator_Export_AddExtendedCalcReportPage = value;
+			MauiSettingsGeneric<Models.Settings.SettingsApp>.SaveSetting(setting => Models.Settings.SettingsApp.Calculator_Export_AddExtendedCalcReportPage);
 		}
 	}
 	partial void OnAddFileListChanged(bool value)
