@@ -162,6 +162,39 @@ public class SettingsTests
         Assert.Contains("Müller Drucktechnik", await File.ReadAllTextAsync(file));
     }
 
+    /// <summary>The calculations' export dialog with its company info and "add VAT id" on writes the company's VAT number
+    /// into the PDF; so does the one calculation's export dialog (Pro) with the settings the first one stored.</summary>
+    [Fact]
+    public async Task TheExportedPdfHoldsTheCompanyVatNumber()
+    {
+        static string PdfText(string name)
+        {
+            using PdfSharp.Pdf.PdfDocument pdf = PdfSharp.Pdf.IO.PdfReader.Open(Path.Combine(MauiPlatform.DataFolder, "Documents", name), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+            return System.Text.Encoding.Latin1.GetString(pdf.Pages[0].Contents.CreateSingleContent().Stream.UnfilteredValue);
+        }
+        static string? AsPdf(Ask ask) => ask.Kind switch { "sheet" => Strings.AsPdf, "save" => string.Empty, _ => null };
+        MauiApp app = await Start(NewFolder());
+        ExportCalculationsModalPageViewModel export = await Resolve<ExportCalculationsModalPageViewModel>(app);
+        await Ui(() =>
+        {
+            (export.CompanyName, export.CompanyVat, export.AddCompanyInfo, export.AddVatId) = ("Filamentwerk Kiel", "DE123456789", true, true);
+            export.ApplyQueryAttributes(new Dictionary<string, object> { ["calculations"] = new[] { new Calculation3dEnhanced { Name = "Spare" } } });
+            return true;
+        });
+        await Answering(AsPdf, () => export.SaveCommand.ExecuteAsync(null));
+        Assert.Contains($"({Strings.CompanyVatNumber}: DE123456789)", PdfText($"{Strings.CalculationReport}.pdf"));
+
+        ExportCalculationModalPageViewModel single = await Resolve<ExportCalculationModalPageViewModel>(app);
+        await Ui(() =>
+        {
+            single.ApplyQueryAttributes(new Dictionary<string, object> { ["calculation"] = new Calculation3dEnhanced { Name = "Spare" } });
+            single.Name = "Spare";
+            return true;
+        });
+        await Answering(AsPdf, () => single.SaveCommand.ExecuteAsync(null));
+        Assert.Contains($"({Strings.CompanyVatNumber}: DE123456789)", PdfText($"{Strings.CalculationReport}_Spare.pdf"));
+    }
+
     /// <summary>The extended report page switched off in the export dialog is off when the dialog opens again.</summary>
     [Fact]
     public async Task TheExportDialogKeepsTheExtendedReportPageSwitchedOff()

@@ -288,6 +288,7 @@ namespace PrintCostCalculator3d.ViewModels
                 CompanyAddress = SettingsApp.Calculator_Export_CompanyAddress,
                 CompanyZip = SettingsApp.Calculator_Export_CompanyZipCode,
                 CompanyCity = SettingsApp.Calculator_Export_CompanyCity,
+                CompanyVat = SettingsApp.Calculator_Export_CompanyVAT,
                 CompanyFax = SettingsApp.Calculator_Export_CompanyFax,
                 CompanyPhone = SettingsApp.Calculator_Export_CompanyPhone,
                 CompanyMail = SettingsApp.Calculator_Export_CompanyMail,

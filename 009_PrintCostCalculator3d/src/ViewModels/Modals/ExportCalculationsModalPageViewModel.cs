@@ -252,6 +252,7 @@ public partial class ExportCalculationsModalPageViewModel : AppViewModel, IQuery
 					CompanyAddress = CompanyAddress,
 					CompanyZip = CompanyZip,
 					CompanyCity = CompanyCity,
+					CompanyVat = CompanyVat,
 					CompanyFax = CompanyFax,
 					CompanyPhone = CompanyPhone,
 					CompanyMail = CompanyMail,
