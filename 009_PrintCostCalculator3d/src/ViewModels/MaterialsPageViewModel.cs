@@ -259,14 +259,13 @@ namespace PrintCostCalculator3d.ViewModels
                 }
 
                 await base.OnLoadedAsync();
-                // On an exception busy stays set, as this line is skipped and the catch does not
-                // reset it.
-                await SetBusyAsync(false, Dispatcher);
             }
             catch (Exception exc)
             {
                 EventManager.Instance.LogError(exc);
             }
+            // Outside the try, so the busy state is cleared after a logged failure too.
+            await SetBusyAsync(false, Dispatcher);
         }
 
         public void OnAppearing()

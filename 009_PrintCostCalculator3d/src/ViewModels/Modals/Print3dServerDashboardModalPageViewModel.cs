@@ -310,10 +310,11 @@ public partial class Print3dServerDashboardModalPageViewModel : AppViewModel, IQ
             }
 
             await base.OnLoadedAsync();
-            SetBusy(false, Dispatcher);
         } catch (Exception exc) {
             EventManager.Instance.LogError(exc, true);
         }
+        // Outside the try, so the busy state is cleared after a logged failure too.
+        SetBusy(false, Dispatcher);
     }
 
     public void OnAppearing() {
