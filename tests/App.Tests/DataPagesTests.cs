@@ -170,6 +170,18 @@ public class DataPagesTests
         Assert.Equal(("Workshop", 1000, 80), (keptRate.Name, keptRate.ReplacementCosts, keptRate.MachineHours));
     }
 
+    /// <summary>EditItem with a workstep category opens the category's own dialog, in edit mode with its name.</summary>
+    [Fact]
+    public async Task EditItemOpensAWorkstepCategoryInItsOwnDialog()
+    {
+        MauiApp app = await Start(NewFolder());
+        WorkstepPageViewModel page = await Resolve<WorkstepPageViewModel>(app);
+        await Ui(() => { page.EditItemCommand.Execute(new WorkstepCategory { Id = Guid.NewGuid(), Name = "Finish" }); return true; });
+        NewWorkstepCategoryModalPageViewModel? dialog = null;
+        await WaitFor(() => (dialog = Shell.Current.CurrentPage?.BindingContext as NewWorkstepCategoryModalPageViewModel) is not null, "the workstep category dialog");
+        Assert.Equal((true, "Finish"), await Ui(() => (dialog!.IsEdit, dialog.Name)));
+    }
+
     /// <summary>NewCustomerModalPage: a customer edited and saved keeps its e-mail address, and without a contact person
     /// none is stored.</summary>
     [Fact]

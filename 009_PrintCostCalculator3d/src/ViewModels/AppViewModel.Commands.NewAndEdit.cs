@@ -267,9 +267,9 @@ public partial class AppViewModel : BaseViewModel, IQueryAttributable
             }
             else if (parameter is WorkstepCategory workstepCategory)
             {
-                // A category is sent to the workstep page under the "workstepcategory" key, not to
-                // the NewWorkstepCategoryModalPage used by NewItem.
-                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewWorkstepModalPage)}"
+                // A category opens its own page (NewWorkstepCategoryModalPage, as in NewItem) under
+                // the "workstepcategory" key.
+                await ShellNavigator.Instance.GoToAsync($"{nameof(PrintCostCalculator3d.Views.Modals.NewWorkstepCategoryModalPage)}"
                 , new Dictionary<string, object>
                 {
                         {"workstepcategory", workstepCategory}
