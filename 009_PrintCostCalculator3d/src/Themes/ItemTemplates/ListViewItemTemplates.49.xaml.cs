@@ -21,22 +21,23 @@ public partial class ListViewItemTemplates : ResourceDictionary
                 // capped at 50 characters.
                 if (await App.Instance.MainPage.DisplayPromptAsync(AppResources.Name, "", initialValue: tmp, maxLength: 50, keyboard: Keyboard.Default, accept: AppResources.Confirm, cancel: AppResources.Cancel) is string value)
                 {
-                    // Renaming happens on the bound item itself.
-                    bc.Name = value;
+                    // A copy with its own Id takes the new name; the bound item stays as it is.
+                    Calculation3dEnhanced tmpClone = (Calculation3dEnhanced)bc.Clone();
+                    tmpClone.Id = Guid.NewGuid();
+                    tmpClone.Name = value;
                     // Taken only when the button's fourth ancestor is a Border bound to a
-                    // calculation; the item then keeps its own total.
-                    if (bc is Calculation3dEnhanced tmpClone && ib.Parent?.Parent?.Parent?.Parent is Border parentBorder && parentBorder.BindingContext is Calculation3dEnhanced)
+                    // calculation; the copy then keeps the item's total.
+                    if (ib.Parent?.Parent?.Parent?.Parent is Border parentBorder && parentBorder.BindingContext is Calculation3dEnhanced)
                     {
-                        tmpClone.Name = bc.Name;
                         tmpClone.TotalCosts = bc.TotalCosts;
                         ViewModelCalculation.AddCalculationCommand.Execute(tmpClone);
                     }
                     else
                     {
-                        // Otherwise the total is replaced by the view model's current costs before
-                        // adding.
-                        bc.TotalCosts = ViewModelCalculation.CurrentCosts;
-                        ViewModelCalculation.AddCalculationCommand.Execute(bc);
+                        // Otherwise the copy's total is replaced by the view model's current costs
+                        // before adding.
+                        tmpClone.TotalCosts = ViewModelCalculation.CurrentCosts;
+                        ViewModelCalculation.AddCalculationCommand.Execute(tmpClone);
                     }
                 }
             }
