@@ -178,7 +178,9 @@ public class DataPagesTests
         WorkstepPageViewModel page = await Resolve<WorkstepPageViewModel>(app);
         await Ui(() => { page.EditItemCommand.Execute(new WorkstepCategory { Id = Guid.NewGuid(), Name = "Finish" }); return true; });
         NewWorkstepCategoryModalPageViewModel? dialog = null;
-        await WaitFor(() => (dialog = Shell.Current.CurrentPage?.BindingContext as NewWorkstepCategoryModalPageViewModel) is not null, "the workstep category dialog");
+        // Looked for in the whole stack: the first-run dialogs the start queues may open over it.
+        await WaitFor(() => (dialog = Shell.Current.Navigation.ModalStack.Concat(Shell.Current.Navigation.NavigationStack)
+            .Select(p => p?.BindingContext).OfType<NewWorkstepCategoryModalPageViewModel>().FirstOrDefault()) is not null, "the workstep category dialog");
         Assert.Equal((true, "Finish"), await Ui(() => (dialog!.IsEdit, dialog.Name)));
     }
 
