@@ -13,6 +13,7 @@ using PrintCostCalculator3d.ViewModels.Modals;
 using PrintCostCalculator3d.Views;
 using PrintCostCalculator3d.Views.Modals;
 using Syncfusion.Maui.Inputs;
+using TelmeNia.Print3d.Core.Enums;
 using TelmeNia.Print3d.SQLite;
 
 using static App.Tests.TestApp;
@@ -100,6 +101,38 @@ public class DataPagesTests
         app = await OpenAppAsync(folder);
         Material3d kept = Assert.Single(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync());
         Assert.Equal((28, "Orbit Labs"), (kept.UnitPrice, kept.Manufacturer?.Name));
+    }
+
+    /// <summary>A material opened by its row's Edit keeps its type (not the first of its family) once the dialog has loaded,
+    /// and its unit (kilograms) after the colour picker was opened and closed over the dialog; Save stores both.</summary>
+    [Fact]
+    public async Task AnEditedMaterialKeepsItsTypeAndUnitOverTheColourPicker()
+    {
+        string folder = NewFolder();
+        await OpenAppAsync(folder);
+        Material3dType pla = new(Guid.NewGuid(), Material3dFamily.FDM, "PLA"), petg = new(Guid.NewGuid(), Material3dFamily.FDM, "PETG");
+        await DatabaseHandler.Instance.SetMaterialTypesWithChildrenAsync([pla, petg], true);
+        await DatabaseHandler.Instance.SetMaterialWithChildrenAsync(new() { Name = "Tough PETG", UnitPrice = 25, PackageSize = 1, Density = 1.27, Unit = Unit.Kilogram, MaterialFamily = Material3dFamily.FDM, TypeOfMaterial = petg });
+        MauiApp app = await Start(folder);
+        MaterialsPageViewModel page = await Resolve<MaterialsPageViewModel>(app);
+        Material3d stored = Assert.Single(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync());
+        await Ui(() => { page.EditItemCommand.Execute(stored); return true; });
+        NewMaterialModalPageViewModel? edit = null;
+        await WaitFor(() => (edit = Shell.Current.CurrentPage?.BindingContext as NewMaterialModalPageViewModel) is not null, "the material dialog");
+        await Task.Delay(500);
+        Assert.Equal(("PETG", Unit.Kilogram), await Ui(() => (edit!.TypeOfMaterial?.Material, edit.Unit)));
+
+        await Ui(() => edit!.SelectColorCommand.ExecuteAsync(null));
+        await WaitFor(() => Shell.Current.CurrentPage is SelectColorModalPage, "the colour picker");
+        await Ui(() => Shell.Current.Navigation.PopModalAsync());
+        await WaitFor(() => Shell.Current.CurrentPage?.BindingContext == edit, "the material dialog again");
+        await Task.Delay(500);
+        Assert.Equal(("PETG", Unit.Kilogram), await Ui(() => (edit!.TypeOfMaterial?.Material, edit.Unit)));
+        await edit!.SaveCommand.ExecuteAsync(null);
+
+        await OpenAppAsync(folder);
+        Material3d kept = Assert.Single(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync());
+        Assert.Equal(("PETG", Unit.Kilogram), (kept.TypeOfMaterial?.Material, kept.Unit));
     }
 
     /// <summary>Items (behind the Pro overlay in Lite): the dialog's manufacturer box gives Save its pick, and an

@@ -40,16 +40,15 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             IsLoading = true;
 
             ShowAdditionalAttributes = SettingsApp.Material_ShowAdditionalAttributes;
-            // On first construction of a new material, the family defaults to FDM and the type
-            // list is filtered to match.
+            // On first construction of a new material, the family defaults to FDM, the type
+            // list is filtered to match and the unit is grams. Later loads (the page appearing
+            // again) keep the values loaded for edit or chosen since.
             if (!IsEdit && IsStartUp)
             {
                 MaterialFamily = Material3dFamily.FDM;
                 UpdateMaterialTypes(MaterialFamily);
+                Unit = Unit.Gram;
             }
-            // Resets the unit to grams each time settings load. LoadItemForEdit later restores the
-            // material's own unit.
-            Unit = Unit.Gram;
             IsLoading = false;
         }
 
@@ -81,9 +80,8 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 await DispatchManager.Instance.DispatchAsync(() =>
                 {
                     // Keeps the previously chosen type by Id after the lists are reloaded, falling
-                    // back to the first type. UpdateMaterialTypes on the next line then replaces
-                    // it with the first type of the current family whenever that family has any
-                    // types.
+                    // back to the first type. UpdateMaterialTypes on the next line keeps it when
+                    // it belongs to the current family, else takes that family's first type.
                     TypeOfMaterial = MaterialTypes?.FirstOrDefault(m => m?.Id == TypeOfMaterial?.Id) ?? MaterialTypes?.FirstOrDefault();
                     UpdateMaterialTypes(MaterialFamily);
                     // Matches on Manufacturer, which is the value received by query or loaded for
@@ -370,15 +368,17 @@ namespace PrintCostCalculator3d.ViewModels.Modals
         {
             try
             {
+                Material3dType selected = TypeOfMaterial;
                 FilteredMaterialTypes = new((MaterialTypes ?? []).Where(type =>
                 {
                     return type.Family == family;
                 }));
-                // When the family has no types, TypeOfMaterial keeps its previous value, even if
-                // that value belongs to another family.
+                // The chosen (or loaded) type is kept when it belongs to the family; otherwise the
+                // family's first type is taken. When the family has no types, TypeOfMaterial keeps
+                // its previous value, even if that value belongs to another family.
                 if (FilteredMaterialTypes.Count > 0)
                 {
-                    TypeOfMaterial = FilteredMaterialTypes.FirstOrDefault();
+                    TypeOfMaterial = FilteredMaterialTypes.FirstOrDefault(t => t?.Id == selected?.Id) ?? FilteredMaterialTypes.FirstOrDefault();
                 }
             }
             catch (Exception exc)
