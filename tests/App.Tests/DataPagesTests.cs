@@ -241,6 +241,34 @@ public class DataPagesTests
         Assert.Equal(2.41, file.File!.Volume, 2);
     }
 
+    /// <summary>NewPrintFileModalPage opened by a file's Edit: a weight in kilograms keeps its unit after the print-time
+    /// calculator was opened and closed over the dialog, and Save stores it so.</summary>
+    [Fact]
+    public async Task AnEditedFilesWeightUnitIsKeptOverThePrintTimeCalculator()
+    {
+        string folder = NewFolder();
+        await OpenAppAsync(folder);
+        await DatabaseHandler.Instance.SetFileWithChildrenAsync(new() { Name = "Bracket", PrintTime = 2, Weight = new(2, Unit.Kilogram) });
+        MauiApp app = await Start(folder);
+        FilesPageViewModel page = await Resolve<FilesPageViewModel>(app);
+        File3d stored = Assert.Single(await DatabaseHandler.Instance.GetFilesWithChildrenAsync());
+        await Ui(() => { page.EditItemCommand.Execute(stored); return true; });
+        NewPrintFileModalPageViewModel? edit = null;
+        await WaitFor(() => (edit = Shell.Current.CurrentPage?.BindingContext as NewPrintFileModalPageViewModel) is not null, "the file dialog");
+        await Task.Delay(500);
+        await Ui(() => edit!.UseVolumeForCalculation = false);
+        await Ui(() => edit!.CalculatePrintTimeCommand.ExecuteAsync(null));
+        await WaitFor(() => Shell.Current.CurrentPage is CalculatePrintingTimeModalPage, "the print-time calculator");
+        await Ui(() => Shell.Current.Navigation.PopModalAsync());
+        await WaitFor(() => Shell.Current.CurrentPage?.BindingContext == edit, "the file dialog again");
+        await Task.Delay(500);
+        Assert.Equal(Unit.Kilogram, await Ui(() => edit!.Unit));
+        await edit!.SaveCommand.ExecuteAsync(null);
+
+        await OpenAppAsync(folder);
+        Assert.Equal(Unit.Kilogram, Assert.Single(await DatabaseHandler.Instance.GetFilesWithChildrenAsync()).Weight?.Unit);
+    }
+
     /// <summary>DeleteItem of an item's and an hourly rate's row: after the user confirms, both are gone.</summary>
     [Fact]
     public async Task ItemsAndHourlyRatesDeleteAfterConfirming()

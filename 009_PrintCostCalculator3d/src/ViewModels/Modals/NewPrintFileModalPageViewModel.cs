@@ -132,7 +132,10 @@ public partial class NewPrintFileModalPageViewModel : AppViewModel, IQueryAttrib
         IsLoading = true;
 
         UseVolumeForCalculation = SettingsApp.General_UseVolumeInsteadOfWeight;
-        Unit = TelmeNia.Print3d.Core.Enums.Unit.Gram;
+        // Grams only on the first load of a new file; when the page shows again (after a
+        // calculator dialog) the file's or the chosen unit is kept.
+        if (!IsEdit && IsStartUp)
+            Unit = TelmeNia.Print3d.Core.Enums.Unit.Gram;
 
         IsLoading = false;
     }
