@@ -135,6 +135,39 @@ public class DataPagesTests
         Assert.Equal(("PETG", Unit.Kilogram), (kept.TypeOfMaterial?.Material, kept.Unit));
     }
 
+    /// <summary>A printer opened by its row's Edit keeps its manufacturer (not the first) when a machine rate is added through
+    /// the dialog's new-rate button; Save stores the printer with its own manufacturer and the new rate.</summary>
+    [Fact]
+    public async Task AnEditedPrinterKeepsItsManufacturerOverANewMachineRate()
+    {
+        string folder = NewFolder();
+        await OpenAppAsync(folder);
+        Manufacturer acme = new() { Id = Guid.NewGuid(), Name = "Acme" }, orbit = new() { Id = Guid.NewGuid(), Name = "Orbit Labs" };
+        await DatabaseHandler.Instance.SetManufacturerWithChildrenAsync(acme);
+        await DatabaseHandler.Instance.SetManufacturerWithChildrenAsync(orbit);
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(new() { Id = Guid.NewGuid(), Model = "Z9", Manufacturer = orbit, Price = 300, PowerConsumption = 100 });
+        MauiApp app = await Start(folder);
+        PrinterPageViewModel page = await Resolve<PrinterPageViewModel>(app);
+        Printer3d stored = Assert.Single(await DatabaseHandler.Instance.GetPrintersWithChildrenAsync());
+        await Ui(() => { page.EditItemCommand.Execute(stored); return true; });
+        NewPrinterModalPageViewModel? edit = null;
+        await WaitFor(() => (edit = Shell.Current.CurrentPage?.BindingContext as NewPrinterModalPageViewModel) is not null, "the printer dialog");
+        await Task.Delay(500);
+        await Ui(() => edit!.NewMachineHourRateCommand.ExecuteAsync(null));
+        NewHourlyMachineModalPageViewModel? rate = null;
+        await WaitFor(() => (rate = Shell.Current.CurrentPage?.BindingContext as NewHourlyMachineModalPageViewModel) is not null, "the hourly-rate dialog");
+        await Ui(() => { rate!.Name = "Shop"; rate.ReplacementCosts = 1000; rate.MachineHours = 500; return true; });
+        await Ui(() => rate!.SaveCommand.ExecuteAsync(null));
+        await WaitFor(() => Shell.Current.CurrentPage?.BindingContext == edit, "the printer dialog again");
+        await Task.Delay(500);
+        Assert.Equal(("Orbit Labs", "Shop"), await Ui(() => (edit!.SelectedManufacturer?.Name, edit.SelectedHourlyMachineRate?.Name)));
+        await edit!.SaveCommand.ExecuteAsync(null);
+
+        await OpenAppAsync(folder);
+        Printer3d kept = Assert.Single(await DatabaseHandler.Instance.GetPrintersWithChildrenAsync());
+        Assert.Equal(("Orbit Labs", "Shop"), (kept.Manufacturer?.Name, kept.HourlyMachineRate?.Name));
+    }
+
     /// <summary>Items (behind the Pro overlay in Lite): the dialog's manufacturer box gives Save its pick, and an
     /// edit of the stored item (handed over under "item", as EditItem does) is kept over a restart.</summary>
     [Fact]

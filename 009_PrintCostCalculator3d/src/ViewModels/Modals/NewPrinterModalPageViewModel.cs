@@ -139,10 +139,11 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                 {
                     // Dispatches the UI action to the main/UI-thread of the application
 
-                    // Select the passed machine rate and manufacturer if they exist
-                    SelectedHourlyMachineRate = this.HourlyMachineRates?.FirstOrDefault(m => m?.Id == this.MachineHourRate?.Id)
+                    // Select the passed machine rate and manufacturer if they exist, else keep the
+                    // current (loaded or picked) ones, else take the first
+                    SelectedHourlyMachineRate = this.HourlyMachineRates?.FirstOrDefault(m => m?.Id == (this.MachineHourRate?.Id ?? SelectedHourlyMachineRate?.Id))
                         ?? this.HourlyMachineRates?.FirstOrDefault();
-                    SelectedManufacturer = this.Manufacturers?.FirstOrDefault(m => m?.Id == this.Manufacturer?.Id)
+                    SelectedManufacturer = this.Manufacturers?.FirstOrDefault(m => m?.Id == (this.Manufacturer?.Id ?? SelectedManufacturer?.Id))
                         ?? this.Manufacturers?.FirstOrDefault();
                 });
             }
