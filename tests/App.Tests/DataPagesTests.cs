@@ -236,6 +236,31 @@ public class DataPagesTests
         Assert.Equal(("Workshop", 1000, 80), (keptRate.Name, keptRate.ReplacementCosts, keptRate.MachineHours));
     }
 
+    /// <summary>An hourly rate opened by its page's EditItem and given another printer is stored with that printer.</summary>
+    [Fact]
+    public async Task AnEditedHourlyRateKeepsTheNewlyPickedPrinter()
+    {
+        string folder = NewFolder();
+        await OpenAppAsync(folder);
+        Printer3d a1 = new() { Id = Guid.NewGuid(), Model = "A1", Price = 500 }, b2 = new() { Id = Guid.NewGuid(), Model = "B2", Price = 900 };
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(a1);
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(b2);
+        await DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(new() { Name = "Workshop", ReplacementCosts = 1000, MachineHours = 50, PrinterId = b2.Id });
+        MauiApp app = await Start(folder);
+        MachineHourRatesPageViewModel rates = await Resolve<MachineHourRatesPageViewModel>(app);
+        HourlyMachineRate stored = Assert.Single(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
+        await Ui(() => { rates.EditItemCommand.Execute(stored); return true; });
+        NewHourlyMachineModalPageViewModel? rate = null;
+        await WaitFor(() => (rate = Shell.Current.CurrentPage?.BindingContext as NewHourlyMachineModalPageViewModel) is not null, "the hourly-rate dialog");
+        await Task.Delay(500);
+        await Ui(() => { rate!.Printer = rate.Printers!.Single(p => p.Model == "A1"); rate.Name = "Workshop"; return true; });
+        await rate!.SaveCommand.ExecuteAsync(null);
+
+        await OpenAppAsync(folder);
+        HourlyMachineRate kept = Assert.Single(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
+        Assert.Equal(("Workshop", a1.Id), (kept.Name, kept.PrinterId));
+    }
+
     /// <summary>NewCustomerModalPage: a customer edited and saved keeps its e-mail address, and without a contact person
     /// none is stored.</summary>
     [Fact]

@@ -267,6 +267,7 @@ namespace PrintCostCalculator3d.ViewModels.Modals
                     // In edit mode the passed-in instance is changed in place rather than copied.
                     if (IsEdit && HourlyMachineRate is not null)
                     {
+                        HourlyMachineRate.PrinterId = Printer is not null ? Printer.Id : Guid.Empty;
                         HourlyMachineRate.Name = Name;
                         HourlyMachineRate.ReplacementCosts = ReplacementCosts;
                         HourlyMachineRate.InterestRate = InterestRate;
