@@ -192,6 +192,33 @@ public class CalculatorTests
         Assert.Equal(before, calculator.CalculationFiles?.Count ?? 0);
     }
 
+    /// <summary>A print job opened for edit (the row's Edit) totals its shares as the whole, not flagged as overflow; removing
+    /// its material usages updates the total, and with none left the dialog's Save button is disabled.</summary>
+    [Fact]
+    public async Task PrintJob_OpenedForEdit_FollowsRemovedShares()
+    {
+        await StartAsync(NewFolder());
+        CalculatorPageViewModel calculator = await Shown<CalculatorPageViewModel>();
+        Printer3d printer = Printer("A1", 200, 500);
+        Material3d pla = Material("PLA", 20), petg = Material("PETG", 30);
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(printer);
+        foreach (Material3d m in new[] { pla, petg }) await DatabaseHandler.Instance.SetMaterialWithChildrenAsync(m);
+        AppData.Printers = await DatabaseHandler.Instance.GetPrintersWithChildrenAsync();
+        AppData.Materials = await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync();
+        await AddPrintJobAsync(calculator, printer, File("Part", 100, 2), 1, [(pla, 0.6), (petg, 0.4)]);
+
+        await Ui(() => calculator.EditItemCommand.ExecuteAsync(calculator.CalculationFiles![0]));
+        NewPrintJobInfoModalPageViewModel job = await WaitFor(() => Shell.Current?.CurrentPage?.BindingContext is NewPrintJobInfoModalPageViewModel { IsEdit: true } j ? j : null, "the job dialog for edit");
+        Button save = await Ui(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Button>().Single(b => b.Command == job.SaveCommand));
+        Assert.Equal((1.0, false, true), await Ui(() => (Math.Round(job.TotalPercentage, 9), job.PercentageOverflow, save.IsEnabled)));
+
+        await Ui(() => job.DeleteItemFromListCommand.Execute(job.JobMaterials[0]));
+        await WaitFor(() => Math.Round(job.TotalPercentage, 9) == 0.4 ? job : null, "the total of the share left");
+        await Ui(() => job.DeleteItemFromListCommand.Execute(job.JobMaterials[0]));
+        await WaitFor(() => job.TotalPercentage == 0 ? job : null, "the total with no share left");
+        Assert.False(await Ui(() => save.IsEnabled));
+    }
+
     /// <summary>Shares of 0.7, 0.2 and 0.1 make the whole (the job is added); with the margin and handling-fee switches off the price leaves both out.</summary>
     [Fact]
     public async Task SharesOfTheWhole_AreTaken_AndSwitchedOffMarginAndFee_AreLeftOut()

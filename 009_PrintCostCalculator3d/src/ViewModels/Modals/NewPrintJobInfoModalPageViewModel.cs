@@ -243,9 +243,10 @@ public partial class NewPrintJobInfoModalPageViewModel : AppViewModel, IQueryAtt
     public partial ObservableCollection<Material3dUsage> JobMaterials { get; set; } = [];
     partial void OnJobMaterialsChanged(ObservableCollection<Material3dUsage> value)
     {
-        // This uses Percentage while the collection handler and Save use PercentageValue, so the
-        // total shown right after loading can differ from the one Save checks.
-        TotalPercentage = value?.Sum(usage => usage.Percentage) ?? 0.0;
+        // The change handler follows the new collection, and the total is the sum of the shares
+        // as fractions (PercentageValue), as the handler and Save take it.
+        if (value is not null) value.CollectionChanged += JobMaterials_CollectionChanged;
+        TotalPercentage = value?.Sum(usage => usage.PercentageValue) ?? 0.0;
     }
 
     [ObservableProperty]
@@ -292,9 +293,8 @@ public partial class NewPrintJobInfoModalPageViewModel : AppViewModel, IQueryAtt
                 {
                     tmpMaterials.Add(mat);
                 }
-                // Replacing the whole collection raises OnJobMaterialsChanged. The
-                // CollectionChanged handler stays attached to the collection created in the
-                // constructor and does not follow the new one.
+                // Replacing the whole collection raises OnJobMaterialsChanged, which attaches the
+                // CollectionChanged handler to the new one.
                 JobMaterials = tmpMaterials;
                 ObservableCollection<Item3dUsage> tmpItems = [];
                 foreach (var item in PrintInfo.Items)
