@@ -114,6 +114,8 @@ public class DataPagesTests
         await DatabaseHandler.Instance.SetMaterialTypesWithChildrenAsync([pla, petg], true);
         await DatabaseHandler.Instance.SetMaterialWithChildrenAsync(new() { Name = "Tough PETG", UnitPrice = 25, PackageSize = 1, Density = 1.27, Unit = Unit.Kilogram, MaterialFamily = Material3dFamily.FDM, TypeOfMaterial = petg });
         MauiApp app = await Start(folder);
+        // The loading page may still redirect (go back) just after the start; the dialog opened below must not be closed by it.
+        await Task.Delay(1000);
         MaterialsPageViewModel page = await Resolve<MaterialsPageViewModel>(app);
         Material3d stored = Assert.Single(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync());
         await Ui(() => { page.EditItemCommand.Execute(stored); return true; });
@@ -147,6 +149,8 @@ public class DataPagesTests
         await DatabaseHandler.Instance.SetManufacturerWithChildrenAsync(orbit);
         await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(new() { Id = Guid.NewGuid(), Model = "Z9", Manufacturer = orbit, Price = 300, PowerConsumption = 100 });
         MauiApp app = await Start(folder);
+        // The loading page may still redirect (go back) just after the start; the dialog opened below must not be closed by it.
+        await Task.Delay(1000);
         PrinterPageViewModel page = await Resolve<PrinterPageViewModel>(app);
         Printer3d stored = Assert.Single(await DatabaseHandler.Instance.GetPrintersWithChildrenAsync());
         await Ui(() => { page.EditItemCommand.Execute(stored); return true; });
@@ -308,6 +312,8 @@ public class DataPagesTests
         await OpenAppAsync(folder);
         await DatabaseHandler.Instance.SetFileWithChildrenAsync(new() { Name = "Bracket", PrintTime = 2, Weight = new(2, Unit.Kilogram) });
         MauiApp app = await Start(folder);
+        // The loading page may still redirect (go back) just after the start; the dialog opened below must not be closed by it.
+        await Task.Delay(1000);
         FilesPageViewModel page = await Resolve<FilesPageViewModel>(app);
         File3d stored = Assert.Single(await DatabaseHandler.Instance.GetFilesWithChildrenAsync());
         await Ui(() => { page.EditItemCommand.Execute(stored); return true; });

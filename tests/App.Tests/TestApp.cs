@@ -39,6 +39,9 @@ public static class TestApp
         MauiPlatform.Install(folder, typeof(PrintCostCalculator3d.App).Assembly);
         while (MauiPlatform.Answers.TryDequeue(out _)) { }
         AppData.LastRefresh = null;
+        // Dialogs an earlier start queued and never opened (a first start pushes the welcome and setup dialogs) would open over
+        // this start's pages; a first start over this folder queues its own again.
+        AppData.ModalPopups.Clear();
         MauiApp app = MauiProgram.CreateMauiApp();
         MauiPlatform.Start(app);
         bool Loaded() => AppData.LastRefresh is not null && MauiPlatform.Window?.Page is Shell { CurrentPage: not LoadingPage };
