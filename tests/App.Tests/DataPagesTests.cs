@@ -13,6 +13,7 @@ using PrintCostCalculator3d.ViewModels.Modals;
 using PrintCostCalculator3d.Views;
 using PrintCostCalculator3d.Views.Modals;
 using Syncfusion.Maui.Inputs;
+using TelmeNia.Print3d.Core.Enums;
 using TelmeNia.Print3d.SQLite;
 
 using static App.Tests.TestApp;
@@ -102,6 +103,75 @@ public class DataPagesTests
         Assert.Equal((28, "Orbit Labs"), (kept.UnitPrice, kept.Manufacturer?.Name));
     }
 
+    /// <summary>A material opened by its row's Edit keeps its type (not the first of its family) once the dialog has loaded,
+    /// and its unit (kilograms) after the colour picker was opened and closed over the dialog; Save stores both.</summary>
+    [Fact]
+    public async Task AnEditedMaterialKeepsItsTypeAndUnitOverTheColourPicker()
+    {
+        string folder = NewFolder();
+        await OpenAppAsync(folder);
+        Material3dType pla = new(Guid.NewGuid(), Material3dFamily.FDM, "PLA"), petg = new(Guid.NewGuid(), Material3dFamily.FDM, "PETG");
+        await DatabaseHandler.Instance.SetMaterialTypesWithChildrenAsync([pla, petg], true);
+        await DatabaseHandler.Instance.SetMaterialWithChildrenAsync(new() { Name = "Tough PETG", UnitPrice = 25, PackageSize = 1, Density = 1.27, Unit = Unit.Kilogram, MaterialFamily = Material3dFamily.FDM, TypeOfMaterial = petg });
+        MauiApp app = await Start(folder);
+        // The loading page may still redirect (go back) just after the start; the dialog opened below must not be closed by it.
+        await Task.Delay(1000);
+        MaterialsPageViewModel page = await Resolve<MaterialsPageViewModel>(app);
+        Material3d stored = Assert.Single(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync());
+        await Ui(() => { page.EditItemCommand.Execute(stored); return true; });
+        NewMaterialModalPageViewModel? edit = null;
+        await WaitFor(() => (edit = Shell.Current.CurrentPage?.BindingContext as NewMaterialModalPageViewModel) is not null, "the material dialog");
+        await Task.Delay(500);
+        Assert.Equal(("PETG", Unit.Kilogram), await Ui(() => (edit!.TypeOfMaterial?.Material, edit.Unit)));
+
+        await Ui(() => edit!.SelectColorCommand.ExecuteAsync(null));
+        await WaitFor(() => Shell.Current.CurrentPage is SelectColorModalPage, "the colour picker");
+        await Ui(() => Shell.Current.Navigation.PopModalAsync());
+        await WaitFor(() => Shell.Current.CurrentPage?.BindingContext == edit, "the material dialog again");
+        await Task.Delay(500);
+        Assert.Equal(("PETG", Unit.Kilogram), await Ui(() => (edit!.TypeOfMaterial?.Material, edit.Unit)));
+        await edit!.SaveCommand.ExecuteAsync(null);
+
+        await OpenAppAsync(folder);
+        Material3d kept = Assert.Single(await DatabaseHandler.Instance.GetMaterialsWithChildrenAsync());
+        Assert.Equal(("PETG", Unit.Kilogram), (kept.TypeOfMaterial?.Material, kept.Unit));
+    }
+
+    /// <summary>A printer opened by its row's Edit keeps its manufacturer (not the first) when a machine rate is added through
+    /// the dialog's new-rate button; Save stores the printer with its own manufacturer and the new rate.</summary>
+    [Fact]
+    public async Task AnEditedPrinterKeepsItsManufacturerOverANewMachineRate()
+    {
+        string folder = NewFolder();
+        await OpenAppAsync(folder);
+        Manufacturer acme = new() { Id = Guid.NewGuid(), Name = "Acme" }, orbit = new() { Id = Guid.NewGuid(), Name = "Orbit Labs" };
+        await DatabaseHandler.Instance.SetManufacturerWithChildrenAsync(acme);
+        await DatabaseHandler.Instance.SetManufacturerWithChildrenAsync(orbit);
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(new() { Id = Guid.NewGuid(), Model = "Z9", Manufacturer = orbit, Price = 300, PowerConsumption = 100 });
+        MauiApp app = await Start(folder);
+        // The loading page may still redirect (go back) just after the start; the dialog opened below must not be closed by it.
+        await Task.Delay(1000);
+        PrinterPageViewModel page = await Resolve<PrinterPageViewModel>(app);
+        Printer3d stored = Assert.Single(await DatabaseHandler.Instance.GetPrintersWithChildrenAsync());
+        await Ui(() => { page.EditItemCommand.Execute(stored); return true; });
+        NewPrinterModalPageViewModel? edit = null;
+        await WaitFor(() => (edit = Shell.Current.CurrentPage?.BindingContext as NewPrinterModalPageViewModel) is not null, "the printer dialog");
+        await Task.Delay(500);
+        await Ui(() => edit!.NewMachineHourRateCommand.ExecuteAsync(null));
+        NewHourlyMachineModalPageViewModel? rate = null;
+        await WaitFor(() => (rate = Shell.Current.CurrentPage?.BindingContext as NewHourlyMachineModalPageViewModel) is not null, "the hourly-rate dialog");
+        await Ui(() => { rate!.Name = "Shop"; rate.ReplacementCosts = 1000; rate.MachineHours = 500; return true; });
+        await Ui(() => rate!.SaveCommand.ExecuteAsync(null));
+        await WaitFor(() => Shell.Current.CurrentPage?.BindingContext == edit, "the printer dialog again");
+        await Task.Delay(500);
+        Assert.Equal(("Orbit Labs", "Shop"), await Ui(() => (edit!.SelectedManufacturer?.Name, edit.SelectedHourlyMachineRate?.Name)));
+        await edit!.SaveCommand.ExecuteAsync(null);
+
+        await OpenAppAsync(folder);
+        Printer3d kept = Assert.Single(await DatabaseHandler.Instance.GetPrintersWithChildrenAsync());
+        Assert.Equal(("Orbit Labs", "Shop"), (kept.Manufacturer?.Name, kept.HourlyMachineRate?.Name));
+    }
+
     /// <summary>Items (behind the Pro overlay in Lite): the dialog's manufacturer box gives Save its pick, and an
     /// edit of the stored item (handed over under "item", as EditItem does) is kept over a restart.</summary>
     [Fact]
@@ -184,6 +254,31 @@ public class DataPagesTests
         Assert.Equal((true, "Finish"), await Ui(() => (dialog!.IsEdit, dialog.Name)));
     }
 
+    /// <summary>An hourly rate opened by its page's EditItem and given another printer is stored with that printer.</summary>
+    [Fact]
+    public async Task AnEditedHourlyRateKeepsTheNewlyPickedPrinter()
+    {
+        string folder = NewFolder();
+        await OpenAppAsync(folder);
+        Printer3d a1 = new() { Id = Guid.NewGuid(), Model = "A1", Price = 500 }, b2 = new() { Id = Guid.NewGuid(), Model = "B2", Price = 900 };
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(a1);
+        await DatabaseHandler.Instance.SetPrinterWithChildrenAsync(b2);
+        await DatabaseHandler.Instance.SetHourlyMachineRateWithChildrenAsync(new() { Name = "Workshop", ReplacementCosts = 1000, MachineHours = 50, PrinterId = b2.Id });
+        MauiApp app = await Start(folder);
+        MachineHourRatesPageViewModel rates = await Resolve<MachineHourRatesPageViewModel>(app);
+        HourlyMachineRate stored = Assert.Single(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
+        await Ui(() => { rates.EditItemCommand.Execute(stored); return true; });
+        NewHourlyMachineModalPageViewModel? rate = null;
+        await WaitFor(() => (rate = Shell.Current.CurrentPage?.BindingContext as NewHourlyMachineModalPageViewModel) is not null, "the hourly-rate dialog");
+        await Task.Delay(500);
+        await Ui(() => { rate!.Printer = rate.Printers!.Single(p => p.Model == "A1"); rate.Name = "Workshop"; return true; });
+        await rate!.SaveCommand.ExecuteAsync(null);
+
+        await OpenAppAsync(folder);
+        HourlyMachineRate kept = Assert.Single(await DatabaseHandler.Instance.GetHourlyMachineRatesWithChildrenAsync());
+        Assert.Equal(("Workshop", a1.Id), (kept.Name, kept.PrinterId));
+    }
+
     /// <summary>NewCustomerModalPage: a customer edited and saved keeps its e-mail address, and without a contact person
     /// none is stored.</summary>
     [Fact]
@@ -220,6 +315,36 @@ public class DataPagesTests
         }
         finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal(2.41, file.File!.Volume, 2);
+    }
+
+    /// <summary>NewPrintFileModalPage opened by a file's Edit: a weight in kilograms keeps its unit after the print-time
+    /// calculator was opened and closed over the dialog, and Save stores it so.</summary>
+    [Fact]
+    public async Task AnEditedFilesWeightUnitIsKeptOverThePrintTimeCalculator()
+    {
+        string folder = NewFolder();
+        await OpenAppAsync(folder);
+        await DatabaseHandler.Instance.SetFileWithChildrenAsync(new() { Name = "Bracket", PrintTime = 2, Weight = new(2, Unit.Kilogram) });
+        MauiApp app = await Start(folder);
+        // The loading page may still redirect (go back) just after the start; the dialog opened below must not be closed by it.
+        await Task.Delay(1000);
+        FilesPageViewModel page = await Resolve<FilesPageViewModel>(app);
+        File3d stored = Assert.Single(await DatabaseHandler.Instance.GetFilesWithChildrenAsync());
+        await Ui(() => { page.EditItemCommand.Execute(stored); return true; });
+        NewPrintFileModalPageViewModel? edit = null;
+        await WaitFor(() => (edit = Shell.Current.CurrentPage?.BindingContext as NewPrintFileModalPageViewModel) is not null, "the file dialog");
+        await Task.Delay(500);
+        await Ui(() => edit!.UseVolumeForCalculation = false);
+        await Ui(() => edit!.CalculatePrintTimeCommand.ExecuteAsync(null));
+        await WaitFor(() => Shell.Current.CurrentPage is CalculatePrintingTimeModalPage, "the print-time calculator");
+        await Ui(() => Shell.Current.Navigation.PopModalAsync());
+        await WaitFor(() => Shell.Current.CurrentPage?.BindingContext == edit, "the file dialog again");
+        await Task.Delay(500);
+        Assert.Equal(Unit.Kilogram, await Ui(() => edit!.Unit));
+        await edit!.SaveCommand.ExecuteAsync(null);
+
+        await OpenAppAsync(folder);
+        Assert.Equal(Unit.Kilogram, Assert.Single(await DatabaseHandler.Instance.GetFilesWithChildrenAsync()).Weight?.Unit);
     }
 
     /// <summary>DeleteItem of an item's and an hourly rate's row: after the user confirms, both are gone.</summary>
