@@ -73,6 +73,8 @@ public sealed class Session : IDisposable
             shell.Navigating += (_, _) => navigating = true;
             shell.Navigated += (_, _) => navigating = false;
         }
+        // The first page is shown at once: a quick load may leave LoadingPage before the page settles.
+        await Show();
         await Settle();
         await Show();
         _ = Watch();
