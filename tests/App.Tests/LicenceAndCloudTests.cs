@@ -98,7 +98,8 @@ public class LicenceAndCloudTests
     [Fact]
     public async Task ACloudSyncRoundTripBringsBackTheUploadedData()
     {
-        MauiApp app = Start();
+        // Started until its loading page has loaded the data: a later load would replace the printers set below.
+        MauiApp app = await TestApp.Start(NewFolder());
         const string email = "maker@local.example", password = "secret-pass-1";
         AuthPageViewModel signUp = await Resolve<AuthPageViewModel>(app);
         await Ui(() => { signUp.Index = 1; signUp.DisplayName = "Maker"; signUp.EmailAddress = email; signUp.Password = password; signUp.PasswordRepeat = password; return true; });
