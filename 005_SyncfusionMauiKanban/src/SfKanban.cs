@@ -1910,12 +1910,13 @@ namespace Syncfusion.Maui.Kanban
                 if (records == null || records.ColumnRecords == null || column.Categories == null)
                     continue;
 
-                // Only the first record that matches a column's categories is cleared, so a column
-                // with several categories keeps the cards of its other keys.
-                var record = records.ColumnRecords.FirstOrDefault(r => r != null && r.Key != null && column.Categories != null && column.Categories.Contains(r.Key));
-
-                if (record != null && record.CardCollection != null)
+                // Every record that matches one of the column's categories is cleared, so a column
+                // with several categories keeps no cards of any of its keys.
+                foreach (var record in records.ColumnRecords.Where(r => r != null && r.Key != null && column.Categories != null && column.Categories.Contains(r.Key)))
                 {
+                    if (record.CardCollection == null)
+                        continue;
+
                     foreach (var cardItem in record.CardCollection)
                     {
                         UnWireKanbanItemPropertyChanged(cardItem);

@@ -79,6 +79,28 @@ public class KanbanTests
 
         Assert.Equal(["Spec", "Bug"], Board(kanban)["To do"]);
         Assert.Equal(["Pricing", "Release"], Board(kanban)["Doing or done"]);
+
+        // A cleared source empties every category of a column; the columns built again from the records stay empty.
+        cards.Clear();
+        kanban.SortingMappingPath = nameof(WorkItem.Title);
+        Assert.Empty(Board(kanban)["To do"]);
+        Assert.Empty(Board(kanban)["Doing or done"]);
+    }
+
+    [Fact]
+    public void ACardOfAClearedSourceNoLongerMoves()
+    {
+        var release = new KanbanModel { Title = "Release", Category = "Done" };
+        var items = new ObservableCollection<KanbanModel> { new() { Title = "Pricing", Category = "In Progress" }, release };
+        var kanban = new SfKanban { AutoGenerateColumns = false };
+        kanban.Columns!.Add(new KanbanColumn { Title = "To do", Categories = ["Open"] });
+        kanban.Columns.Add(new KanbanColumn { Title = "Doing or done", Categories = ["In Progress", "Done"] });
+        kanban.ItemsSource = items;
+
+        // KanbanModel cards: the board listens to the cards themselves, so a listener left on one would move it.
+        items.Clear();
+        release.Category = "Open";
+        Assert.Empty(kanban.ActualColumns[0].ColumnView!.ExpandedView!.GetColumnItems()!);
     }
 
     [Fact]
