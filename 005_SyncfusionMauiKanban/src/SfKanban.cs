@@ -1917,9 +1917,10 @@ namespace Syncfusion.Maui.Kanban
                     if (record.CardCollection == null)
                         continue;
 
+                    // A card of the user's own class is held in a KanbanModel wrapper; the listener is on the item inside.
                     foreach (var cardItem in record.CardCollection)
                     {
-                        UnWireKanbanItemPropertyChanged(cardItem);
+                        UnWireKanbanItemPropertyChanged(KanbanHelper.GetCardData(cardItem)!);
                     }
 
                     record.CardCollection.Clear();

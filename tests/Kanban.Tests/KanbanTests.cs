@@ -80,11 +80,15 @@ public class KanbanTests
         Assert.Equal(["Spec", "Bug"], Board(kanban)["To do"]);
         Assert.Equal(["Pricing", "Release"], Board(kanban)["Doing or done"]);
 
-        // A cleared source empties every category of a column; the columns built again from the records stay empty.
+        // A cleared source empties every category of a column; the columns built again from the records stay empty,
+        // and a cleared card of the user's own class no longer moves.
+        var release = cards.Single(card => card.Title == "Release");
         cards.Clear();
         kanban.SortingMappingPath = nameof(WorkItem.Title);
         Assert.Empty(Board(kanban)["To do"]);
         Assert.Empty(Board(kanban)["Doing or done"]);
+        release.Category = "Open";
+        Assert.Empty(Board(kanban)["To do"]);
     }
 
     [Fact]
