@@ -13,6 +13,7 @@ using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.ViewModels.Modals;
 using PrintCostCalculator3d.ViewModels.Settings;
+using PrintCostCalculator3d.Views.Settings;
 using TelmeNia.API.LexOffice;
 using TelmeNia.API.SevDesk;
 using TelmeNia.Print3d.SQLite;
@@ -174,8 +175,8 @@ public class LicenceAndCloudTests
         finally { server.Kill(); }
     }
 
-    /// <summary>The LexOffice page's "sync all" with customer and vendor sync on asks once, then imports without asking
-    /// again.</summary>
+    /// <summary>The LexOffice page's buttons follow sync switched on after the token; its "sync all" with customer and vendor
+    /// sync on asks once, then imports without asking again.</summary>
     [Fact]
     public async Task TheLexOfficeSyncAllAsksOnce()
     {
@@ -186,8 +187,15 @@ public class LicenceAndCloudTests
             LexOfficeClient.BaseUri = $"http://127.0.0.1:{port}/lexoffice/v1";
             MauiApp app = Start();
             for (int i = 0; i < 100 && AppData.Customers is null; i++) await Task.Delay(100);
-            SettingsSynchronizationLexOfficePageViewModel lex = await Resolve<SettingsSynchronizationLexOfficePageViewModel>(app);
-            await Ui(() => { lex.AccessToken = "lex-token"; lex.SyncCustomers = true; lex.SyncVendors = true; return true; });
+            SettingsSynchronizationLexOfficePage page = await Resolve<SettingsSynchronizationLexOfficePage>(app);
+            SettingsSynchronizationLexOfficePageViewModel lex = (SettingsSynchronizationLexOfficePageViewModel)page.BindingContext;
+            await Ui(() => lex.AccessToken = "lex-token");
+            bool vendorsRefreshed = false;
+            lex.SynchronizeVendorsCommand.CanExecuteChanged += (_, _) => vendorsRefreshed = true;
+            await Ui(() => { lex.EnableSync = true; lex.SyncCustomers = true; lex.SyncVendors = true; return true; });
+            // sync switched on after the token: the scan and sync-all buttons follow it, and so does the vendor command
+            Assert.Equal(2, await Ui(() => page.GetVisualTreeDescendants().OfType<Button>().Count(b => b.Command is not null && b.IsEnabled)));
+            Assert.True(vendorsRefreshed);
             int asked = 0;
             MauiPlatform.Answer = ask => { Interlocked.Increment(ref asked); return Task.FromResult<string?>(Strings.Sync); };
             try { await lex.SyncAllActiveCommand.ExecuteAsync(null); }
@@ -201,7 +209,8 @@ public class LicenceAndCloudTests
 
     /// <summary>The SevDesk import behind the Pro gate (the settings page's own command) takes only the service's
     /// customers, keeps the service's id beside the app's own and stores a person under first and last name; a second
-    /// import updates the stored customers instead of adding them again.</summary>
+    /// import updates the stored customers instead of adding them again. The page's buttons follow sync switched on after the
+    /// token.</summary>
     [Fact]
     public async Task TheSevDeskImportStoresTheServicesCustomers()
     {
@@ -212,8 +221,15 @@ public class LicenceAndCloudTests
             SevDeskClient.BaseUri = $"http://127.0.0.1:{port}/sevdesk/v1";
             MauiApp app = Start();
             for (int i = 0; i < 100 && AppData.Customers is null; i++) await Task.Delay(100);
-            SettingsSynchronizationSevDeskPageViewModel sev = await Resolve<SettingsSynchronizationSevDeskPageViewModel>(app);
+            SettingsSynchronizationSevDeskPage page = await Resolve<SettingsSynchronizationSevDeskPage>(app);
+            SettingsSynchronizationSevDeskPageViewModel sev = (SettingsSynchronizationSevDeskPageViewModel)page.BindingContext;
             await Ui(() => sev.AccessToken = "sev-token");
+            bool vendorsRefreshed = false;
+            sev.SynchronizeVendorsCommand.CanExecuteChanged += (_, _) => vendorsRefreshed = true;
+            await Ui(() => { sev.EnableSync = true; sev.SyncVendors = true; return true; });
+            // sync switched on after the token: the scan and sync-all buttons follow it, and so does the vendor command
+            Assert.Equal(2, await Ui(() => page.GetVisualTreeDescendants().OfType<Button>().Count(b => b.Command is not null && b.IsEnabled)));
+            Assert.True(vendorsRefreshed);
 
             await sev.SynchronizeCustomersCommand.ExecuteAsync(true);
             await sev.SynchronizeCustomersCommand.ExecuteAsync(true);

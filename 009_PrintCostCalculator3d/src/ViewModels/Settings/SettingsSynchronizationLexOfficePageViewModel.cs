@@ -45,7 +45,7 @@ public partial class SettingsSynchronizationLexOfficePageViewModel : AppViewMode
         AccessToken = value;
     }
 
-    [ObservableProperty]
+    [ObservableProperty, NotifyCanExecuteChangedFor(nameof(SyncAllActiveCommand)), NotifyCanExecuteChangedFor(nameof(ScanTokenBarcodeCommand))]
     bool enableSync = true;
     partial void OnEnableSyncChanged(bool value)
     {
@@ -114,7 +114,7 @@ public partial class SettingsSynchronizationLexOfficePageViewModel : AppViewMode
         }
     }
 
-    [ObservableProperty]
+    [ObservableProperty, NotifyCanExecuteChangedFor(nameof(SynchronizeVendorsCommand))]
     bool syncVendors = true;
     partial void OnSyncVendorsChanged(bool value)
     {

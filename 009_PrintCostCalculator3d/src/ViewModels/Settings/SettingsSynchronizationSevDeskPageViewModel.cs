@@ -41,6 +41,8 @@ public partial class SettingsSynchronizationSevDeskPageViewModel : AppViewModel,
     string barcode = string.Empty;
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(SyncAllActiveCommand))]
+    [NotifyCanExecuteChangedFor(nameof(ScanTokenBarcodeCommand))]
     bool enableSync = true;
 
     [ObservableProperty]
@@ -60,6 +62,7 @@ public partial class SettingsSynchronizationSevDeskPageViewModel : AppViewModel,
     bool syncCustomers = true;
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(SynchronizeVendorsCommand))]
     bool syncVendors = true;
     #endregion
 
