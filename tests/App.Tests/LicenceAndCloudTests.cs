@@ -95,7 +95,7 @@ public class LicenceAndCloudTests
     }
 
     /// <summary>Sign up on the auth page, the local printers go up to the cloud stand-in on sign-in, the account page logs
-    /// out, and a second sign-in with no local printers brings them back down.</summary>
+    /// out, and a second sign-in with no local printers brings them back down, as does the load-from-cloud command.</summary>
     [Fact]
     public async Task ACloudSyncRoundTripBringsBackTheUploadedData()
     {
@@ -118,6 +118,11 @@ public class LicenceAndCloudTests
         await SignInAsync(app, email, password);           // the cloud's printers come down
 
         Assert.Contains(AppData.Printers, p => p.Id == printer.Id && p.Model == "Round trip");
+
+        AppData.Printers = [];                              // nothing local again: the load-from-cloud command brings them back
+        await signUp.LoadDataFromFirebaseCommand.ExecuteAsync(null);
+        Assert.Contains(AppData.Printers, p => p.Id == printer.Id && p.Model == "Round trip");
+        await WaitFor(() => !signUp.IsLoadingFirebase && !signUp.IsBusy, "the end of the load");
     }
 
     /// <summary>A sign-up with an email that is taken and a sign-in with a wrong password are refused by the sign-in

@@ -304,9 +304,9 @@ namespace PrintCostCalculator3d.ViewModels
 				});
 				EventManager.Instance.LogInfo(new() { Message = $"{AppInfo.Current.Name}: Items loading from firebase started at {DateTime.Now}", SourceName = "LoadDataFromFirebase" });
 				if (MainThread.IsMainThread)
-					await Task.Run(LoadDataFromFirebase);
+					await Task.Run(OnLoadDataFromFirebaseAsync);
 				else
-					await LoadDataFromFirebase();
+					await OnLoadDataFromFirebaseAsync();
 			}
 			catch (Exception ex) { EventManager.Instance.LogError(ex); }
 			// This runs after the try and catch, so the busy state is cleared even when loading
