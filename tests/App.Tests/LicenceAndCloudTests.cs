@@ -13,6 +13,7 @@ using PrintCostCalculator3d.Resources.Localization;
 using PrintCostCalculator3d.ViewModels;
 using PrintCostCalculator3d.ViewModels.Modals;
 using PrintCostCalculator3d.ViewModels.Settings;
+using PrintCostCalculator3d.Views.Settings;
 using TelmeNia.API.LexOffice;
 using TelmeNia.API.SevDesk;
 using TelmeNia.Print3d.SQLite;
@@ -94,7 +95,7 @@ public class LicenceAndCloudTests
     }
 
     /// <summary>Sign up on the auth page, the local printers go up to the cloud stand-in on sign-in, the account page logs
-    /// out, and a second sign-in with no local printers brings them back down.</summary>
+    /// out, and a second sign-in with no local printers brings them back down, as does the load-from-cloud command.</summary>
     [Fact]
     public async Task ACloudSyncRoundTripBringsBackTheUploadedData()
     {
@@ -117,6 +118,11 @@ public class LicenceAndCloudTests
         await SignInAsync(app, email, password);           // the cloud's printers come down
 
         Assert.Contains(AppData.Printers, p => p.Id == printer.Id && p.Model == "Round trip");
+
+        AppData.Printers = [];                              // nothing local again: the load-from-cloud command brings them back
+        await signUp.LoadDataFromFirebaseCommand.ExecuteAsync(null);
+        Assert.Contains(AppData.Printers, p => p.Id == printer.Id && p.Model == "Round trip");
+        await WaitFor(() => !signUp.IsLoadingFirebase && !signUp.IsBusy, "the end of the load");
     }
 
     /// <summary>A sign-up with an email that is taken and a sign-in with a wrong password are refused by the sign-in
@@ -174,8 +180,8 @@ public class LicenceAndCloudTests
         finally { server.Kill(); }
     }
 
-    /// <summary>The LexOffice page's "sync all" with customer and vendor sync on asks once, then imports without asking
-    /// again.</summary>
+    /// <summary>The LexOffice page's buttons follow sync switched on after the token; its "sync all" with customer and vendor
+    /// sync on asks once, then imports without asking again.</summary>
     [Fact]
     public async Task TheLexOfficeSyncAllAsksOnce()
     {
@@ -186,8 +192,15 @@ public class LicenceAndCloudTests
             LexOfficeClient.BaseUri = $"http://127.0.0.1:{port}/lexoffice/v1";
             MauiApp app = Start();
             for (int i = 0; i < 100 && AppData.Customers is null; i++) await Task.Delay(100);
-            SettingsSynchronizationLexOfficePageViewModel lex = await Resolve<SettingsSynchronizationLexOfficePageViewModel>(app);
-            await Ui(() => { lex.AccessToken = "lex-token"; lex.SyncCustomers = true; lex.SyncVendors = true; return true; });
+            SettingsSynchronizationLexOfficePage page = await Resolve<SettingsSynchronizationLexOfficePage>(app);
+            SettingsSynchronizationLexOfficePageViewModel lex = (SettingsSynchronizationLexOfficePageViewModel)page.BindingContext;
+            await Ui(() => lex.AccessToken = "lex-token");
+            bool vendorsRefreshed = false;
+            lex.SynchronizeVendorsCommand.CanExecuteChanged += (_, _) => vendorsRefreshed = true;
+            await Ui(() => { lex.EnableSync = true; lex.SyncCustomers = true; lex.SyncVendors = true; return true; });
+            // sync switched on after the token: the scan and sync-all buttons follow it, and so does the vendor command
+            Assert.Equal(2, await Ui(() => page.GetVisualTreeDescendants().OfType<Button>().Count(b => b.Command is not null && b.IsEnabled)));
+            Assert.True(vendorsRefreshed);
             int asked = 0;
             MauiPlatform.Answer = ask => { Interlocked.Increment(ref asked); return Task.FromResult<string?>(Strings.Sync); };
             try { await lex.SyncAllActiveCommand.ExecuteAsync(null); }
@@ -201,7 +214,8 @@ public class LicenceAndCloudTests
 
     /// <summary>The SevDesk import behind the Pro gate (the settings page's own command) takes only the service's
     /// customers, keeps the service's id beside the app's own and stores a person under first and last name; a second
-    /// import updates the stored customers instead of adding them again.</summary>
+    /// import updates the stored customers instead of adding them again. The page's buttons follow sync switched on after the
+    /// token.</summary>
     [Fact]
     public async Task TheSevDeskImportStoresTheServicesCustomers()
     {
@@ -212,8 +226,15 @@ public class LicenceAndCloudTests
             SevDeskClient.BaseUri = $"http://127.0.0.1:{port}/sevdesk/v1";
             MauiApp app = Start();
             for (int i = 0; i < 100 && AppData.Customers is null; i++) await Task.Delay(100);
-            SettingsSynchronizationSevDeskPageViewModel sev = await Resolve<SettingsSynchronizationSevDeskPageViewModel>(app);
+            SettingsSynchronizationSevDeskPage page = await Resolve<SettingsSynchronizationSevDeskPage>(app);
+            SettingsSynchronizationSevDeskPageViewModel sev = (SettingsSynchronizationSevDeskPageViewModel)page.BindingContext;
             await Ui(() => sev.AccessToken = "sev-token");
+            bool vendorsRefreshed = false;
+            sev.SynchronizeVendorsCommand.CanExecuteChanged += (_, _) => vendorsRefreshed = true;
+            await Ui(() => { sev.EnableSync = true; sev.SyncVendors = true; return true; });
+            // sync switched on after the token: the scan and sync-all buttons follow it, and so does the vendor command
+            Assert.Equal(2, await Ui(() => page.GetVisualTreeDescendants().OfType<Button>().Count(b => b.Command is not null && b.IsEnabled)));
+            Assert.True(vendorsRefreshed);
 
             await sev.SynchronizeCustomersCommand.ExecuteAsync(true);
             await sev.SynchronizeCustomersCommand.ExecuteAsync(true);
