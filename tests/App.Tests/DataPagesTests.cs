@@ -63,7 +63,8 @@ public class DataPagesTests
     }
 
     /// <summary>A new material is saved, listed and there after a restart; opened by its page's EditItem (as the row's Edit
-    /// does), the dialog picks its manufacturer, and a changed price is saved with the manufacturer kept.</summary>
+    /// does), the dialog picks its manufacturer and shows the price per gram of its package size, and a changed price is
+    /// saved with the manufacturer kept.</summary>
     [Fact]
     public async Task NewMaterialIsSavedListedAndKeepsItsManufacturerOverAnEdit()
     {
@@ -72,7 +73,7 @@ public class DataPagesTests
         Manufacturer orbit = new() { Name = "Orbit Labs" };
         await DatabaseHandler.Instance.SetManufacturerWithChildrenAsync(orbit);
         NewMaterialModalPageViewModel dialog = await Resolve<NewMaterialModalPageViewModel>(app);
-        await MauiPlatform.Dispatcher.InvokeAsync(() => { dialog.Name = "Test PETG"; dialog.Price = 25; dialog.PackageSize = 1; dialog.Density = 1.27; dialog.SelectedManufacturer = orbit; return true; });
+        await MauiPlatform.Dispatcher.InvokeAsync(() => { dialog.Name = "Test PETG"; dialog.Price = 25; dialog.PackageSize = 1000; dialog.Density = 1.27; dialog.SelectedManufacturer = orbit; return true; });
         Assert.True(dialog.SaveCommand.CanExecute(null));
         await dialog.SaveCommand.ExecuteAsync(null);
 
@@ -94,7 +95,7 @@ public class DataPagesTests
         NewMaterialModalPageViewModel? edit = null;
         await WaitFor(() => (edit = Shell.Current.CurrentPage?.BindingContext as NewMaterialModalPageViewModel) is not null, "the material dialog");
         await Task.Delay(500);
-        Assert.Equal("Orbit Labs", await Ui(() => edit!.SelectedManufacturer?.Name));
+        Assert.Equal(("Orbit Labs", 0.025), await Ui(() => (edit!.SelectedManufacturer?.Name, edit.PricePerGramm)));
         await Ui(() => edit!.Price = 28);
         await edit!.SaveCommand.ExecuteAsync(null);
 

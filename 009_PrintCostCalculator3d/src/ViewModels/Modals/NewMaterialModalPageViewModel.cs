@@ -556,6 +556,11 @@ namespace PrintCostCalculator3d.ViewModels.Modals
 
         [ObservableProperty, NotifyCanExecuteChangedFor(nameof(SaveCommand))]
         public partial double PackageSize { get; set; } = 1.0;
+        partial void OnPackageSizeChanged(double value)
+        {
+            // The package size enters the divisor, so the displayed price per gram follows it.
+            PricePerGramm = CalcualtePricePerGramm();
+        }
         /// <summary>
         /// Recovery rate for SLS materials, stored as a procedure attribute on save. The default is
         /// 0.3.
