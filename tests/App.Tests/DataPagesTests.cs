@@ -475,7 +475,8 @@ public class DataPagesRuleTests
     }
 
     /// <summary>NewHourlyMachineRateModalPage: depreciation (price / years), interest (half the price × rate %), running costs;
-    /// monthly figures are taken ×12 against the hours ×12. Save is allowed only with a name, hours and a price.</summary>
+    /// monthly figures are taken ×12 against the hours ×12; the lifetime costs are the price plus each year's interest and
+    /// running costs. Save is allowed only with a name, hours and a price.</summary>
     [Fact]
     public async Task MachineHourRateIsComputedFromTheDialogsInputs()
     {
@@ -499,6 +500,7 @@ public class DataPagesRuleTests
         Assert.Equal(250, dialog.Depreciation);
         Assert.Equal(15, dialog.Interest);
         Assert.Equal((250 + 15 + 120) / 600.0, dialog.MachineHourRate, 6);
+        Assert.Equal(1000 + (15 + 120) * 4.0, dialog.LifeTimeCosts);
         Assert.False(dialog.SaveCommand.CanExecute(null));
         await MauiPlatform.Dispatcher.InvokeAsync(() => dialog.Name = "Workshop");
         Assert.True(dialog.SaveCommand.CanExecute(null));

@@ -434,16 +434,16 @@ namespace PrintCostCalculator3d.ViewModels.Modals
             LifeTimeCosts = 0;
             try
             {
-                // Running costs are turned into a yearly sum and multiplied by UsefulYears, then
-                // replacement cost and Interest are added. For example, 1000 + 15 + (10 * 12) * 4
-                // = 1495 with monthly input.
+                // Running costs are turned into a yearly sum, the yearly Interest is added and the
+                // total is multiplied by UsefulYears, then replacement cost is added. For example,
+                // 1000 + (15 + 10 * 12) * 4 = 1540 with monthly input.
                 LifeTimeCosts = (ReplacementCosts 
-                    + (Interest
+                    + ((Interest
                     + (
                        (MaintenanceCosts + LocationCosts + EnergyCosts + AdditionalCosts
                        + (MaintenanceVariableCosts + EnergyVariableCosts + AdditionalVariableCosts))
                        * (IsPerYear ? 1 : 12)
-                      ) * UsefulYears)
+                      )) * UsefulYears)
                     );
                 return LifeTimeCosts;
             }
