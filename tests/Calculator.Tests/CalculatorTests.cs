@@ -192,8 +192,9 @@ public class CalculatorTests
         Assert.Equal(before, calculator.CalculationFiles?.Count ?? 0);
     }
 
-    /// <summary>A print job opened for edit (the row's Edit) totals its shares as the whole, not flagged as overflow; removing
-    /// its material usages updates the total, and with none left the dialog's Save button is disabled.</summary>
+    /// <summary>A print job opened for edit (the row's Edit) totals its shares as the whole, not flagged as overflow; a quantity
+    /// of zero disables the dialog's Save button; removing its material usages updates the total, and with none left Save is
+    /// disabled.</summary>
     [Fact]
     public async Task PrintJob_OpenedForEdit_FollowsRemovedShares()
     {
@@ -211,6 +212,9 @@ public class CalculatorTests
         NewPrintJobInfoModalPageViewModel job = await WaitFor(() => Shell.Current?.CurrentPage?.BindingContext is NewPrintJobInfoModalPageViewModel { IsEdit: true } j ? j : null, "the job dialog for edit");
         Button save = await Ui(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Button>().Single(b => b.Command == job.SaveCommand));
         Assert.Equal((1.0, false, true), await Ui(() => (Math.Round(job.TotalPercentage, 9), job.PercentageOverflow, save.IsEnabled)));
+        await Ui(() => job.Quantity = 0);
+        Assert.False(await Ui(() => save.IsEnabled));
+        await Ui(() => job.Quantity = 1);
 
         await Ui(() => job.DeleteItemFromListCommand.Execute(job.JobMaterials[0]));
         await WaitFor(() => Math.Round(job.TotalPercentage, 9) == 0.4 ? job : null, "the total of the share left");

@@ -223,6 +223,7 @@ public partial class NewPrintJobInfoModalPageViewModel : AppViewModel, IQueryAtt
     }
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(SaveCommand))]
     public partial int Quantity { get; set; } = 1;
 
     // Core
