@@ -63,7 +63,8 @@ public class DataPagesTests
     }
 
     /// <summary>A new material is saved, listed and there after a restart; opened by its page's EditItem (as the row's Edit
-    /// does), the dialog picks its manufacturer, and a changed price is saved with the manufacturer kept.</summary>
+    /// does), the dialog picks its manufacturer and shows the price per gram of its package size, and a changed price is
+    /// saved with the manufacturer kept.</summary>
     [Fact]
     public async Task NewMaterialIsSavedListedAndKeepsItsManufacturerOverAnEdit()
     {
@@ -72,7 +73,7 @@ public class DataPagesTests
         Manufacturer orbit = new() { Name = "Orbit Labs" };
         await DatabaseHandler.Instance.SetManufacturerWithChildrenAsync(orbit);
         NewMaterialModalPageViewModel dialog = await Resolve<NewMaterialModalPageViewModel>(app);
-        await MauiPlatform.Dispatcher.InvokeAsync(() => { dialog.Name = "Test PETG"; dialog.Price = 25; dialog.PackageSize = 1; dialog.Density = 1.27; dialog.SelectedManufacturer = orbit; return true; });
+        await MauiPlatform.Dispatcher.InvokeAsync(() => { dialog.Name = "Test PETG"; dialog.Price = 25; dialog.PackageSize = 1000; dialog.Density = 1.27; dialog.SelectedManufacturer = orbit; return true; });
         Assert.True(dialog.SaveCommand.CanExecute(null));
         await dialog.SaveCommand.ExecuteAsync(null);
 
@@ -94,7 +95,7 @@ public class DataPagesTests
         NewMaterialModalPageViewModel? edit = null;
         await WaitFor(() => (edit = Shell.Current.CurrentPage?.BindingContext as NewMaterialModalPageViewModel) is not null, "the material dialog");
         await Task.Delay(500);
-        Assert.Equal("Orbit Labs", await Ui(() => edit!.SelectedManufacturer?.Name));
+        Assert.Equal(("Orbit Labs", 0.025), await Ui(() => (edit!.SelectedManufacturer?.Name, edit.PricePerGramm)));
         await Ui(() => edit!.Price = 28);
         await edit!.SaveCommand.ExecuteAsync(null);
 
@@ -474,7 +475,8 @@ public class DataPagesRuleTests
     }
 
     /// <summary>NewHourlyMachineRateModalPage: depreciation (price / years), interest (half the price × rate %), running costs;
-    /// monthly figures are taken ×12 against the hours ×12. Save is allowed only with a name, hours and a price.</summary>
+    /// monthly figures are taken ×12 against the hours ×12; the lifetime costs are the price plus each year's interest and
+    /// running costs. Save is allowed only with a name, hours and a price.</summary>
     [Fact]
     public async Task MachineHourRateIsComputedFromTheDialogsInputs()
     {
@@ -498,6 +500,7 @@ public class DataPagesRuleTests
         Assert.Equal(250, dialog.Depreciation);
         Assert.Equal(15, dialog.Interest);
         Assert.Equal((250 + 15 + 120) / 600.0, dialog.MachineHourRate, 6);
+        Assert.Equal(1000 + (15 + 120) * 4.0, dialog.LifeTimeCosts);
         Assert.False(dialog.SaveCommand.CanExecute(null));
         await MauiPlatform.Dispatcher.InvokeAsync(() => dialog.Name = "Workshop");
         Assert.True(dialog.SaveCommand.CanExecute(null));
